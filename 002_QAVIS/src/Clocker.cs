@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+
+namespace QAVIS
+{
+	/// <summary>
+	/// Writes elapsed milliseconds per Start/End pair to a file and a running mean on Close.
+	/// </summary>
+	class Clocker
+	{
+		StreamWriter str;
+
+		double marker;
+		int count;
+		double average;
+		bool opened;
+		/// <summary>
+		/// If the file cannot be opened the error is swallowed and str stays null, so later writes
+		/// throw.
+		/// </summary>
+		public Clocker(string fileName)
+		{
+			try
+			{
+				str = new StreamWriter(fileName);
+				average = 0.0;
+				count = 0;
+				opened = true;
+				marker = DateTime.Now.Ticks/10000.0;
+			}catch
+			{
+			}
+		}
+		public void Start()
+		{
+			marker = DateTime.Now.Ticks/10000.0;
+		}
+		public void End(string text)
+		{
+			double last = DateTime.Now.Ticks/10000.0 - marker;
+			// Incremental mean: after 10, then 20 ms, average is (10*1+20)/2 = 15.
+			average = (average * count + last)/(count+1);
+			count++;
+			str.WriteLine(text + " : " + Convert.ToString(last));
+		}
+		public void Flush()
+		{
+			str.Flush();
+		}
+		public void Close()
+		{
+			str.WriteLine("mean = " + average.ToString());
+			try
+			{
+				str.Close();
+			}catch
+			{
+			}
+			opened = false;
+		}
+		/// <summary>
+		/// Closes the writer only when Close has not already run.
+		/// </summary>
+		~Clocker()
+		{
+			if(opened)str.Close();
+		}
+	}
+	
+}
