@@ -1,0 +1,1 @@
+// EvneNoLib: the numerical core of EvneNo, called through DllImport("EvneNoLib.dll").
