@@ -381,7 +381,7 @@ namespace QAVIS
 				// Have to resize maximum's area too
 				double ratioW = (double)m_spectrumSize.Width / SpectrumWidth;
 				double ratioH = (double)m_spectrumSize.Height / SpectrumHeight;
-				if (m_settings.SearchAreaShape == SpectrumSettings.SearchAreaShapes.rectangle)
+				if (m_settings.SearchAreaShape == SpectrumSettings.SearchAreaShapes.Rectangle)
 				{
 					m_maxRect.X = (int)(Math.Round(m_maxRect.X / ratioW));
 					m_maxRect.Y = (int)(Math.Round(m_maxRect.Y / ratioH));
@@ -588,7 +588,7 @@ namespace QAVIS
 				float amp = m_plotMode == PlotMode.Source ? 1.0f : m_amplifier;
 				m_hbmp = CSpectrum2dCalculate(m_pSpectrum2d, r.Left, r.Top, amp, adjust, apfunc, (int)m_plotMode,
 					m_logarithmicScale, m_settings.Palette, m_stats, m_hist);
-				if (m_findMax && m_settings.SearchAreaShape == SpectrumSettings.SearchAreaShapes.rectangle)
+				if (m_findMax && m_settings.SearchAreaShape == SpectrumSettings.SearchAreaShapes.Rectangle)
 				{
 					m_max = CSpectrum2dRectMaximum(m_pSpectrum2d, m_maxRect.Left, m_maxRect.Top, m_maxRect.Right, m_maxRect.Bottom,
 						ref m_xmax, ref m_ymax);

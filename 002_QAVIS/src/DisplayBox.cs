@@ -39,20 +39,13 @@ namespace QAVIS
         
         private void UpdateText()
         {
-
+            Text = string.Join("\n", lines.ToArray());
         }
 
         protected override void OnSizeChanged(System.EventArgs e)
         {
             base.OnSizeChanged(e);
             UpdateText();
-        }
-
-        /// <summary>
-        /// Overridden with an empty body, so the base label paints no text.
-        /// </summary>
-        protected override void OnPaint(PaintEventArgs e)
-        {
         }
     }
 }

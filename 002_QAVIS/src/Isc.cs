@@ -264,6 +264,8 @@ namespace QAVIS
 		/// </summary>
 		public void StopRecording()
 		{
+			if (m_rec==null)
+				return;
 			m_rec.Close();
 			m_rec=null;
 			if (RecordingStopped!=null)
@@ -284,6 +286,14 @@ namespace QAVIS
 			StopRecording();
 		}
 	} //Isc
+	/// <summary>
+	/// Параметры ИПХ, передаются в QAVISwin32 по значению: число секторов и радиусы кольца в пикселях спектра.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct IscParam
+	{
+		public int N, radius1, radius2;
+	}
 	/// <summary>
 	/// Описывает параметры ИПХ с возможностью задавать радиусы колец в процентах.
 	/// </summary>

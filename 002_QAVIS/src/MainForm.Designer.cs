@@ -29,6 +29,8 @@ namespace QAVIS
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.tsbSpectrum = new System.Windows.Forms.ToolStripButton();
+            this.tsbIfc = new System.Windows.Forms.ToolStripButton();
+            this.tsbIsc = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton4 = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton7 = new System.Windows.Forms.ToolStripButton();
             this.tsbTimebase = new System.Windows.Forms.ToolStripButton();
@@ -45,6 +47,8 @@ namespace QAVIS
             resources.ApplyResources(this.toolStrip1, "toolStrip1");
             this.toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.tsbSpectrum,
+            this.tsbIfc,
+            this.tsbIsc,
             this.toolStripButton4,
             this.toolStripButton7,
             this.tsbTimebase,
@@ -61,6 +65,22 @@ namespace QAVIS
             this.tsbSpectrum.Image = global::QAVIS.Resource1.Image1;
             this.tsbSpectrum.Name = "tsbSpectrum";
             this.tsbSpectrum.Click += new System.EventHandler(this.toolStripButton1_Click);
+            // 
+            // tsbIfc
+            // 
+            resources.ApplyResources(this.tsbIfc, "tsbIfc");
+            this.tsbIfc.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
+            this.tsbIfc.Image = global::QAVIS.Resource1.Image2;
+            this.tsbIfc.Name = "tsbIfc";
+            this.tsbIfc.Click += new System.EventHandler(this.toolStripButton2_Click);
+            // 
+            // tsbIsc
+            // 
+            resources.ApplyResources(this.tsbIsc, "tsbIsc");
+            this.tsbIsc.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
+            this.tsbIsc.Image = global::QAVIS.Resource1.Image3;
+            this.tsbIsc.Name = "tsbIsc";
+            this.tsbIsc.Click += new System.EventHandler(this.toolStripButton3_Click);
             // 
             // toolStripButton4
             // 
@@ -145,6 +165,8 @@ namespace QAVIS
         /// </summary>
         private System.Windows.Forms.ToolStrip toolStrip1;
         private System.Windows.Forms.ToolStripButton tsbSpectrum;
+        private System.Windows.Forms.ToolStripButton tsbIfc;
+        private System.Windows.Forms.ToolStripButton tsbIsc;
         private System.Windows.Forms.Timer m_timer;
         private System.Windows.Forms.ToolStripButton toolStripButton4;
         private System.Windows.Forms.ToolStripButton tsbTimebase;

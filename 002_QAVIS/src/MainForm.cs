@@ -442,8 +442,8 @@ namespace QAVIS
 			
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
-			SectionView v = new SectionView(sp, graph, this);
-			AddView(v);
+			SectionView sv = new SectionView(sp, graph, this);
+			AddView(sv);
 		}
 
 		public void OpenPointView(Spectrum0d sp)
@@ -460,8 +460,8 @@ namespace QAVIS
 			
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
-			PointView v = new PointView(sp, graph, this);
-			AddView(v);
+			PointView pv = new PointView(sp, graph, this);
+			AddView(pv);
 		}
 
 		public IfcView OpenIfcView(Spectrum2d sp)
@@ -761,7 +761,8 @@ namespace QAVIS
                 foreach (IView v in m_viewList)
                 {
                     ((Form)v).Hide();
-                    v.GetSelector().Hide();
+                    if (v.GetSelector() != null)
+                        v.GetSelector().Hide();
                 }
                 foreach (IModel m in m_modelList)
                 {
@@ -773,7 +774,8 @@ namespace QAVIS
                 foreach (IView v in m_viewList)
                 {
                     ((Form)v).Show();
-                    v.GetSelector().Show();
+                    if (v.GetSelector() != null)
+                        v.GetSelector().Show();
                 }
                 if (m_onTimer)
                 {
@@ -1064,7 +1066,8 @@ namespace QAVIS
 			{
 				foreach (IModel m in m_modelList)
 				{
-					m.GetSelector().Refresh();
+					if (m.GetSelector() != null)
+						m.GetSelector().Refresh();
 				}
 			}
 			

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using EvneNo;
 using System.Drawing.Drawing2D;
 
 namespace QAVIS
@@ -85,7 +86,7 @@ namespace QAVIS
 		/// </summary>
 		private void SetToolTips()
 		{
-			if( m_mode == Mode.Sources )
+			if( m_mode == Mode.Source )
 			{
 				if( !( (Spectrum0d) m_spectrum ).ShowAverage ) //Показывается значение источника
 					info.ToolTips[0] = Strings.StrInfValue;
@@ -110,7 +111,7 @@ namespace QAVIS
 		void toolStripButton1_Click( object sender, EventArgs e )
 		{
 			SetToolTips();
-			if( m_mode == Mode.Sources )
+			if( m_mode == Mode.Source )
 				tsbRecord.Enabled = ( m_onTimer );
 			else if( m_mode == Mode.Spectrum )
 			{
@@ -176,9 +177,9 @@ namespace QAVIS
 			//отображать периоды с точностью до 2х знаков после запятой
 			Spectrum0d spectrum = (Spectrum0d) m_spectrum;
 			double period = (double) AppSettings.CurrentFrequency.actualInterval;
-			if( m_mode == Mode.Sources )
+			if( m_mode == Mode.Source )
 			{
-				if ( AppSettings.paletteOption == ColorPalette.Spectrum )
+				if ( AppSettings.paletteOption != PaletteOptions.NoPalette )
 					info[0] = "V=" + Convert.ToString( NeatValue.Round( data, 2 ) );
 				else
 				{

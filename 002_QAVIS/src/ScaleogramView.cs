@@ -464,13 +464,13 @@ namespace QAVIS
 			else
 			{
 				double period = scale;
-				// Morlet and Paul scales are multiplied by a wavelet-specific factor to show a
+				// Morlet and Sombrero scales are multiplied by a wavelet-specific factor to show a
 				// period; other wavelets show the scale unchanged.
 				if (m_model.Wavelet==(int)WaveletType.Morlet)
 				{
 					period*=1.03304;
 				}
-				else if (m_model.Wavelet==(int)WaveletType.Paul)
+				else if (m_model.Wavelet==(int)WaveletType.Sombrero)
 				{
 					period*=3.9738;
 				}

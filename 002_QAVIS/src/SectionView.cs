@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using EvneNo;
 
 namespace QAVIS
 {
@@ -125,7 +126,7 @@ namespace QAVIS
 
 		private void toolStripButton1_Click(object sender, EventArgs e)
 		{
-			if (m_mode == Mode.Section)
+			if (m_mode == Mode.Source)
 			{
 				info.ToolTips[0] = Strings.StrInfValue;
 				info.ToolTips[1] = Strings.StrInfWDistance;
@@ -289,9 +290,9 @@ namespace QAVIS
 			double length = AppSettings.PixelLength;
 			string units = AppSettings.PixelUnits;
 
-			if (m_mode == Mode.Section)
+			if (m_mode == Mode.Source)
 			{
-				if (AppSettings.paletteOption == PaletteSelector.Option.Intensities)
+				if (AppSettings.paletteOption != PaletteOptions.NoPalette)
 					info[0] = "V=" + NeatValue.Round(data, 2);
 				else
 				{

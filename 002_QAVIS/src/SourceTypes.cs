@@ -4,6 +4,8 @@ namespace QAVIS
 {
 	public static class SourceTypes
 	{
+		public const int Intensity = 0, Red = 1, Green = 2, Blue = 3;
+
 		public static string[] GetSourceTypes()
 		{
 			// Order matches the indices used by Letter.

@@ -138,7 +138,7 @@ namespace QAVIS
 			//
 			InitializeComponent();
             // localization ресурсы
-            tsbApodization.Text=Strings.StrIfc;
+            tsbApodization.Text=Strings.StrApodization;
             tsbAutoscale.Text = Strings.StrAutoscale;
             // The image size used for layout depends on the mode. In Spectrum mode it is the
             // spectrum size; in Source mode it is the selected rectangle. Only a change of the
@@ -369,7 +369,7 @@ namespace QAVIS
                 Pen blp = AppSettings.FramePen;
 
                 //Аллея поиска максимума текущей площади
-                if (m_spectrum.SearchAreaShape == Spectrum2d.SearchAreaShapes.Rectangular)
+                if (m_spectrum.SearchAreaShape == SpectrumSettings.SearchAreaShapes.Rectangle)
                 {
                     Rectangle region;
                     if (m_spectrum.FindMax)
@@ -832,7 +832,7 @@ namespace QAVIS
                 int cx, cy;
                 #region запоминание
 
-                if (m_spectrum.SearchAreaShape == Spectrum2d.SearchAreaShapes.Rectangular)
+                if (m_spectrum.SearchAreaShape == SpectrumSettings.SearchAreaShapes.Rectangle)
                 {
                     // For rectangles, the drag end is clamped to the plot so the area stays inside
                     // the image. Rings are left unclamped because their radius is capped at
@@ -907,7 +907,7 @@ namespace QAVIS
             // clears the selection.
             if (m_selectedY1 != m_selectedY2 && m_selectedX1 != m_selectedX2)
             {
-                if (m_spectrum.SearchAreaShape == Spectrum2d.SearchAreaShapes.Rectangular)
+                if (m_spectrum.SearchAreaShape == SpectrumSettings.SearchAreaShapes.Rectangle)
                 {
                     {
                         Rectangle rect = new Rectangle(Math.Min(m_selectedX1, m_selectedX2) + m_sourceRectangle.Left,

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using QAVIS.Controls;
+using EvneNo.Controls;
 
 namespace Wellanix.Controls.ColorPicker
 {
