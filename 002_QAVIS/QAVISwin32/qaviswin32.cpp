@@ -17,7 +17,7 @@ typedef struct { int32_t left, top, right, bottom; } QRECT;
 // Screen source
 
 static Display *display;
-static bool composite, excludeSelectors;
+static bool composite;
 
 static bool Open()
 {
@@ -80,7 +80,7 @@ std::vector<uint32_t> Capture(int x, int y, int w, int h)
     XErrorHandler previous = XSetErrorHandler(IgnoreErrors); // a window may vanish meanwhile
     Window parent, *children = nullptr;
     unsigned int n = 0;
-    if (!composite || !excludeSelectors || !XQueryTree(display, root, &root, &parent, &children, &n))
+    if (!composite || !XQueryTree(display, root, &root, &parent, &children, &n))
         Paste(root, x1, y1, x2 - x1, y2 - y1, first, w);
     // The top-level windows, bottom to top, each from its own picture.
     for (unsigned int i = 0; i < n; i++) {
@@ -101,9 +101,10 @@ std::vector<uint32_t> Capture(int x, int y, int w, int h)
     return out;
 }
 
+// Mono draws the selector windows opaque (no TransparencyKey on X), where a screen copy on
+// Windows leaves such layered windows out; so they are always left out here, whatever is asked.
 QAPI void SetExcludeSelectors(BOOL32 value)
 {
-    excludeSelectors = value;
     Open();
 }
 
