@@ -290,9 +290,9 @@ namespace EvneNo
             DataFile.GetSpeedDirectionPoints(ChannelList.m_dataFile, speedChannel.id, dirChannel.id, A, B, dataLength, sbuffer.m_v, dbuffer.m_v,
                 true, settings.dirUnits == DirectionUnits.Degrees, missingDataMaskTo);
 
-            // Values in any unit other than Nautical are taken as radians here and converted to
+            // Values in any unit other than Degrees are taken as radians here and converted to
             // degrees.
-            if (settings.dirUnits != DirectionUnits.Nautical)
+            if (settings.dirUnits != DirectionUnits.Degrees)
             {
                 float degree = (float)(Math.PI / 180.0);
                 for (int i = 0; i < dataLength; ++i)

@@ -5,17 +5,6 @@ using System.Windows.Forms;
 
 namespace EvneNo
 {
-    /// <summary>
-    /// Field order is blue, green, red, reserved, matching the native palette entry layout.
-    /// </summary>
-    public struct RGBQUAD
-    {
-        public byte rgbBlue;
-        public byte rgbGreen;
-        public byte rgbRed;
-        public byte rgbReserved;
-    }
-
     public partial class ColorLegend : UserControl
     {
         [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]

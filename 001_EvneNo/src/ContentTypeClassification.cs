@@ -10,7 +10,7 @@ namespace EvneNo
         public static bool IsTimeSelecting(this ContentType type)
         {
             // These content types allow a time range to be selected.
-            return type == ContentType.TimeHistory || type == ContentType.SpeedDirection;
+            return type == ContentType.Source || type == ContentType.SpeedDirection;
         }
         public static bool IsColorplot(this ContentType type)
         {

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
-using Ocean.LogFiles;
 
 using MathNet.Numerics.LinearAlgebra;
 
@@ -185,7 +184,7 @@ namespace EvneNo
                 DataFile.GetPoints(ChannelList.m_dataFile, m_correlationIndex, true, wavelet, this.FragmentLeft, this.FragmentRight, length, view.m_vmax, view.m_vmin, (float[])null, -1);
 
             // With fragment scaling, the y limits follow the signal inside the visible fragment.
-            if (m_scalingType == Config.ScalingType.Fragment)
+            if (m_scalingType == ScalingTypes.FragmentScale)
             {
                 m_max = this.FragmentSignalMax;
                 m_min = this.FragmentSignalMin;
@@ -359,7 +358,7 @@ namespace EvneNo
             double x1 = min + dx * step;
             double x2 = min + (dx + 1) * step;
             // Picks a rounded value lying within the pixel's argument interval.
-            double x = Ocean.LogFiles.NeatValue.NeatInRange(x1, x2);
+            double x = NeatValue.NeatInRange(x1, x2);
 
             string s = "X = " + MainSettings.Current.FormatArgument(x) + "\n";
 

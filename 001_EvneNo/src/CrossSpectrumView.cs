@@ -215,7 +215,7 @@ namespace EvneNo
             // Log-x mode needs buffers prepared for log spectra, which differ from linear
             // interpolation buffers.
             foreach (ChannelBuffer b in m_viewList)
-                b.m_bufferUse = m_param.displayParam.xlog ? OneDBuffer.BufferUse.ForLogSpectrum : OneDBuffer.BufferUse.ForInterpolation;
+                b.m_bufferUse = m_param.displayParam.xlog ? OneDBuffer.BufferUse.AlwaysTwo : OneDBuffer.BufferUse.OneOrTwo;
 
             if (m_param.showSignificantLevel)
             {
@@ -347,7 +347,7 @@ namespace EvneNo
             string res = "F = " + NeatValue.Round(freq, 2).ToString(MainSettings.m_nfi) + " " + s.FrequencyString +
                 "\nP = ";
             // The period is 1/freq. At freq 0 this gives infinity, which is what gets shown.
-            if (s.ArgumentType == ArgumentType.Time)
+            if (s.ArgumentType == MainSettings.ArgumentTypes.StandardTime)
                 res += s.FormatSeconds(NeatValue.Round(1 / freq, 3), false) + "\n";
             else
                 res += NeatValue.Round(1 / freq, 3) + " " + s.ArgumentString + "\n";

@@ -12,6 +12,7 @@ namespace EvneNo {
         public string chanNames;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst=0x80)]
         public string units;
+        public int framesPerSec;
         /// <summary>
         /// The names are ';'-separated and trimmed. The result always has nchan entries: missing
         /// ones stay null and extra ones are dropped.

@@ -3,7 +3,6 @@ using MathNet.Numerics.IntegralTransforms;
 using System.Windows.Forms;
 using MathNet.Numerics.LinearAlgebra.Double;
 using EvneNo.Filtration;
-using MathNet.Numerics.LinearAlgebra.Generic;
 
 namespace EvneNo {
     public enum InterpolationType {
@@ -38,5 +37,8 @@ namespace EvneNo {
         }
 
         public delegate void FilterAppliedEventHandler(object sender, FilterAppliedArgs args);
+
+        public class FilterAppliedArgs : System.EventArgs {
+        }
     }
 }

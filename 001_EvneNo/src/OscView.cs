@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using Ocean.LogFiles;
 
 namespace EvneNo
 {
@@ -77,7 +76,7 @@ namespace EvneNo
                     float av = 0;
                     foreach (ChannelBuffer view in m_viewList)
                     {
-                        if (view.m_type == ChannelBuffer.Types.Original && view.m_channel == m_recView.m_channel) {
+                        if (view.m_type == ChannelBuffer.Types.Main && view.m_channel == m_recView.m_channel) {
                             av = view.Average;
                             break;
                         }
@@ -228,7 +227,7 @@ namespace EvneNo
                 foreach (ChannelBuffer view in m_viewList)
                 {
                     // The mask channel itself is skipped so it is never masked by itself.
-                    if (view.m_type == ChannelBuffer.Types.Original && view.m_channel != maskChannel)
+                    if (view.m_type == ChannelBuffer.Types.Main && view.m_channel != maskChannel)
                     {
                         view.m_channel.missingDataMaskChannel = maskChannel;
                         if (view.m_maskView == null)
@@ -251,7 +250,7 @@ namespace EvneNo
                 // Every original channel raises its recalculated event so all views showing it
                 // redraw.
                 foreach (ChannelBuffer view in m_viewList)
-                    if (view.m_type == ChannelBuffer.Types.Original)
+                    if (view.m_type == ChannelBuffer.Types.Main)
                         view.m_channel.InvokeRecalculated();
             }
             else
@@ -267,7 +266,7 @@ namespace EvneNo
             string s = "X = " + MainSettings.Current.FormatArgument(NeatValue.Round(argument, 2)) + "\n";
             int viewCount = this.MainViewCount;
             foreach (ChannelBuffer buf in m_viewList)
-                if (buf.m_type == ChannelBuffer.Types.Original)
+                if (buf.m_type == ChannelBuffer.Types.Main)
                 {
                     float val = this.Value(x - r.Left, buf);
                     if (viewCount == 1)
@@ -342,7 +341,7 @@ namespace EvneNo
         {
             foreach (ChannelBuffer view in m_viewList)
             {
-                if (view.m_type == ChannelBuffer.Types.Original && view.m_channel != maskChannel)
+                if (view.m_type == ChannelBuffer.Types.Main && view.m_channel != maskChannel)
                 {
                     view.m_channel.missingDataMaskChannel = maskChannel;
                     if (view.m_maskView == null)
@@ -358,7 +357,7 @@ namespace EvneNo
         {
             foreach (ChannelBuffer view in m_viewList)
             {
-                if (view.m_type == ChannelBuffer.Types.Original)
+                if (view.m_type == ChannelBuffer.Types.Main)
                 {
                     view.m_channel.missingDataMaskChannel = null;
                     // The mask buffer is disposed before its reference is cleared, so it is

@@ -166,11 +166,4 @@ namespace EvneNo
 			m_memoryBitmap.Dispose();
 		}
 	}
-
-	class MemoryException : Exception
-	{
-		public MemoryException(string message) : base(message)
-		{
-		}
-	}
 }

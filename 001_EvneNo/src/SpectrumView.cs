@@ -99,9 +99,9 @@ namespace EvneNo
 		public SpectrumView(SpectrumViewSettings settings) : base(settings,ContentType.Spectrum)
         {
             m_bandBegin = m_bandEnd = -1;
-            m_fragmentMax = new float[MainSettings.MaximalNumberOfChannelsToPlot];
-            m_fragmentMin = new float[MainSettings.MaximalNumberOfChannelsToPlot];
-            for (int i = 0; i < MainSettings.MaximalNumberOfChannelsToPlot; i++)
+            m_fragmentMax = new float[MainSettings.MaxGraphsPerControl];
+            m_fragmentMin = new float[MainSettings.MaxGraphsPerControl];
+            for (int i = 0; i < MainSettings.MaxGraphsPerControl; i++)
             {
                 m_fragmentMax[i] = float.MinValue;
                 m_fragmentMin[i] = float.MaxValue;
@@ -178,7 +178,7 @@ namespace EvneNo
                     m_min--;
                     m_max++;
                 }
-                if (m_settings.displayParam.spectrumMethod == SpectrumDisplayParam.SpectrumMethod.Energy && m_settings.displayParam.dB)
+                if (m_settings.displayParam.spectrumMethod == SpectrumDisplayParam.SpectrumMethod.PSD && m_settings.displayParam.dB)
                 {
                     NeatLogScale scale = new NeatLogScale(10);
                     // Here m_min and m_max are in dB, and the log scale is built in linear power.
@@ -279,7 +279,7 @@ namespace EvneNo
             if (m_settings.displayParam.xlog != dp.xlog && m_viewList != null)
             {
                 foreach (ChannelBuffer buffer in m_viewList) 
-                    buffer.m_bufferUse = dp.xlog ? OneDBuffer.BufferUse.LnXLnY : OneDBuffer.BufferUse.LnY;
+                    buffer.m_bufferUse = dp.xlog ? OneDBuffer.BufferUse.AlwaysTwo : OneDBuffer.BufferUse.OneOrTwo;
             }
 
             // The confidence-bound graphs are added or removed only on a change of the flag. This
@@ -344,7 +344,7 @@ namespace EvneNo
         protected override void InitDataBuffers()
         {
             foreach (ChannelBuffer b in m_viewList) 
-                b.m_bufferUse = m_settings.displayParam.xlog ? OneDBuffer.BufferUse.LnXLnY : OneDBuffer.BufferUse.LnY;
+                b.m_bufferUse = m_settings.displayParam.xlog ? OneDBuffer.BufferUse.AlwaysTwo : OneDBuffer.BufferUse.OneOrTwo;
             if (m_settings.showConfidenceInterval)
             {
                 Int32 length = PlotRectangle.Width;
@@ -390,7 +390,7 @@ namespace EvneNo
 
             // Slots are reset to sentinels so that unused channel slots never win the max or min
             // search.
-            for (int i = 0; i < MainSettings.MaximalNumberOfChannelsToPlot; i++)
+            for (int i = 0; i < MainSettings.MaxGraphsPerControl; i++)
             {
                 m_fragmentMax[i] = float.MinValue;
                 m_fragmentMin[i] = float.MaxValue;
@@ -446,7 +446,7 @@ namespace EvneNo
                 }
             }
             // A view that is not in the list uses the slot after the last listed channel. This
-            // requires fewer listed channels than MaximalNumberOfChannelsToPlot.
+            // requires fewer listed channels than MaxGraphsPerControl.
             int code = m_viewList.IndexOf(view, 0);
             if (code < 0) code = m_viewList.Count;
             // A NaN extreme leaves the slot at its sentinel, so it does not affect the range.
@@ -456,7 +456,7 @@ namespace EvneNo
             // Only the first regular channel gets confidence bounds. Its stored extremes become
             // the bounds, so the axis fits them. In dB mode the minimum stays the spectrum
             // minimum.
-            if ((code == 0) && (view.m_type == OneDBuffer.Types.Regular) && m_settings.showConfidenceInterval)
+            if ((code == 0) && (view.m_type == OneDBuffer.Types.Main) && m_settings.showConfidenceInterval)
             {
                 m_confIntLow.Init(view.Length, view.Length);
                 m_confIntHigh.Init(view.Length, view.Length);
@@ -504,13 +504,13 @@ namespace EvneNo
             string format = "F = " + (NeatValue.Round(freq, 2)).ToString(MainSettings.m_nfi);
             format += " " + s.FrequencyString + "\n";
             // The period is 1/freq, so at zero frequency it comes out infinite.
-            format += "P = " + ((s.ArgumentType == ProgramArgumentTypes.Seconds) ?
-                                s.FormatSeconds(NeatValue.Round(1 / freq, 3)) + "\n" : (NeatValue.Round(1 / freq, 3) + " " + s.ArgumentString + "\n"));
+            format += "P = " + ((s.ArgumentType == MainSettings.ArgumentTypes.StandardTime) ?
+                                s.FormatSeconds(NeatValue.Round(1 / freq, 3), false) + "\n" : (NeatValue.Round(1 / freq, 3) + " " + s.ArgumentString + "\n"));
             int n = this.MainViewCount;
             foreach (ChannelBuffer v in m_viewList)
             {
                 var view = v as ChannelBufferWithAverages;
-                if (v.m_type == OneDBuffer.Types.Regular)
+                if (v.m_type == OneDBuffer.Types.Main)
                 {
                     float val = this.Value(i, view);
                     // dB values are shown in linear units in the tooltip. For example, 20 dB shows
@@ -538,7 +538,7 @@ namespace EvneNo
             return new ChannelBufferWithAverages(c, type)
             {
                 m_bufferUse = m_settings.displayParam.xlog ?
-                    OneDBuffer.BufferUse.LnXLnY : OneDBuffer.BufferUse.LnY
+                    OneDBuffer.BufferUse.AlwaysTwo : OneDBuffer.BufferUse.OneOrTwo
             };
         }
 
@@ -552,15 +552,15 @@ namespace EvneNo
             int index = 0;
             for (int i = 0; i < m_viewList.Count; i++)
             {
-                if ((m_viewList[i].m_channel == c) && (m_viewList[i].m_type == OneDBuffer.Types.Regular)) index = i;
+                if ((m_viewList[i].m_channel == c) && (m_viewList[i].m_type == OneDBuffer.Types.Main)) index = i;
             }
-            for (int i = index; i < MainSettings.MaximalNumberOfChannelsToPlot - 1; i++)
+            for (int i = index; i < MainSettings.MaxGraphsPerControl - 1; i++)
             {
                 m_fragmentMax[i] = m_fragmentMax[i + 1];
                 m_fragmentMin[i] = m_fragmentMin[i + 1];
             }
-            m_fragmentMax[MainSettings.MaximalNumberOfChannelsToPlot - 1] = Single.MinValue;
-            m_fragmentMin[MainSettings.MaximalNumberOfChannelsToPlot - 1] = Single.MaxValue;
+            m_fragmentMax[MainSettings.MaxGraphsPerControl - 1] = Single.MinValue;
+            m_fragmentMin[MainSettings.MaxGraphsPerControl - 1] = Single.MaxValue;
             return base.RemoveChannel(c);
         }
 
@@ -630,7 +630,7 @@ namespace EvneNo
             this.m_channelMin = Single.MaxValue;
             foreach (OneDBuffer view in m_viewList)
             {
-                if (view.m_type == OneDBuffer.Types.Regular)
+                if (view.m_type == OneDBuffer.Types.Main)
                 {
                     // This scans a copy with xlog off over all bins 0..DataLength - 1, so the
                     // channel extremes cover the whole linear spectrum, not the zoomed fragment.
@@ -660,7 +660,7 @@ namespace EvneNo
             {
                 if (m_fragmentMax == null) return 0;
                 float max = m_fragmentMax[0];
-                for (int i = 1; i < MainSettings.MaximalNumberOfChannelsToPlot; i++)
+                for (int i = 1; i < MainSettings.MaxGraphsPerControl; i++)
                     if (m_fragmentMax[i] > max) max = m_fragmentMax[i];
                 return max;
             }
@@ -675,7 +675,7 @@ namespace EvneNo
                 if (m_settings.displayParam.dB)
                 {
                     float min = m_fragmentMin[0];
-                    for (int i = 1; i < MainSettings.MaximalNumberOfChannelsToPlot; i++)
+                    for (int i = 1; i < MainSettings.MaxGraphsPerControl; i++)
                         if (m_fragmentMin[i] < min) min = m_fragmentMin[i];
                     return min;
                 }

@@ -11,16 +11,16 @@ namespace EvneNo
     public static class DirectionInfo
     {
         /// <summary>
-        /// Values are degrees. For DueNorthClockwise, north is 180 and east is 270. Otherwise north
+        /// Values are degrees. For Wind, north is 180 and east is 270. Otherwise north
         /// is 0 and east is 90.
         /// </summary>
         public static double DueNorth(this DirectionInterpretation interpretation)
         {
-            return interpretation == DirectionInterpretation.DueNorthClockwise ? 180 : 0;
+            return interpretation == DirectionInterpretation.Wind ? 180 : 0;
         }
         public static double DueEast(this DirectionInterpretation interpretation)
         {
-            return interpretation == DirectionInterpretation.DueNorthClockwise ? 270 : 90;
+            return interpretation == DirectionInterpretation.Wind ? 270 : 90;
         }
         /// <summary>
         /// Northerly sits 180 away from DueNorth in both modes, so it is the opposite compass
@@ -28,11 +28,11 @@ namespace EvneNo
         /// </summary>
         public static double Northerly(this DirectionInterpretation interpretation)
         {
-            return interpretation == DirectionInterpretation.DueNorthClockwise ? 0 : 180;
+            return interpretation == DirectionInterpretation.Wind ? 0 : 180;
         }
         public static double Easterly(this DirectionInterpretation interpretation)
         {
-            return interpretation == DirectionInterpretation.DueNorthClockwise ? 90 : 270;
+            return interpretation == DirectionInterpretation.Wind ? 90 : 270;
         }
     }
 

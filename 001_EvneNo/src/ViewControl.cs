@@ -383,7 +383,7 @@ namespace EvneNo
 
 			foreach (ChannelBuffer chv in m_viewList)
 			{
-				if (chv.m_type == OneDBuffer.Types.Regular)
+				if (chv.m_type == OneDBuffer.Types.Main)
 					chv.Init(xLength, indexLength);
 			}
 
@@ -653,9 +653,9 @@ namespace EvneNo
 			if (view.m_maskView != null && view.m_maskView.m_v[view.Length-1] != 0)
 				return;
 
-			float y = VtoY(view.m_v[view.Length-1], plotRect, scaleMax, scaleMin);
+			float yLast = VtoY(view.m_v[view.Length-1], plotRect, scaleMax, scaleMin);
 			x1 = plotRect.Right;
-			m_memoryGraphics.DrawEllipse(pen, x1 - 2, y - 2, 4, 4);
+			m_memoryGraphics.DrawEllipse(pen, x1 - 2, yLast - 2, 4, 4);
 
 		}
 
@@ -852,7 +852,7 @@ namespace EvneNo
 				Pen p;
 				if (view.m_type == OneDBuffer.Types.WaveletReconstruction)
 					p = ds.GetGraph(1);
-				else if (view.m_type == OneDBuffer.Types.Regular)
+				else if (view.m_type == OneDBuffer.Types.Main)
 					p = ds.GetGraph(indx++);
 				else p = view.pen;
 				// GetGraph(1) is reserved for the reconstruction, so regular channels skip from
@@ -882,7 +882,7 @@ namespace EvneNo
 						k = 1.0f;
 
 					DrawPolylinePlot(view, k, p, curY, curYMin);
-					if (view.m_type == OneDBuffer.Types.Regular && m_drawCircles)
+					if (view.m_type == OneDBuffer.Types.Main && m_drawCircles)
 						DrawCirclePlot(view, p, curY, curYMin);
 				}
 				else if (view.m_vmax != null)
@@ -925,7 +925,7 @@ namespace EvneNo
 					else
 						k = 1.0f;
 					DrawPolylinePlot(view, k, view.pen, curY, curYMin);
-					if (view.m_type == OneDBuffer.Types.Regular && m_drawCircles)
+					if (view.m_type == OneDBuffer.Types.Main && m_drawCircles)
 						DrawCirclePlot(view, view.pen, curY, curYMin);
 				}
 				else
@@ -1586,7 +1586,7 @@ namespace EvneNo
 				int n = 0;
 				if (m_viewList != null)
 					foreach (ChannelBuffer cv in m_viewList)
-						if (cv.m_type == OneDBuffer.Types.Regular)
+						if (cv.m_type == OneDBuffer.Types.Main)
 							n++;
 
 				return n;
@@ -1602,7 +1602,7 @@ namespace EvneNo
 				int n = 0;
 				foreach (ChannelBuffer cv in m_viewList)
 				{
-					if (cv.m_type == OneDBuffer.Types.Regular)
+					if (cv.m_type == OneDBuffer.Types.Main)
 					{
 						if (n == i)
 							return cv;

@@ -902,7 +902,7 @@ namespace EvneNo
 			{
 				string leftText = "";
 				string rightText = "";
-				if (m_dfh.IsDateSet && m_gs.ArgumentType == ArgumentTypes.Time)
+				if (m_dfh.IsDateSet && m_gs.ArgumentType == MainSettings.ArgumentTypes.StandardTime)
 				{
 					var cultureInfo = System.Globalization.CultureInfo.CreateSpecificCulture("ru-RU");
 								

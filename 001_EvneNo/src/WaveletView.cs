@@ -259,8 +259,8 @@ namespace EvneNo
             // Resolution is the count of image rows in the band, inclusive; rows 10 through 40
             // give 31.
             m_filtrationControl.Resolution = y2 - y1 + 1;
-            m_filtrationControl.PaddingMethod = m_param.ExtMethod == ExtensionMethod.ZEROS ?
-                Filtration.DataPaddingMethod.Zeros : Filtration.DataPaddingMethod.Symmetric;
+            m_filtrationControl.PaddingMethod = m_param.ExtMethod == WaveletParam.ExtentionMethod.None ?
+                Filtration.DataPaddingMethod.Constant : Filtration.DataPaddingMethod.Mirror;
         }
 
         // sets param local to WaveletView
@@ -349,7 +349,7 @@ namespace EvneNo
                         oyScale = new NeatScale();
                 }
 
-                oyScale.Create(a1, b1);
+                oyScale.Create(a1, b1, false);
                 // Reversed so that short periods sit at the top of the image.
                 oyScale.IsReverse = true;
                 return oyScale;

@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+
+namespace EvneNo.Filtration
+{
+    /// <summary>
+    /// The filtration tool window of MainForm.
+    /// </summary>
+    public class FiltrationForm : Form
+    {
+        /// <summary>
+        /// Takes the band picked on a spectrum: cut-off frequencies in Hz and the Butterworth order
+        /// for the channel.
+        /// </summary>
+        public void SetFilterParam(double f1, double f2, int order, int channelId)
+        {
+        }
+    }
+}
