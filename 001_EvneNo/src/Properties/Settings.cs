@@ -16,6 +16,19 @@ namespace EvneNo.Properties
             get { return defaultInstance; }
         }
 
+        /// <summary>
+        /// Mono's provider writes every setting, and one still at its default goes out empty, which
+        /// turns a colour or a string into an empty value on the next start. So each is set first.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsProperty property in Properties)
+            {
+                this[property.Name] = this[property.Name];
+            }
+            base.Save();
+        }
+
         // MainSettings
         [UserScopedSetting, DefaultSettingValue("1")]
         public int GraphThickness { get { return (int)this["GraphThickness"]; } set { this["GraphThickness"] = value; } }
