@@ -235,9 +235,9 @@ namespace EvneNo
             // tbScale1
             // 
             this.tbScale1.BorderStyle = BorderStyle.FixedSingle;
-            this.tbScale1.Location = new Point(170, 74);
+            this.tbScale1.Location = new Point(180, 74);
             this.tbScale1.Name = "tbScale1";
-            this.tbScale1.Size = new Size(50, 20);
+            this.tbScale1.Size = new Size(45, 20);
             this.tbScale1.TabIndex = 3;
             this.tbScale1.TextAlign = HorizontalAlignment.Right;
             this.tbScale1.TextChanged += new EventHandler(this.DecimalTextBox_TextChanged);
@@ -245,9 +245,9 @@ namespace EvneNo
             // tbScale2
             // 
             this.tbScale2.BorderStyle = BorderStyle.FixedSingle;
-            this.tbScale2.Location = new Point(225, 74);
+            this.tbScale2.Location = new Point(230, 74);
             this.tbScale2.Name = "tbScale2";
-            this.tbScale2.Size = new Size(50, 20);
+            this.tbScale2.Size = new Size(45, 20);
             this.tbScale2.TabIndex = 4;
             this.tbScale2.TextAlign = HorizontalAlignment.Right;
             this.tbScale2.TextChanged += new EventHandler(this.DecimalTextBox_TextChanged);
@@ -361,9 +361,9 @@ namespace EvneNo
             // tbS1
             // 
             this.tbS1.BorderStyle = BorderStyle.FixedSingle;
-            this.tbS1.Location = new Point(170, 19);
+            this.tbS1.Location = new Point(180, 19);
             this.tbS1.Name = "tbS1";
-            this.tbS1.Size = new Size(50, 20);
+            this.tbS1.Size = new Size(45, 20);
             this.tbS1.TabIndex = 1;
             this.tbS1.TextAlign = HorizontalAlignment.Right;
             this.tbS1.TextChanged += new EventHandler(this.DecimalTextBox_TextChanged);
@@ -371,9 +371,9 @@ namespace EvneNo
             // tbS2
             // 
             this.tbS2.BorderStyle = BorderStyle.FixedSingle;
-            this.tbS2.Location = new Point(225, 19);
+            this.tbS2.Location = new Point(230, 19);
             this.tbS2.Name = "tbS2";
-            this.tbS2.Size = new Size(50, 20);
+            this.tbS2.Size = new Size(45, 20);
             this.tbS2.TabIndex = 2;
             this.tbS2.TextAlign = HorizontalAlignment.Right;
             this.tbS2.TextChanged += new EventHandler(this.DecimalTextBox_TextChanged);
