@@ -455,16 +455,16 @@ namespace QAVIS
 			m_model.m_getSource = !m_model.m_getSource;
 			if(!m_model.m_getSource)
 			{
-				this.toolStripButton4.Text = Strings.StrSourceImage;
+				this.toolStripButton6.Text = Strings.StrSourceImage;
 				this.trackBar1.Enabled = true;
 				this.toolStripButton6.Image = Resource1.Image5;
 				SetToolTips();
 			}
 			else
 			{
-				this.toolStripButton4.Text = Strings.StrCapCorrelation;
+				this.toolStripButton6.Text = Strings.StrCapCorrelation;
 				this.trackBar1.Enabled = false;
-				this.toolStripButton4.Image = Resource1.Image21;
+				this.toolStripButton6.Image = Resource1.Image21;
 				this.info.ToolTips.RemoveAll();
 			}
 			if(!m_onTimer)

@@ -391,7 +391,8 @@ namespace QAVIS
 			this.tsbOptions=NewButton(Resource1.Image4,Strings.StrOptions,tsbOptions_Click);
 			this.tsbSave=NewButton(Resource1.Image26,Strings.StrSaveResult,tsbSave_Click);
 			this.tsbRecord=NewButton(Resource1.Image24,Strings.StrBeginRecording,tsbRecord_Click);
-			this.toolStrip1=new ToolStrip(tsbSpectrum,tsbISC,tsbOptions,tsbSave,tsbRecord);
+			this.toolStrip1=new ToolStrip();
+			this.toolStrip1.Items.AddRange(new ToolStripItem[] {tsbSpectrum,tsbISC,tsbOptions,tsbSave,tsbRecord});
 			this.info=new InfoControl();
 			this.info.Dock=DockStyle.Fill;
 			this.panelInfo=new Panel();

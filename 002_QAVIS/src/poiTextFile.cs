@@ -49,27 +49,24 @@ namespace QAVIS
             writer = new StreamWriter(fileName, false, System.Text.Encoding.Default);
 
             writer.WriteLine("# " + head);
-            // Byte offset of the count placeholder: "# " (2) plus the head plus CRLF (2). This
-            // counts characters as bytes, which matches only a single-byte Default encoding.
-            rowCountPosition = head.Length + 4;
             string str = "# channels number";
             writer.WriteLine(str);
-            rowCountPosition += str.Length + 2;
             str = numberOfChannels.ToString();
             writer.WriteLine(str);
-            rowCountPosition += str.Length + 2;
 
             str = "# samples number";
             writer.WriteLine(str);
-            rowCountPosition += str.Length + 2;
+            // The byte offsets of the placeholders are read from the stream, so they hold for any
+            // encoding and line end.
+            writer.Flush();
+            rowCountPosition = writer.BaseStream.Position;
             // Ten spaces are reserved for the row count, which Close overwrites in place.
             writer.WriteLine("          ");
             
             str = "# sampling rate (Hz)";
             writer.WriteLine(str);
-            // The placeholder line above takes 10 spaces plus CRLF = 12 bytes. For example, if the
-            // count slot starts at byte 100, the rate slot starts at 100 + 12 + 20 + 2 = 134.
-            samplingFreqPosition = rowCountPosition + 12 + str.Length + 2;
+            writer.Flush();
+            samplingFreqPosition = writer.BaseStream.Position;
 
             // Ten spaces are reserved for the sampling rate.
             writer.WriteLine("          ");

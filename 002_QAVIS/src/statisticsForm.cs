@@ -86,11 +86,12 @@ namespace QAVIS
             if (m_graphics2 != null)
                 m_graphics2.Dispose();
 
-            m_bitmap1 = new Bitmap(splitContainer1.Panel1.Width, splitContainer1.Panel1.Height);
+            // Size, not Width and Height: under Mono those read 0 until the form is shown.
+            m_bitmap1 = new Bitmap(splitContainer1.Panel1.Size.Width, splitContainer1.Panel1.Size.Height);
             m_graphics1 = Graphics.FromImage(m_bitmap1);
             if (!splitContainer1.Panel2Collapsed)
             {
-                m_bitmap2 = new Bitmap(splitContainer1.Panel2.Width, splitContainer1.Panel2.Height);
+                m_bitmap2 = new Bitmap(splitContainer1.Panel2.Size.Width, splitContainer1.Panel2.Size.Height);
                 m_graphics2 = Graphics.FromImage(m_bitmap2);
             }
         }
@@ -106,7 +107,7 @@ namespace QAVIS
             float fLineHeight = gx.MeasureString(" \r\n ", this.Font).Height -
                 gx.MeasureString(" ", this.Font).Height;
             // About 12 px of the panel height is kept free for padding.
-            int nLines = System.Convert.ToInt32((splitContainer1.Panel1.Height - 12) / fLineHeight);
+            int nLines = System.Convert.ToInt32((splitContainer1.Panel1.Size.Height - 12) / fLineHeight);
 
             // Next, divide the statistics into columns and calculate the column widths
             int nCols = (int)Math.Ceiling(((double)StatisticsCount / (double)nLines));
