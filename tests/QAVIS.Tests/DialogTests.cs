@@ -1,37 +1,31 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.Serialization;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
 namespace QAVIS.Tests
 {
     /// <summary>
-    /// Each dialog is opened by ViewParamMediator for a view of its exact type, filled, and taken
-    /// through its own Apply and OK buttons. The views need QAVISwin32 to be built, so an
-    /// unconstructed object of the view's type stands for the view, as the mediator's key.
+    /// Each dialog is opened as a user opens it: a button of the main toolbar puts up a view, the
+    /// view's options button has ViewParamMediator open the dialog, which is filled and taken
+    /// through its own buttons. A refused entry leaves the dialog open and changes nothing.
     /// </summary>
     [Collection("QAVIS")]
-    public class DialogTests
+    public class DialogTests : IDisposable
     {
-        ViewParamMediator mediator = new ViewParamMediator();
-        List<object> applied = new List<object>();
-        Form view;
+        MainForm main = new MainForm();
 
         public DialogTests()
         {
-            mediator.ApplyChanges += (sender, receiver, param) =>
-            {
-                Assert.Same(view, receiver);
-                applied.Add(param);
-            };
+            main.Show();
         }
 
-        T Open<T>(Type viewType, params object[] p) where T : ParamForm
+        public void Dispose()
         {
-            view = (Form)FormatterServices.GetUninitializedObject(viewType);
-            GC.SuppressFinalize(view);
-            return (T)mediator.Open(view, p);
+            foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                if (!(f is Selector) && !f.IsDisposed)
+                    f.Close();
         }
 
         static IEnumerable<Control> All(Control parent)
@@ -44,15 +38,27 @@ namespace QAVIS.Tests
             }
         }
 
+        static T Opened<T>() where T : Form
+        {
+            return Application.OpenForms.OfType<T>().Last();
+        }
+
+        /// <summary>
+        /// Clicks the toolbar button with the text and returns the form of type T it opened.
+        /// </summary>
+        static T Click<T>(Form form, string text) where T : Form
+        {
+            All(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).First(b => b.Text == text).PerformClick();
+            return Opened<T>();
+        }
+
         /// <summary>
         /// The field in the row labelled label.
         /// </summary>
         static T Field<T>(Form dlg, string label) where T : Control
         {
-            foreach (Control c in All(dlg))
-                if (c is Label && c.Text == label)
-                    return (T)c.Parent.Controls[c.Parent.Controls.GetChildIndex(c) + 1];
-            throw new ArgumentException(label);
+            Control l = All(dlg).First(c => c is Label && c.Text == label);
+            return (T)l.Parent.Controls[l.Parent.Controls.GetChildIndex(l) + 1];
         }
 
         static void Type(Form dlg, string label, string text)
@@ -62,104 +68,136 @@ namespace QAVIS.Tests
 
         static void Press(Form dlg, string button)
         {
-            foreach (Control c in All(dlg))
-                if (c is Button && c.Text == button)
-                    ((Button)c).PerformClick();
+            All(dlg).OfType<Button>().First(b => b.Text == button).PerformClick();
         }
 
         [Fact]
-        public void MainOptionsRefusesAnEmptyPixelLengthAndAnInvertedRangeThenAppliesAndClosesWithOK()
+        public void MainOptionsRefusesAnEmptyPixelLengthAndAnInvertedRangeAndAppliesTheRest()
         {
-            var dlg = Open<MainOptions>(typeof(MainForm), 2);
+            var dlg = Click<MainOptions>(main, "Настройки");
             Type(dlg, "Размер пикселя:", "");
             Press(dlg, "OK");
             Type(dlg, "Размер пикселя:", "0.5");
+            Type(dlg, "Единицы:", "мкм");
             Type(dlg, "Наименьшее значение:", "3");
             Type(dlg, "Наибольшее значение:", "2");
-            Press(dlg, "Применить");
-            Assert.Empty(applied);
+            Press(dlg, "OK");
             Assert.True(dlg.Visible);
+            Assert.NotEqual("мкм", AppSettings.PixelUnits);
 
             Type(dlg, "Наибольшее значение:", "4");
-            Field<ComboBox>(dlg, "Палитра:").SelectedIndex = 1;
-            Press(dlg, "Применить");
-            Assert.Same(dlg, Assert.Single(applied));
-            Assert.Equal(0.5, dlg.PixelLength);
-            Assert.Equal(3f, dlg.MinValue);
-            Assert.Equal(4f, dlg.MaxValue);
-            Assert.Equal(PaletteOptions.FilePalette, dlg.PaletteOption);
-            Assert.Equal(2, dlg.SelectedSource);
-            Assert.Equal(AppSettings.FrameColor.Name, dlg.FrameColor);
-
+            Field<ComboBox>(dlg, "Частота опроса:").SelectedIndex = 6;
+            Field<NumericUpDown>(dlg, "Толщина рамки:").Value = 3;
             Press(dlg, "OK");
-            Assert.Equal(2, applied.Count);
             Assert.True(dlg.IsDisposed);
+            Assert.Equal(0.5, AppSettings.PixelLength);
+            Assert.Equal("мкм", AppSettings.PixelUnits);
+            Assert.Equal(new[] { 3f, 4f }, new[] { AppSettings.minValue, AppSettings.maxValue });
+            Assert.Equal(500, AppSettings.CurrentFrequency.interval);
+            Assert.Equal(3, AppSettings.FrameThickness);
+            Assert.Equal(6, Properties.Settings.Default.appCurFreqIndex);
         }
 
         [Fact]
-        public void IscAndIfcParamFormsRefuseAnInnerRadiusNotBelowTheOuterOne()
+        public void IscAndIfcOptionsRefuseAnInnerRadiusNotBelowTheOuterOne()
         {
-            var isc = new IscParamX(new IscParam { N = 48, radius1 = 10, radius2 = 64 }, 64);
-            var iscForm = Open<IscParamForm>(typeof(IscView), isc, true);
-            Field<NumericUpDown>(iscForm, "Внутренний радиус, %:").Value = 100;
-            Press(iscForm, "OK");
-            Assert.Empty(applied);
-            Field<NumericUpDown>(iscForm, "Внутренний радиус, %:").Value = 50;
-            Field<NumericUpDown>(iscForm, "Количество секторов:").Value = 36;
-            Press(iscForm, "OK");
-            Assert.Equal(32, iscForm.ParamX.Radius1);
-            Assert.Equal(64, iscForm.ParamX.Radius2);
-            Assert.Equal(36, iscForm.ParamX.Param.N);
-
-            var ifc = new IfcParamX(new IfcParam { angle2 = 360, N = 25, radius2 = 64 }, 64);
-            var ifcForm = Open<IfcParamForm>(typeof(IfcView), ifc, false);
-            Field<NumericUpDown>(ifcForm, "Внешний радиус, %:").Value = 0;
-            Press(ifcForm, "OK");
-            Assert.Single(applied);
-            Field<NumericUpDown>(ifcForm, "Внешний радиус, %:").Value = 50;
-            Field<NumericUpDown>(ifcForm, "Направление сектора, град.:").Value = 45;
-            Field<NumericUpDown>(ifcForm, "Ширина сектора, град.:").Value = 90;
-            Field<CheckBox>(ifcForm, "").Checked = true;
-            Press(ifcForm, "OK");
-            Assert.Equal(2, applied.Count);
-            IfcParam p = ifcForm.ParamX.Param;
-            Assert.Equal(new[] { 45, 90, 25, 0, 32 }, new[] { p.angle1, p.angle2, p.N, p.radius1, p.radius2 });
-            Assert.True(p.full);
-            Assert.False(ifcForm.ShowInfo);
-        }
-
-        [Fact]
-        public void SectionViewOptionsSetsThePlotterRangeAndRefusesAMinimumAboveTheMaximum()
-        {
-            var plotter = new SourcePlotter(0, 255);
-            var defaults = new List<DefaultParameter>();
-            plotter.MinMaxChanged += (s, e) => defaults.Add(e.parameter);
-            var dlg = Open<SectionViewOptions>(typeof(SectionView), 200, true, false, plotter, 9, 4, 0, 0f);
-            Type(dlg, "Минимум графика:", "300");
+            var iscView = Click<IscView>(main, "Пространственный спектр и ВЗК");
+            var isc = (Isc)iscView.GetModel();
+            var dlg = Click<IscParamForm>(iscView, "Настройки");
+            Field<NumericUpDown>(dlg, "Внутренний радиус, %:").Value = 100;
+            Field<NumericUpDown>(dlg, "Количество секторов:").Value = 36;
             Press(dlg, "OK");
-            Assert.Empty(applied);
-            Assert.Equal(0f, plotter.Minimum);
+            Assert.Equal(48, isc.ParamX.N);
+            Field<NumericUpDown>(dlg, "Внутренний радиус, %:").Value = 50;
+            Press(dlg, "OK");
+            Assert.Equal(36, isc.ParamX.N);
+            Assert.Equal(36, isc.Result.Length);
+            Assert.Equal(32, isc.ParamX.Radius1);
+
+            var ifcView = Click<IfcView>(main, "Пространственный спектр и ФВ");
+            var ifc = (Ifc)ifcView.GetModel();
+            var ifcDlg = Click<IfcParamForm>(ifcView, "Настройки");
+            Field<NumericUpDown>(ifcDlg, "Внешний радиус, %:").Value = 0;
+            Press(ifcDlg, "OK");
+            Assert.True(ifcDlg.Visible);
+            Field<NumericUpDown>(ifcDlg, "Внешний радиус, %:").Value = 50;
+            Field<NumericUpDown>(ifcDlg, "Количество колец:").Value = 10;
+            Field<NumericUpDown>(ifcDlg, "Направление сектора, град.:").Value = 45;
+            Field<NumericUpDown>(ifcDlg, "Ширина сектора, град.:").Value = 90;
+            Field<CheckBox>(ifcDlg, "").Checked = true;
+            Press(ifcDlg, "Применить");
+            IfcParam p = ifc.ParamX.Param;
+            Assert.Equal(new[] { 45, 90, 10, 0, 32 }, new[] { p.angle1, p.angle2, p.N, p.radius1, p.radius2 });
+            Assert.True(p.full);
+            Assert.Equal(10, ifc.Result.Length);
+        }
+
+        [Fact]
+        public void SectionOptionsSetTheGraphRangeAndSelectorWidthAndRefuseAMinimumAboveTheMaximum()
+        {
+            var view = Click<SectionView>(main, "Сечение");
+            var selector = (LineSelector)view.GetSelector();
+            var dlg = Click<SectionViewOptions>(view, "Настройки");
+            Type(dlg, "Минимум графика:", "300");
+            Field<NumericUpDown>(dlg, "Ширина сечения, пикс.:").Value = 21;
+            Press(dlg, "OK");
+            Assert.Equal(9, selector.SelectedWidth);
 
             Type(dlg, "Минимум графика:", "20");
-            Type(dlg, "Максимум графика:", "200");
-            Field<NumericUpDown>(dlg, "Точек осадка:").Value = 50;
             Press(dlg, "OK");
-            Assert.Single(applied);
-            Assert.Equal(20f, plotter.Minimum);
-            Assert.Equal(200f, plotter.Maximum);
-            Assert.Equal(new[] { DefaultParameter.OneDGraphMin, DefaultParameter.OneDGraphMax }, defaults.ToArray());
-            Assert.Equal(50f, dlg.SedLength);
-            Assert.False(dlg.ShowTools);
+            Assert.Equal(21, selector.SelectedWidth);
+            // The new range reached MainForm as the default of the next section.
+            var next = Click<SectionViewOptions>(Click<SectionView>(main, "Сечение"), "Настройки");
+            Assert.Equal("20", Field<TextBox>(next, "Минимум графика:").Text);
+            Assert.Equal("21", Field<NumericUpDown>(next, "Ширина сечения, пикс.:").Text);
         }
 
         [Fact]
-        public void ScaleogramViewOptionsWritesTheWaveletScalesAndBandToTheModel()
+        public void PointOptionsRefuseNeitherAverageNorRmsdAndResizeTheBuffer()
         {
-            var model = new Scaleogram(new Generic1d(200));
-            var dlg = Open<ScaleogramViewOptions>(typeof(ScaleogramView), model, true, true);
+            var view = Click<PointView>(main, "Длительность озвучивания");
+            var sp = (Spectrum0d)view.GetModel();
+            var dlg = Click<PointViewOptions>(view, "Настройки");
+            Field<CheckBox>(dlg, "").Checked = false;
+            Field<NumericUpDown>(dlg, "Длина развёртки, отсчётов:").Value = 100;
+            Press(dlg, "OK");
+            Assert.Equal(200, sp.BufferLength);
+
+            Field<CheckBox>(dlg, "").Checked = true;
+            Press(dlg, "OK");
+            Assert.Equal(100, sp.BufferLength);
+        }
+
+        [Fact]
+        public void SpectrumOptionsSetPaletteZoomAndSearchShapeAndRefuseAnEmptyPixelLength()
+        {
+            var view = Click<SpectrumView>(main, "Пространственный спектр");
+            var sp = (Spectrum2d)view.GetModel();
+            int palette = (sp.Palette + 1) % 3;
+            var dlg = Click<SpectrumViewOptions>(view, "Настройки");
+            Type(dlg, "Размер пикселя:", "");
+            Field<ComboBox>(dlg, "Палитра:").SelectedIndex = palette;
+            Press(dlg, "Применить");
+            Assert.NotEqual(palette, sp.Palette);
+
+            Type(dlg, "Размер пикселя:", "2");
+            Field<NumericUpDown>(dlg, "Увеличение спектра:").Value = 2;
+            Field<ComboBox>(dlg, "Область поиска максимума:").SelectedIndex = 1;
+            Press(dlg, "OK");
+            Assert.Equal(palette, sp.Palette);
+            Assert.Equal(256, sp.SpectrumWidth);
+            Assert.Equal(SpectrumSettings.SearchAreaShapes.Ring, sp.SearchAreaShape);
+            Assert.Equal(2, AppSettings.PixelLength);
+        }
+
+        [Fact]
+        public void ScaleogramOptionsWriteTheWaveletScalesAndBandToTheModel()
+        {
+            var view = Click<ScaleogramView>(main, "Сечение со скейлограммой");
+            var model = (Scaleogram)view.GetModel();
+            var dlg = Click<ScaleogramViewOptions>(view, "Настройки");
             Type(dlg, "Наименьший масштаб, отсчётов:", "150");
             Press(dlg, "OK");
-            Assert.Empty(applied);
             Assert.Equal(2f, model.Scale1);
 
             Type(dlg, "Наименьший масштаб, отсчётов:", "4");
@@ -167,14 +205,11 @@ namespace QAVIS.Tests
             Field<NumericUpDown>(dlg, "Первая строка полосы:").Value = 10;
             Field<NumericUpDown>(dlg, "Последняя строка полосы:").Value = 20;
             Field<CheckBox>(dlg, "").Checked = true;
-            Press(dlg, "Применить");
-            Assert.Single(applied);
+            Press(dlg, "OK");
             Assert.Equal((int)WaveletType.Sombrero, model.Wavelet);
             Assert.Equal(4f, model.Scale1);
             Assert.True(model.ReconstructionEnabled);
             Assert.Equal(new[] { 10, 20 }, new[] { model.m_recY1, model.m_recY2 });
-            Press(dlg, "Отмена");
-            Assert.Single(applied);
         }
     }
 
