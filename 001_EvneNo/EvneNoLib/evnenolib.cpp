@@ -242,11 +242,9 @@ void Interpolate(float *x, int n, int a, int b)
     x[i] = y0 + (y1 - y0) * (i - a + 1) / (b - a + 2);
 }
 
-bool Samples(EvneDataFile *df, int chan, bool rec, int left, int right, std::vector<double> &x)
+// Bridges each run of missing (NaN) samples with a line.
+static void FillGaps(std::vector<float> &v)
 {
-  std::vector<float> v;
-  if (!ReadSource(df, chan, false, rec, left, right, v))
-    return false;
   int n = v.size();
   for (int a = 0; a < n; a++)
     if (std::isnan(v[a])) {
@@ -256,6 +254,14 @@ bool Samples(EvneDataFile *df, int chan, bool rec, int left, int right, std::vec
       Interpolate(v.data(), n, a, b);
       a = b;
     }
+}
+
+bool Samples(EvneDataFile *df, int chan, bool rec, int left, int right, std::vector<double> &x)
+{
+  std::vector<float> v;
+  if (!ReadSource(df, chan, false, rec, left, right, v))
+    return false;
+  FillGaps(v);
   x.assign(v.begin(), v.end());
   return true;
 }
@@ -316,6 +322,8 @@ EXPORT BOOL32 GetPoints(EvneDataFile *df, int32_t chan, BOOL32 corr, BOOL32 rec,
     return 0;
   int l = left, r = right;
   const float *mask = maskId >= 0 && ReadSource(df, maskId, false, false, l, r, m) ? m.data() : nullptr;
+  if (stats) // Analysis histograms these samples, and NaN has no bucket: gaps are bridged as in every analysis
+    FillGaps(x);
   PixelMap(x.data(), mask, left, right, n, false, bufferMax, bufferMin, nullptr);
   if (stats) {
     // mean, variance, standard deviation, skewness, excess kurtosis, max, min (Analysis.cs)
