@@ -1101,6 +1101,7 @@ namespace EvneNo
 						m_max = m_channelMax;
 						m_min = m_channelMin;
 						break;
+					case ScalingTypes.FragmentScale:
 					case ScalingTypes.GlobalFragmentScale:
 						m_max = FragmentSignalMax;
 						m_min = FragmentSignalMin;
@@ -1127,7 +1128,7 @@ namespace EvneNo
 				return;
 			}
 
-			if (m_scalingType == ScalingTypes.GlobalFragmentScale)
+			if (m_scalingType == ScalingTypes.FragmentScale || m_scalingType == ScalingTypes.GlobalFragmentScale)
 			{
 				float chmax = FragmentSignalMax;
 				float chmin = FragmentSignalMin;
