@@ -14,7 +14,7 @@
 
 // ---- the data file (README, "Data file") ----
 
-static std::string Utf8(const char16_t *s)
+std::string Utf8(const char16_t *s)
 {
   std::string r;
   for (; s && *s; s++) {

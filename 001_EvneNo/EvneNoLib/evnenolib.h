@@ -4,6 +4,7 @@
 #include <cstdint>
 #include <complex>
 #include <map>
+#include <string>
 #include <utility>
 #include <vector>
 
@@ -51,8 +52,10 @@ struct EvneDataFile {
   std::map<std::pair<int, bool>, Spectrum> spectra;       // CalculateSpectrum, by (chan, rec)
   std::map<int, Spectrum> welch;                          // CalculateWelchSpectrum, by chan
   std::map<std::pair<int, bool>, std::vector<float>> correlations; // Correlate, by (id, rec)
+  int wavelet = 2;                                        // of the last CreateScalogram, for Reconstruct (Morlet)
 };
 
+std::string Utf8(const char16_t *s);
 Channel *FindChannel(EvneDataFile *df, int chan);
 // The values of a GetPoints/GetLimits source: channel chan, its reconstructed copy (rec; 0 where it
 // covers nothing) or the correlation function of id chan (corr). left/right are clamped to the
@@ -74,4 +77,6 @@ std::vector<double> Window(const WindowingParam &w, int n);
 void Detrend(std::vector<double> &x, int degree);     // -1 none, 0 mean, d least-squares polynomial
 void Palette(int id, RGBQUAD *colors);                // 256 entries: JET, GREY, HOT, COPPER, COOL
 void *NewBitmap(int w, int h, const RGBQUAD *pixels); // a libgdiplus bitmap (HBITMAP for C#), rows top down
+// The palette's colour of each value, min..max mapped linearly (or logarithmically) onto it.
+std::vector<RGBQUAD> Colours(const std::vector<float> &v, int palette, float max, float min, bool log);
 int Progress(int percent);                            // nonzero: the user cancelled
