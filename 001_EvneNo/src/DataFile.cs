@@ -139,6 +139,31 @@ namespace EvneNo
 
 
     /// <summary>
+    /// Фильтры окна фильтрации: каждый делает из всей записи канала chan новый канал файла и
+    /// возвращает его номер, или -1, если канала нет
+    /// </summary>
+    [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int RemoveTrend(IntPtr df, int chan, int degree, bool extract);
+
+    /// <param name="count">Число замененных отсчетов</param>
+    [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int RemoveSpikes(IntPtr df, int chan, float threshold, InterpolationType interpolation, ref int count);
+
+    /// <param name="count">Число удаленных ступенек</param>
+    [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int RemoveSteps(IntPtr df, int chan, float height, ref int count);
+
+    [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int FrequencyFilter(IntPtr df, int chan, ref MonteCarloSimulations.FFParam p);
+
+    [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int WaveletFilter(IntPtr df, int chan, ref MonteCarloSimulations.WaveletFilterParam p);
+
+    [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int Quantize(IntPtr df, int chan, double step, bool noise);
+
+
+    /// <summary>
     /// speedChan and dirChan are read together over the same range. maskChanId selects a mask
     /// channel and is passed straight to the native call.
     /// </summary>

@@ -39,6 +39,8 @@ namespace EvneNo {
         public delegate void FilterAppliedEventHandler(object sender, FilterAppliedArgs args);
 
         public class FilterAppliedArgs : System.EventArgs {
+            public FilterTypes Type;
+            public Channel Source, Result;
         }
     }
 }

@@ -929,7 +929,7 @@ namespace EvneNo
             double coef= (double)PlotRectangle.Width / this.FragmentLength;
             m_bandBegin = ((Int32)((f1i - this.FragmentLeft) * coef));
             m_bandEnd = ((Int32)((f2i - this.FragmentLeft) * coef));
-            if (!m_otherViewsList.Contains(m_filterMaskView))
+            if (m_filterMaskView != null && !m_otherViewsList.Contains(m_filterMaskView))
                 m_otherViewsList.Add(m_filterMaskView);
             if (m_bandEditMode)
             {

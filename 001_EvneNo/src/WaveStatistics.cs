@@ -107,7 +107,9 @@ namespace EvneNo
                         Wave newWave = new Wave() { Height = max - min, Period = (j + completedWaveLength + wle) / T };
                         waves.Add(newWave);
                         completedWaveLength = 1 - wle;
-                        j = 0;
+                        // That fraction reaches sample i + 1, so the next wave's whole steps count
+                        // from there.
+                        j = -1;
                         // min and max restart at 0, so a wave with no negative or no positive
                         // sample still gets a height measured from zero.
                         min = 0;
