@@ -12,6 +12,7 @@ enum { intLinear, intSpline, intFFT }; // InterpolationType
 
 EXPORT void GetButterworthMask(int32_t type, double c1, double c2, int32_t order, double sampleRate,
                                float *output, int32_t maskLength, int32_t left, int32_t right, int32_t spectrumLength);
+EXPORT void Reconstruct(EvneDataFile *df, int32_t chan, int32_t left, int32_t right, float s1, float s2);
 
 static bool Record(EvneDataFile *df, int chan, std::vector<double> &x)
 {
@@ -163,6 +164,31 @@ EXPORT int32_t FrequencyFilter(EvneDataFile *df, int32_t chan, const FFParam *p)
   FFT(X, true);
   for (int i = 0; i < n; i++)
     x[i] = X[i].real();
+  return Store(df, chan, x);
+}
+
+// The wavelet scales lowerScale..upperScale (in samples) kept by the band reconstruction of the
+// scalogram (Reconstruct), with the filter's wavelet, on the record as Reconstruct mirrors it at
+// the ends, or (extMethod 0, DataPaddingMethod.Constant) first padded by half its length with its
+// edge values on a scratch channel that counts as the file's length meanwhile. That band is
+// reconstructed over all its scales, so the resolution (image rows in the band) isn't needed.
+EXPORT int32_t WaveletFilter(EvneDataFile *df, int32_t chan, const WaveletFilterParam *p)
+{
+  std::vector<double> x;
+  if (!Record(df, chan, x))
+    return -1;
+  int n = x.size(), pad = p->extMethod == 0 ? n / 2 : 0, npoints = df->header.npoints, wavelet = df->wavelet;
+  Channel &t = df->channels[-1];
+  t.data.assign(pad, x[0]);
+  t.data.insert(t.data.end(), x.begin(), x.end());
+  t.data.insert(t.data.end(), pad, x[n - 1]);
+  df->header.npoints = t.data.size();
+  df->wavelet = p->wavelet;
+  Reconstruct(df, -1, 0, t.data.size() - 1, p->lowerScale, p->upperScale);
+  df->header.npoints = npoints;
+  df->wavelet = wavelet;
+  x.assign(t.rec.begin() + pad, t.rec.begin() + pad + n);
+  df->channels.erase(-1);
   return Store(df, chan, x);
 }
 

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using EvneNo.Filtration;
@@ -138,6 +139,37 @@ namespace EvneNo.Tests
             for (int i = 100; i < N - 100; i++)
                 Assert.InRange(x[i] - Math.Sin(0.04 * Math.PI * i), -0.05, 0.05);
             main.Close();
+        }
+
+        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
+        static extern IntPtr NewScalogram(IntPtr df);
+
+        [Fact]
+        public void ABandChosenOnAScalogramIsFilteredByTheWindow()
+        {
+            ChannelList list = Open();
+            using (var form = new FiltrationForm())
+            {
+                var p = new WaveletParam { Wavelet = WaveletParam.Wavelets.Morlet, ExtMethod = WaveletParam.ExtentionMethod.None,
+                                           Modulus = false, LogarithmicScale = true };
+                using (var view = new WaveletView(NewScalogram(ChannelList.m_dataFile), ChannelList.m_dataFile, list[3], N, p))
+                {
+                    view.Show();
+                    view.PlotWidth = 500;
+                    view.PlotHeight = 200;
+                    view.Initialized = true;
+                    view.SetFiltrationControl(form.WaveletControl);
+                    // scales 10..300 samples: the period of 50 samples (0.2 Hz), not that of 3.3
+                    typeof(WaveletView).GetMethod("ProcessSelection", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(view, new object[] { p.ScaleToY(10), p.ScaleToY(300) });
+                }
+                Assert.InRange(form.WaveletControl.LowerScale, 9, 11);
+                Assert.Equal(DataPaddingMethod.Constant, form.WaveletControl.PaddingMethod);
+                // away from the ends, which the largest scales reach
+                float[] x = Data(Apply(form, list[3], 4, f => { }));
+                for (int i = N / 4; i < 3 * N / 4; i++)
+                    Assert.InRange(x[i] - Math.Sin(0.04 * Math.PI * i), -0.05, 0.05);
+            }
         }
 
         [Fact]
