@@ -114,7 +114,10 @@ namespace EvneNo
     private void ChannelStatisticsForm_Resize(object sender, EventArgs e)
     {
       InitBuffer();
-      DrawHistogram();
+      // Under Mono the form is scaled, and so resized, inside InitializeComponent, before Load has
+      // calculated anything.
+      if (stats != null)
+        DrawHistogram();
     }
 
     private void panel1_Paint(object sender, PaintEventArgs e)

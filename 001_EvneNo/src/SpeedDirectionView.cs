@@ -17,8 +17,9 @@ namespace EvneNo
         {
             m_settings = (SpeedDirectionSettings)settings.Clone();
             m_viewList.Clear();
-            m_speedView = new ChannelBuffer(SpeedChannel, OneDBuffer.Types.Main);
-            m_directionView = new ChannelBuffer(DirectionChannel, OneDBuffer.Types.Main);
+            // One value per arrow: UpdateBuffers reads m_v, which two-array buffers leave null.
+            m_speedView = new ChannelBuffer(SpeedChannel, OneDBuffer.Types.Main) { m_bufferUse = OneDBuffer.BufferUse.AlwaysOne };
+            m_directionView = new ChannelBuffer(DirectionChannel, OneDBuffer.Types.Main) { m_bufferUse = OneDBuffer.BufferUse.AlwaysOne };
             m_initialized = true;
         }
 
