@@ -192,8 +192,9 @@ namespace EvneNo
         // правильно отрабатывал сброс флага DesignMode
         System.Reflection.PropertyInfo pi = typeof(Form).GetProperty("CloseReason", 
           System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        // CloseReason is reset through reflection because Form gives it no public setter.
-        pi.SetValue(this, CloseReason.None, null);
+        // CloseReason is reset through reflection because Form gives it no public setter. Mono's
+        // Form has no such property: it hands each close its own reason.
+        pi?.SetValue(this, CloseReason.None, null);
       }
     }
 

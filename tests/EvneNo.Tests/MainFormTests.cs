@@ -137,6 +137,17 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void ClosedChannelStripsComeBackFromTheMenu()
+        {
+            m_form.OpenDataFile(WriteDataFile("data.txt"));
+            ChannelsForm strips = Strips;
+            strips.Close();
+            Assert.False(strips.Visible);
+            MainMenu("tsmiChannels");
+            Assert.True(strips.Visible);
+        }
+
+        [Fact]
         public void AFileThatIsNotADataFileIsRefusedAndTheOpenOneStays()
         {
             m_form.OpenDataFile(WriteDataFile("data.txt"));
@@ -191,7 +202,7 @@ namespace EvneNo.Tests
             m_form.OpenDataFile(WriteDataFile("data.txt"));
             ChannelMenu(0, "tsmiSpectrogram");
             ChannelMenu(0, "tsmiWavelet");
-            ChannelMenu(0, "tsmiXwt", 1);
+            ChannelMenu(0, "tsmiXWT", 1);
             var plots = m_form.MdiChildren.OfType<BaseCPView>().ToList();
             Assert.Equal(new[] { "Level - Спектрограмма", "Level - Вейвлетограмма", "Level - Speed" }, plots.Select(v => v.Text));
             Assert.All(plots, v => Assert.True(v.Initialized));
