@@ -237,6 +237,7 @@ namespace EvneNo.Tests
         [Fact]
         public void ALongCalculationShowsItsProgress()
         {
+            bool useWelch = Properties.Settings.Default.SpUseWelch;
             Properties.Settings.Default.SpUseWelch = true;
             m_form.Close();
             try
@@ -246,7 +247,7 @@ namespace EvneNo.Tests
             }
             finally
             {
-                Properties.Settings.Default.SpUseWelch = false;
+                Properties.Settings.Default.SpUseWelch = useWelch;
             }
             m_form.OpenDataFile(WriteDataFile("data.txt"));
             var bar = (ToolStripProgressBar)m_form.Controls.OfType<StatusStrip>().Single().Items[0];
