@@ -304,9 +304,18 @@ void Dft::operator()(cplx *a, int stride)
         a[k * stride] = work[k] * chirp[k] / double(m);
 }
 
+void Dft::Inverse(cplx *a, int stride)
+{
+    for (int k = 0; k < n; k++)
+        a[k * stride] = std::conj(a[k * stride]);
+    (*this)(a, stride);
+    for (int k = 0; k < n; k++)
+        a[k * stride] = std::conj(a[k * stride]) / double(n);
+}
+
 uint32_t PaletteColour(int palette, double t)
 {
-    t = std::clamp(t, 0.0, 1.0);
+    t = std::isnan(t) ? 0 : std::clamp(t, 0.0, 1.0);
     double r = t, g = t, b = t;
     if (palette == 0) { // JET
         r = 1.5 - std::fabs(4 * t - 3);

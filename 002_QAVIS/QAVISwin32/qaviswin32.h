@@ -36,12 +36,17 @@ class Dft
 public:
     explicit Dft(int n);
     void operator()(cplx *a, int stride = 1);
+    void Inverse(cplx *a, int stride = 1); // with its 1/n
 private:
     int n, m;
     std::vector<cplx> chirp, kernel, work;
 };
 
-// Colour of t in [0, 1] through the palette 0 JET, 1 GREY, 2 HOT, as 0xFFRRGGBB.
+// The series a Spectrum1d or Spectrum0d object (void* of Create) sampled last, before smoothing:
+// the section, or the mean series of the point; NaN where there is none.
+const std::vector<float> &Series(void *generic1d);
+
+// Colour of t in [0, 1] (NaN as 0) through the palette 0 JET, 1 GREY, 2 HOT, as 0xFFRRGGBB.
 uint32_t PaletteColour(int palette, double t);
 
 // A libgdiplus bitmap (the HBITMAP of Mono) of w x h pixels 0xFFRRGGBB.

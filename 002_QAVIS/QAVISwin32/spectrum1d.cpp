@@ -10,7 +10,7 @@ typedef struct { void *source, *used; } PairHBitmap;
 class CGeneric1d
 {
 public:
-    explicit CGeneric1d(int length) : length(length), dft(length), phase(length) {}
+    explicit CGeneric1d(int length) : length(length), dft(length), phase(length), series(length, NAN) {}
     static void Smooth(float *x, int n, const std::vector<float> &mask);
     void Spectrum(std::vector<float> s, float *output, float *maxMin, int left, int right, int n,
                   float *phaseOutput = nullptr);
@@ -19,6 +19,7 @@ public:
     std::vector<float> sourceMask, spectrumMask;
     Dft dft;
     std::vector<double> phase; // of the last spectrum, by output bin
+    std::vector<float> series; // the source as sampled last, before smoothing (for the scaleogram)
 };
 
 // y[k] = sum of mask[j] * x[k + j - h] over the samples that exist, divided by the sum of their
@@ -108,6 +109,11 @@ static std::vector<float> Mask(int smoothing, int w, const float *mask)
     return smoothing == 2 && mask ? std::vector<float>(mask, mask + w) : std::vector<float>(w, 1.0f);
 }
 
+const std::vector<float> &Series(void *generic1d)
+{
+    return Generic(generic1d)->series;
+}
+
 QAPI void CGeneric1dSourceSmoothing(void *p, int32_t smS, int32_t wS, float *maskS)
 {
     Generic(p)->sourceMask = Mask(smS, wS, maskS);
@@ -185,6 +191,7 @@ void CSpectrum1d::Sample(int x1, int y1, int x2, int y2, int width, float *stats
             valid.push_back(samples[k] = sum / count);
     }
     Statistics(valid, stats, hist);
+    series = samples;
     Smooth(samples.data(), length, sourceMask);
 }
 
@@ -278,6 +285,7 @@ void CSpectrum0d::Take(int x, int y, bool advance, float *stats, int32_t *hist)
         count++;
     mean[count - 1] = mu;
     rmsd[count - 1] = valid.empty() ? 0 : std::sqrt(squares / valid.size());
+    series = mean;
 }
 
 static CSpectrum0d *Point(void *p) { return static_cast<CSpectrum0d *>(Generic(p)); }

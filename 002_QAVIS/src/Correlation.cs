@@ -31,8 +31,8 @@ namespace QAVIS
 		// STATIC: n - 1 samples before B while the ring is full) or the newest (mode 1, FCS); B is
 		// the newest. Each frame has its mean removed and is multiplied by the 2-D separable window
 		// apfunc (ApFunction: 0 none, 1 Hann, 2 Hamming), then FA, FB are its 2-D FFTs.
-		// C = real IFFT(conj(FA) * FB * H) / sqrt(sum(|FA|^2 H) * sum(|FB|^2 H) / (cx*cy)), so C lies in
-		// -1..1 and C = 1 at zero shift in FCS. H is a Butterworth gain of the radial frequency
+		// C = real IFFT(conj(FA) * FB * H) * cx*cy / sqrt(sum(|FA|^2 H) * sum(|FB|^2 H)), the IFFT with
+		// its 1/(cx*cy), so C lies in -1..1 and C = 1 at zero shift in FCS. H is a Butterworth gain of the radial frequency
 		// rho = 2 * sqrt((fx/cx)^2 + (fy/cy)^2) (1 = Nyquist) by filterType (FilterType): 0 none
 		// (H = 1); 1 low-pass 1/sqrt(1 + (rho/cutoff1)^(2*order)); 3 high-pass
 		// 1/sqrt(1 + (cutoff2/rho)^(2*order)), 0 at rho = 0; 2 band-pass: the high-pass at cutoff1
