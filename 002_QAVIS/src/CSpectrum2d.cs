@@ -748,7 +748,8 @@ namespace QAVIS
 				return;
 			}
 			System.Drawing.Bitmap bmp = System.Drawing.Image.FromHbitmap(m_hbmp);
-			string fileName = path + "\\" + measure + " " + System.DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".bmp";
+			// GDI+ takes the name as it is, so the separator is the system's.
+			string fileName = System.IO.Path.Combine(path, measure + " " + System.DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".bmp");
 			bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Bmp);
 		}
 

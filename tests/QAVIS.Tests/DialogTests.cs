@@ -28,7 +28,7 @@ namespace QAVIS.Tests
                     f.Close();
         }
 
-        static IEnumerable<Control> All(Control parent)
+        internal static IEnumerable<Control> All(Control parent)
         {
             foreach (Control c in parent.Controls)
             {
@@ -38,7 +38,7 @@ namespace QAVIS.Tests
             }
         }
 
-        static T Opened<T>() where T : Form
+        internal static T Opened<T>() where T : Form
         {
             return Application.OpenForms.OfType<T>().Last();
         }
@@ -46,7 +46,7 @@ namespace QAVIS.Tests
         /// <summary>
         /// Clicks the toolbar button with the text and returns the form of type T it opened.
         /// </summary>
-        static T Click<T>(Form form, string text) where T : Form
+        internal static T Click<T>(Form form, string text) where T : Form
         {
             All(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).First(b => b.Text == text).PerformClick();
             return Opened<T>();
@@ -55,18 +55,18 @@ namespace QAVIS.Tests
         /// <summary>
         /// The field in the row labelled label.
         /// </summary>
-        static T Field<T>(Form dlg, string label) where T : Control
+        internal static T Field<T>(Form dlg, string label) where T : Control
         {
             Control l = All(dlg).First(c => c is Label && c.Text == label);
             return (T)l.Parent.Controls[l.Parent.Controls.GetChildIndex(l) + 1];
         }
 
-        static void Type(Form dlg, string label, string text)
+        internal static void Type(Form dlg, string label, string text)
         {
             Field<TextBox>(dlg, label).Text = text;
         }
 
-        static void Press(Form dlg, string button)
+        internal static void Press(Form dlg, string button)
         {
             All(dlg).OfType<Button>().First(b => b.Text == button).PerformClick();
         }

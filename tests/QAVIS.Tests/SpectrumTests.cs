@@ -1,0 +1,237 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace QAVIS.Tests
+{
+    /// <summary>
+    /// The 2-D spectrum of MainForm's rectangle selector (128 x 128 pixels) over stripes across
+    /// the direction (1, 2): along x + 2y, 8 pixels at 64 and 8 at 192. That is 8 periods across the
+    /// rectangle and 16 down it; the stripes' normal points 116.6° (and 296.6°) counter-clockwise
+    /// with y up, and their period is 16/√5 = 7.16 pixels. Spectrum bins: zero at (64, 64), the
+    /// stripes at (56, 48) and (72, 80), odd harmonics further out on the same line.
+    /// </summary>
+    [Collection("QAVIS")]
+    public class SpectrumTests : PictureTest
+    {
+        SpectrumView view;
+        Spectrum2d sp;
+        Rectangle area;
+
+        static T Field<T>(Form dlg, string label) where T : Control
+        {
+            return DialogTests.Field<T>(dlg, label);
+        }
+
+        static int Stripes(int x, int y)
+        {
+            return (x + 2 * y) / 8 % 2 == 0 ? 64 : 192;
+        }
+
+        public SpectrumTests() : base(7)
+        {
+            view = Click<SpectrumView>(main, "Пространственный спектр");
+            sp = (Spectrum2d)view.GetModel();
+            sp.Windowing = false;
+            area = ((RectSelector)sp.GetSelector()).SelectedRectangle;
+            Show(area, (x, y) => Grey(Stripes(x, y)));
+        }
+
+        [Fact]
+        public void SpectrumPeaksAtTheStripesFrequencyAndDirectionWhereBothSearchesFindIt()
+        {
+            sp.SearchAreaShape = SpectrumSettings.SearchAreaShapes.Rectangle;
+            sp.MaxRectangle = new Rectangle(0, 0, 128, 60);
+            sp.FindMax = true;
+            sp.Calculate();
+            Assert.Equal(new[] { 56, 48 }, new[] { sp.XMax, sp.YMax });
+            Assert.Equal(116.57, sp.Angle(56, 48), 2);
+            Assert.Equal(16 / Math.Sqrt(5), sp.Period(56, 48), 4);
+            // Half the fundamental of a ±64 square wave of 16 samples, 8/sin(π/16), and its phase
+            // with the origin at the rectangle's corner, where the wave steps up at u = 8.
+            Assert.Equal(8 / Math.Sin(Math.PI / 16), sp.SMax, 3);
+            Assert.Equal(9 * Math.PI / 16, sp.Phase(72, 80), 4);
+            Assert.Contains("φ=116", Shown(view));
+
+            sp.SearchAreaShape = SpectrumSettings.SearchAreaShapes.Ring;
+            sp.MaxRing = new CenteredRing(10, 20);
+            sp.FindMax = true;
+            sp.Calculate();
+            Assert.Equal(new[] { 56, 48 }, new[] { sp.XMax, sp.YMax });
+            // The stripes lie at radius 17.9 and their third harmonic at 53.7: nothing in between.
+            sp.MaxRing = new CenteredRing(18, 50);
+            sp.Calculate();
+            Assert.True(sp.SMax < 0.01);
+
+            Click(view, "логарифмическая");
+            sp.MaxRing = new CenteredRing(10, 20);
+            sp.Calculate();
+            Assert.Equal(10 * Math.Log10(8 / Math.Sin(Math.PI / 16)), sp.SMax, 3);
+        }
+
+        [Fact]
+        public void StatisticsWindowGetsTheStatisticsAndHistogramOfThePicture()
+        {
+            StatisticsForm form = Click<StatisticsForm>(view, "Статистика");
+            sp.Calculate();
+            // Mean, variance (N - 1), deviation, skewness, excess kurtosis, maximum, minimum.
+            Assert.Equal(new[] { 128, 4096.25, 64, 0, -2, 192, 64 }, sp.Statistics.Select(v => Math.Round(v, 2)));
+            Assert.Equal(new[] { 8192, 8192, 16384 }, new[] { sp.Histogram[64], sp.Histogram[192], sp.Histogram.Sum() });
+            form.Close();
+            sp.Calculate();
+            Assert.Null(sp.Statistics);
+        }
+
+        [Fact]
+        public void IscPeaksInTheStripesDirectionAndIfcAtTheirFrequencyInTheChosenSector()
+        {
+            Isc isc = (Isc)Click<IscView>(view, "ВЗК").GetModel();
+            Ifc ifc = (Ifc)Click<IfcView>(view, "ФВ").GetModel();
+            sp.Calculate();
+            // Sectors of 7.5° centred on i * 7.5°: 16 holds 116.6°, 40 holds 296.6°.
+            int sector = Array.IndexOf(isc.Result, isc.Result.Max());
+            Assert.Contains(sector, new[] { 16, 40 });
+            Assert.Equal(isc.Result[16], isc.Result[40], 3);
+            // 25 rings of 64/25 pixels: radius 17.9 falls in ring 6.
+            Assert.Equal(6, Array.IndexOf(ifc.Result, ifc.Result.Max()));
+
+            float[] ring6 = new float[3];
+            int[][] sectors = { new[] { 300, 20, 0 }, new[] { 300, 20, 1 }, new[] { 210, 20, 1 } };
+            for (int i = 0; i < sectors.Length; i++)
+            {
+                ifc.ParamX = new IfcParamX(new IfcParam { angle1 = sectors[i][0], angle2 = sectors[i][1], N = 25, radius2 = 64, full = sectors[i][2] == 1 }, 64);
+                sp.Calculate();
+                ring6[i] = ifc.Result[6];
+            }
+            // 290°..310° holds one of the stripes' two bins, with the opposite sector both, and
+            // 200°..220° (with 20°..40°) none.
+            Assert.Equal(2 * ring6[0], ring6[1], 3);
+            Assert.Equal(8 / Math.Sin(Math.PI / 16), ring6[0], 3);
+            Assert.True(ring6[2] < 0.01);
+        }
+
+        [Fact]
+        public void SourceImageIsSavedWithTheStripesAndIscAndIfcSaveAndRecordTheirCurves()
+        {
+            Click(view, "Исходное изображение");
+            sp.Calculate();
+            Click(view, "Сохранить результат");
+            using (Bitmap saved = new Bitmap(Directory.GetFiles(Path.Combine(directory, "Спектр 2d")).Single()))
+            {
+                Assert.Equal(area.Size, saved.Size);
+                Color dark = saved.GetPixel(0, 0), light = saved.GetPixel(8, 0);
+                Assert.NotEqual(dark, light);
+                for (int y = 0; y < area.Height; y++)
+                    for (int x = 0; x < area.Width; x++)
+                        Assert.Equal(Stripes(x, y) == 64 ? dark : light, saved.GetPixel(x, y));
+            }
+
+            IscView iscView = Click<IscView>(view, "ВЗК");
+            IfcView ifcView = Click<IfcView>(view, "ФВ");
+            Click(iscView, "Начать запись");
+            Click(ifcView, "Начать запись");
+            sp.Calculate();
+            sp.Calculate();
+            foreach (Form v in new Form[] { iscView, ifcView })
+            {
+                Click(v, "Остановить запись");
+                Click(v, "Сохранить результат");
+            }
+            foreach (var c in new[] { Tuple.Create("ИПХ", ((Isc)iscView.GetModel()).Result), Tuple.Create("ФВ", ((Ifc)ifcView.GetModel()).Result) })
+            {
+                string[] values = c.Item2.Select(v => Math.Round(v, 2).ToString(CultureInfo.InvariantCulture)).ToArray();
+                string[] saved = Written(c.Item1, c.Item1 + " 2*"), record = Written(c.Item1, c.Item1 + "2*");
+                Assert.Equal(values, saved.Skip(saved.Length - values.Length));
+                Assert.Equal("2", record[Array.IndexOf(record, "# samples number") + 1].Trim());
+                Assert.Equal(Enumerable.Repeat(string.Join(" ", values) + " ", 2), record.Skip(record.Length - 2));
+            }
+        }
+
+        [Fact]
+        public void MagnifierShowsThePixelsAroundTheCursorEnlargedAndItsIntensity()
+        {
+            MagnifierView view = Click<MagnifierView>(main, "Увеличение");
+            Magnifier model = (Magnifier)view.GetModel();
+            // x + 2y = 23: the last dark pixel before light ones to the right and below.
+            Cursor.Position = new Point(area.X + 7, area.Y + 8);
+            model.Calculate();
+            using (Bitmap shown = Image.FromHbitmap(model.Bitmap))
+            {
+                Assert.Equal(new Size(100, 100), shown.Size);
+                // Five screen pixels a side, the cursor's from (50, 50).
+                Assert.Equal(new[] { 64, 64, 192, 192, 64 }, new[] { shown.GetPixel(50, 50), shown.GetPixel(54, 54), shown.GetPixel(55, 50), shown.GetPixel(50, 55), shown.GetPixel(49, 49) }.Select(c => (int)c.G));
+            }
+            Assert.Contains("I = 64", Shown(view));
+
+            Click(view, "Увеличить (Ctrl+I)");
+            model.Calculate();
+            using (Bitmap shown = Image.FromHbitmap(model.Bitmap))
+                Assert.Equal(new[] { 64, 192 }, new[] { shown.GetPixel(55, 50).G, shown.GetPixel(56, 50).G }.Select(g => (int)g));
+        }
+
+        /// <summary>
+        /// A palette of 256 colours of one intensity, (255 - i, i, 128), and the stripes in the colours
+        /// of indices 64 and 192; indices 0..245 span the values 0..24.5, so each index reads i/10.
+        /// </summary>
+        [Fact]
+        public void PaletteFileOrScreenAreaMapsItsColoursToTheValueRangeAndAnUnreadableFileIsReported()
+        {
+            Func<int, Color> colour = i => Color.FromArgb(255 - i, i, 128);
+            string file = Path.Combine(directory, "palette.txt");
+            File.WriteAllLines(file, Enumerable.Range(0, 256).Select(i => colour(i).R + " " + colour(i).G + " " + colour(i).B));
+            // The same colours as a bar below the rectangle, index i at x = i.
+            Show(new Rectangle(area.X, area.Y, 246, 140), (x, y) => y < 128 ? (x < 128 ? colour(Stripes(x, y)) : Color.Black) : colour(x));
+            Click<StatisticsForm>(view, "Статистика");
+            string reported = null;
+            Timer answer = new Timer { Interval = 100, Enabled = true };
+            answer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null)
+                    return;
+                reported = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                box.Close();
+            };
+            try
+            {
+                foreach (var source in new[] { Tuple.Create(1, file), Tuple.Create(1, file + ".absent"), Tuple.Create(2, file) })
+                {
+                    reported = null;
+                    MainOptions dlg = Click<MainOptions>(main, "Настройки");
+                    Field<ComboBox>(dlg, "Палитра:").SelectedIndex = source.Item1;
+                    DialogTests.Type(dlg, "Файл палитры:", source.Item2);
+                    DialogTests.Type(dlg, "Наименьшее значение:", "0");
+                    DialogTests.Type(dlg, "Наибольшее значение:", "24.5");
+                    Field<NumericUpDown>(dlg, "Первый индекс палитры:").Value = 0;
+                    Field<NumericUpDown>(dlg, "Последний индекс палитры:").Value = 245;
+                    Field<NumericUpDown>(dlg, "Палитра на экране, X:").Value = area.X;
+                    Field<NumericUpDown>(dlg, "Y:").Value = area.Bottom + 5;
+                    Field<NumericUpDown>(dlg, "Ширина:").Value = 246;
+                    Field<NumericUpDown>(dlg, "Высота:").Value = 7;
+                    DialogTests.Press(dlg, "OK");
+                    // MainForm has recalculated the spectrum; a file it cannot read leaves the last palette.
+                    Assert.Equal(new[] { 12.8, 19.2, 6.4 }, new[] { sp.Statistics[0], sp.Statistics[5], sp.Statistics[6] }.Select(v => Math.Round(v, 2)));
+                    // 256 bins over 0..24.5: 6.4 in bin 66, 19.2 in bin 200.
+                    Assert.Equal(new[] { 8192, 8192 }, new[] { sp.Histogram[66], sp.Histogram[200] });
+                    Assert.Equal(source.Item2 == file ? null : "Палитра не может быть загружена", reported);
+                }
+            }
+            finally
+            {
+                answer.Dispose();
+                MainOptions dlg = Click<MainOptions>(main, "Настройки");
+                Field<ComboBox>(dlg, "Палитра:").SelectedIndex = 0;
+                DialogTests.Press(dlg, "OK");
+                AppSettings.paletteFileName = "";
+                AppSettings.Save();
+            }
+            // Back to the intensity, the same for every colour of the palette.
+            sp.Calculate();
+            Assert.Equal(new[] { 127.67, 0 }, new[] { sp.Statistics[0], sp.Statistics[1] }.Select(v => Math.Round(v, 2)));
+        }
+    }
+}
