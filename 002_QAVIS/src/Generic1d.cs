@@ -277,7 +277,7 @@ public class Generic1d
 		// Hz is the offset from the zero-frequency index; at that index Hz is 0 and the division
 		// yields infinity.
 		if(m_length % 2 == 0)Hz = newIndex - m_length/2;
-		else Hz = newIndex - m_length/2 + 1;
+		else Hz = newIndex - (m_length/2 + 1);
 		return (double)m_length/Hz;
 	}
 

@@ -34,9 +34,8 @@ namespace QAVIS
         /// </summary>
         private int m_count;
         /// <summary>
-        /// Used as milliseconds per sample in the saved-file rate (1000 / interval) and in the
-        /// scale-to-seconds conversion. Nothing here sets it except ClearBuffer, which sets it to
-        /// 0.
+        /// The mean milliseconds per sample since the last ClearBuffer, used in the saved-file rate
+        /// (1000 / interval) and in the scale-to-seconds conversion.
         /// </summary>
         private double m_interval;
         private PoiTextFile m_rec;           // Поток для текстового файла записи
@@ -238,6 +237,7 @@ namespace QAVIS
         {
             // This counter is only reset by ClearBuffer.
             m_count++;
+            m_interval = (double)(Environment.TickCount - m_systime) / m_count;
 
             // Update disk selector's size
 
@@ -741,8 +741,7 @@ namespace QAVIS
 
             fwRes.WriteLine("# Частота дискретизации");
 
-            // Despite its name this is milliseconds per sample. When m_interval is 0, 1000/0 gives
-            // infinity.
+            // Despite its name this is milliseconds per sample.
             double hz = m_interval;
 
             fwRes.WriteLine((Math.Round(1000 / hz, 2)).ToString(numberFormat));

@@ -507,7 +507,7 @@ namespace QAVIS
             {
                 return;
             }
-            string path = "Debug\\";
+            string path = "Debug" + System.IO.Path.DirectorySeparatorChar;
             string name = System.DateTime.Now.ToString("HHmmss") + ".bmp";
             if (!System.IO.Directory.Exists(path))
             {
