@@ -246,8 +246,8 @@ namespace QAVIS
 			m_selector = slt;
 			m_logarithmicScale = false;
 			m_selectedRectangle = m_selector.SelectedRectangle;
-			m_spectrumSize = new Size(this.SpectrumWidth, this.SpectrumHeight);
 			m_zoom = 1;
+			m_spectrumSize = new Size(this.SpectrumWidth, this.SpectrumHeight);
             System.Windows.Forms.Cursor tmp = System.Windows.Forms.Cursor.Current;
             System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 			m_pSpectrum2d = CreateCSpectrum2d(

@@ -126,7 +126,7 @@ namespace QAVIS.Tests
             };
             Show(area, level);
             Tick(ref n, 200);
-            float[] average = sp.Result[0], rmsd = sp.Result[1];
+            float[] average = sp.Result[0].ToArray(), rmsd = sp.Result[1];
             Assert.Equal(average.Skip(13), average.Take(195 - 13));
             Assert.Equal(128 - 20 * 9 / 253.0, average.Average(), 3);
             Assert.Equal(120, average.Max() - average.Min(), 3);
@@ -136,17 +136,24 @@ namespace QAVIS.Tests
             Tick(ref n, 13);
             Click(view, "Остановить запись");
             Click(view, "Сохранить результат");
+            average = sp.Result[0].ToArray();
+            Func<float, string> text = v => Math.Round(v, 2).ToString(CultureInfo.InvariantCulture);
             string[] record = Written("Временная развертка", "2*");
             Assert.Equal("13", record[Array.IndexOf(record, "# samples number") + 1].Trim());
-            Assert.Equal(average.Skip(195 - 13).Select(v => Math.Round(v, 2).ToString(CultureInfo.InvariantCulture)),
-                record.Skip(record.Length - 13).Select(r => r.Split(' ')[0]));
+            Assert.Equal(average.Skip(195 - 13).Select(text), record.Skip(record.Length - 13).Select(r => r.Split(' ')[0]));
             string[] saved = Written("Временная развертка", "Временная развертка *");
-            Assert.Equal(average.Select(v => Math.Round(v, 2).ToString(CultureInfo.InvariantCulture)), saved.Skip(saved.Length - 195));
+            Assert.Equal(average.Select(text), saved.Skip(saved.Length - 195));
             double rate = double.Parse(saved[Array.IndexOf(saved, "# Частота дискретизации") + 1], CultureInfo.InvariantCulture);
             Assert.InRange(rate, 1, 1000 / 15.0);
 
+            // Paused, a calculation puts the picture in place of the newest sample only.
+            Click(main, "Пауза");
+            n = 100;
+            Paint(area, level);
+            sp.Calculate();
+            Assert.Equal(average.Take(194), sp.Result[0].Take(194));
+            Assert.Equal(128 + Math.Round(60 * Math.Sin(2 * Math.PI * 100 / 13)) - 20 * 9 / 253.0, sp.Result[0][194], 3);
             Click(view, "Спектр");
-            Tick(ref n, 2);
             Assert.Equal(13, Math.Abs(sp.Period(sp.MaximumIndex)), 6);
             Assert.Equal(30, sp.Maximum, 0);
         }

@@ -67,8 +67,15 @@ namespace QAVIS.Tests
             sp.Calculate();
             Assert.True(sp.SMax < 0.01);
 
-            Click(view, "логарифмическая");
+            // Zoomed twice the spectrum is 256 pixels a side, and the search ring grows with it.
             sp.MaxRing = new CenteredRing(10, 20);
+            sp.ZoomFactor = 2;
+            sp.Calculate();
+            Assert.Equal(new[] { 20, 40, 112, 96 }, new[] { sp.MaxRing.InnerRadius, sp.MaxRing.OuterRadius, sp.XMax, sp.YMax });
+            Assert.Equal(16 / Math.Sqrt(5), sp.Period(112, 96), 4);
+            Assert.Equal(8 / Math.Sin(Math.PI / 16), sp.SMax, 3);
+            sp.ZoomFactor = 1;
+            Click(view, "логарифмическая");
             sp.Calculate();
             Assert.Equal(10 * Math.Log10(8 / Math.Sin(Math.PI / 16)), sp.SMax, 3);
         }
