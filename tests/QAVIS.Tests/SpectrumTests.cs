@@ -41,13 +41,21 @@ namespace QAVIS.Tests
             Show(area, (x, y) => Grey(Stripes(x, y)));
         }
 
-        [Fact]
-        public void SpectrumPeaksAtTheStripesFrequencyAndDirectionWhereBothSearchesFindIt()
+        /// <summary>
+        /// Calculates with the maximum searched for in the rectangle over the spectrum's top half.
+        /// </summary>
+        void SearchTopHalf()
         {
             sp.SearchAreaShape = SpectrumSettings.SearchAreaShapes.Rectangle;
             sp.MaxRectangle = new Rectangle(0, 0, 128, 60);
             sp.FindMax = true;
             sp.Calculate();
+        }
+
+        [Fact]
+        public void SpectrumPeaksAtTheStripesFrequencyAndDirectionWhereBothSearchesFindIt()
+        {
+            SearchTopHalf();
             Assert.Equal(new[] { 56, 48 }, new[] { sp.XMax, sp.YMax });
             Assert.Equal(116.57, sp.Angle(56, 48), 2);
             Assert.Equal(16 / Math.Sqrt(5), sp.Period(56, 48), 4);
@@ -78,6 +86,25 @@ namespace QAVIS.Tests
             Click(view, "логарифмическая");
             sp.Calculate();
             Assert.Equal(10 * Math.Log10(8 / Math.Sin(Math.PI / 16)), sp.SMax, 3);
+        }
+
+        /// <summary>
+        /// The selector dragged by its circle 100 pixels to the right, onto the stripes mirrored.
+        /// </summary>
+        [Fact]
+        public void SelectorDraggedOntoAnotherPictureTakesItsSpectrumAndKeepsTheSearchArea()
+        {
+            SearchTopHalf();
+            Rectangle moved = new Rectangle(area.X + 100, area.Y, 128, 128);
+            Show(moved, (x, y) => Grey(Stripes(127 - x, y)));
+            Selector selector = sp.GetSelector();
+            System.Diagnostics.Process.Start("xdotool", string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {1} mouseup 1",
+                selector.Left + 15, selector.Top + 15, selector.Left + 115)).WaitForExit();
+            for (int i = 0; i < 500 && ((RectSelector)selector).SelectedRectangle != moved; i++)
+                Application.DoEvents();
+            sp.Calculate();
+            Assert.Equal(new Rectangle(0, 0, 128, 60), sp.MaxRectangle);
+            Assert.Equal(new[] { 72, 48 }, new[] { sp.XMax, sp.YMax });
         }
 
         [Fact]
