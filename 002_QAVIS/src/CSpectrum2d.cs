@@ -246,8 +246,8 @@ namespace QAVIS
 			m_selector = slt;
 			m_logarithmicScale = false;
 			m_selectedRectangle = m_selector.SelectedRectangle;
-			m_spectrumSize = new Size(this.SpectrumWidth, this.SpectrumHeight);
 			m_zoom = 1;
+			m_spectrumSize = new Size(this.SpectrumWidth, this.SpectrumHeight);
             System.Windows.Forms.Cursor tmp = System.Windows.Forms.Cursor.Current;
             System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 			m_pSpectrum2d = CreateCSpectrum2d(
@@ -748,7 +748,8 @@ namespace QAVIS
 				return;
 			}
 			System.Drawing.Bitmap bmp = System.Drawing.Image.FromHbitmap(m_hbmp);
-			string fileName = path + "\\" + measure + " " + System.DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".bmp";
+			// GDI+ takes the name as it is, so the separator is the system's.
+			string fileName = System.IO.Path.Combine(path, measure + " " + System.DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".bmp");
 			bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Bmp);
 		}
 
