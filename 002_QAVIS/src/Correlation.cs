@@ -172,7 +172,7 @@ namespace QAVIS
 			if (!System.IO.Directory.Exists(path))
 				System.IO.Directory.CreateDirectory(path);
 			string measure = m_getSource ? "Исходное изображение" : "Корреляция";
-			System.Drawing.Image.FromHbitmap(m_hbmp).Save(path + "\\" + measure + " " + DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".bmp",
+			System.Drawing.Image.FromHbitmap(m_hbmp).Save(System.IO.Path.Combine(path, measure + " " + DateTime.Now.ToString("yyyyMMdd-HHmmss") + ".bmp"),
 				System.Drawing.Imaging.ImageFormat.Bmp);
 		}
 
