@@ -160,8 +160,9 @@ static int ReadDataFile(const std::string &path, DataFileHeader &h, std::vector<
   }
   if (!h.npoints)
     return -4;
-  for (int c = 0; names.empty() && c < h.nchan; c++)
-    names += (c ? "; ch" : "ch") + std::to_string(c + 1);
+  if (names.empty())
+    for (int c = 0; c < h.nchan; c++)
+      names += (c ? "; ch" : "ch") + std::to_string(c + 1);
   CopyText(h.chanNames, sizeof h.chanNames, names);
   CopyText(h.units, sizeof h.units, units);
   return 0;
