@@ -210,7 +210,7 @@ namespace EvneNo
             double yMax = yScale.Max;
             double pointSpacing = (double)plotRect.Width / (double)npoints;
             double mul = (double)plotRect.Height / (yMax - yMin);
-            double y0 = mul * -yMin;
+            double y0 = plotRect.Top + mul * -yMin;
 
             int i = (int)Math.Round((double)(x - plotRect.Left) / pointSpacing);
             if (i < 0 || i >= npoints)
@@ -241,7 +241,7 @@ namespace EvneNo
             double yMax = yScale.Max;
             double pointSpacing = (double)plotRect.Width / (double)npoints;
             double mul = (double)plotRect.Height / (yMax - yMin);
-            double y0 = mul * -yMin;
+            double y0 = plotRect.Top + mul * -yMin;
 
             Pen p = MainSettings.Current.GetGraph(0);
             for (int i = 0; i < npoints; i++)
