@@ -15,6 +15,7 @@ struct Spectra {
 
 // Averages the one-sided periodograms of K segments of m samples, m - overlap apart, each
 // detrended and windowed; of x alone, or of x and y. Returns K, 0 when none fits, or BR_CANCEL.
+// Progress goes from 0 to 100 percent over the segments, and back to 0 when done.
 static int Segments(const std::vector<double> &x, const std::vector<double> *y, int m, int overlap,
                     int degree, const WindowingParam &win, double fs, Spectra &s)
 {
@@ -50,6 +51,7 @@ static int Segments(const std::vector<double> &x, const std::vector<double> *y, 
       }
     }
   }
+  Progress(0);
   return K;
 }
 

@@ -126,7 +126,7 @@ static bool Columns(EvneScalogram *sc, int chan, int left, int right, int extMet
 
 // The transform of the column signal c at the rows' scales, its central W columns:
 // W(s, n) = sum_k c^_k conj(psi^(s w_k)) sqrt(2 pi s) e^(i w_k n), with c zero-padded. False when
-// cancelled; progress goes from p0 to p1 percent.
+// cancelled; progress goes from p0 to p1 percent, and back to 0 once p1 is 100.
 static bool Transform(EvneScalogram *sc, const std::vector<double> &c, std::vector<std::complex<float>> &w, int p0, int p1)
 {
   int D = c.size(), W = sc->W, H = sc->H, N = 1, first = (D - W) / 2;
@@ -147,6 +147,8 @@ static bool Transform(EvneScalogram *sc, const std::vector<double> &c, std::vect
     for (int x = 0; x < W; x++)
       w[(size_t)y * W + x] = std::complex<float>(F[first + x]);
   }
+  if (p1 == 100)
+    Progress(0);
   return true;
 }
 
