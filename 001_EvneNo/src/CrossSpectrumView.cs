@@ -93,7 +93,7 @@ namespace EvneNo
                     int length = m_param.welchParam.FinalRangeLength;
                     int numOfSegments = m_param.welchParam.FinalNumberOfSegments;
                     res = "Метод Уэлча. Длина сегмента = " + wp.fftSize.ToString() + ". Наложение = " + wp.overlap.ToString() + ". Количество сегментов = " + numOfSegments.ToString() + ".";
-                    res += "\nДлина анализируемого фрагмента = " + length.ToString() + " (" + MainSettings.Current.FormatArgument(length) + ").";
+                    res += "\nДлина анализируемого фрагмента = " + length.ToString() + " (" + MainSettings.Current.FormatArgument(length / ChannelList.m_header.freq) + ").";
                 }
                 else
                 {

@@ -1001,7 +1001,7 @@ namespace EvneNo
 
                     string info = "Метод Уэлча. Длина сегмента = " + wp.fftSize + ". Наложение = " + wp.overlap
                         + ". Количество сегментов = " + num + ".";
-                    info += "\nДлина анализируемого фрагмента = " + length + " (" + MainSettings.Current.FormatArgument(length) + ").";
+                    info += "\nДлина анализируемого фрагмента = " + length + " (" + MainSettings.Current.FormatArgument(length / ChannelList.m_header.freq) + ").";
                     return info;
                 }
                 else return "Периодограммный метод. Ширина сглаживающего окна = " +
