@@ -251,7 +251,8 @@ namespace EvneNo
                     form.Text = "Скорость и направление";
                 form.Command += new CommandEventHandler(Command);
                 form.WidthChanged += new EventHandler(View_WidthChanged);
-                form.FormClosed += delegate { m_viewForms[(int)type] = null; };
+                // Настройки, измененные в окне, берет следующее окно этого вида
+                form.FormClosed += delegate { m_viewForms[(int)type] = null; m_viewSettings[(int)type] = form.Settings; };
                 m_viewForms[(int)type] = form;
                 ShowChild(form);
             }
@@ -367,7 +368,10 @@ namespace EvneNo
             }
         }
 
-        private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
+        /// <summary>
+        /// Файл закрывается до закрытия дочерних окон: окна представлений должны закрыться раньше панели каналов
+        /// </summary>
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             CloseDataFile();
         }
@@ -486,7 +490,7 @@ namespace EvneNo
             this.Name = "MainForm";
             this.Text = "EvneNo";
             this.WindowState = FormWindowState.Maximized;
-            this.FormClosed += new FormClosedEventHandler(this.MainForm_FormClosed);
+            this.FormClosing += new FormClosingEventHandler(this.MainForm_FormClosing);
             this.menuStrip1.ResumeLayout(false);
             this.statusStrip1.ResumeLayout(false);
             this.ResumeLayout(false);
