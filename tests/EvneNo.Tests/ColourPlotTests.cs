@@ -2,36 +2,20 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 
 namespace EvneNo.Tests
 {
     /// <summary>
-    /// The wavelet and spectrogram views on a record the test writes, run as the main window runs
-    /// them: shown, then initialised; their results are read back through the native getters
-    /// their tooltips use, and through their own buffers.
+    /// The wavelet and spectrogram views on a record the test writes, opened from the channel menu
+    /// on the native objects the main window creates, resized and recalculated with the test's
+    /// parameters; their results are read back through the native getters their tooltips use, and
+    /// through their own buffers.
     /// </summary>
     [Collection("EvneNo")]
-    public class ColourPlotTests : IDisposable
+    public class ColourPlotTests : EvneNoTest
     {
-        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        static extern IntPtr NewScalogram(IntPtr df);
-        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        static extern void DeleteScalogram(IntPtr sc);
-        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        static extern IntPtr NewSpectrogram(IntPtr df);
-        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        static extern void DeleteSpectrogram(IntPtr sp);
-        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        static extern float GetScalogramValue(IntPtr sc, int x, int y);
-        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        static extern float GetSpectrogramValue(IntPtr sp, int x, int y);
-        [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        static extern void SetProgressProc(ProgressProc proc);
-
         const int N = 4096;       // samples at 2 Hz
         const double Delay = 8;   // of channel 2 behind channel 1, in samples
 
@@ -39,77 +23,47 @@ namespace EvneNo.Tests
         // and 256; 4: a chirp, 0.04 to 0.64 Hz; 5: period 64 in the second half only.
         static double Chirp(double t) => 2 * (0.02 + 0.3 * t / N);
 
-        readonly string file = Path.Combine(Path.GetTempPath(), "colour plot.txt");
-        readonly IntPtr df;
-        readonly ChannelList list;
-        Form shown;
-
         public ColourPlotTests()
         {
             var random = new Random(1);
             double[] noise = Enumerable.Range(0, N).Select(i => random.NextDouble() - 0.5).ToArray();
             Func<int, double> noisy = t => t < 0 ? noise[-t] : Math.Sin(2 * Math.PI * t / 64) + noise[t];
-            using (var w = new StreamWriter(file))
-            {
-                w.WriteLine("# freq = 2");
-                for (int t = 0; t < N; t++)
-                    w.WriteLine(string.Join(" ", new[] {
-                        Math.Sin(2 * Math.PI * t / 64), noisy(t), noisy(t - (int)Delay),
-                        Math.Sin(2 * Math.PI * t / 16) + Math.Sin(2 * Math.PI * t / 256),
-                        Math.Sin(2 * Math.PI * (0.02 * t + 0.15 * t * (double)t / N)),
-                        t < N / 2 ? 0 : 3 * Math.Sin(2 * Math.PI * t / 64) }.Select(v => v.ToString("R", MainSettings.m_nfi))));
-            }
-            var header = new DataFileHeader();
-            df = DataFile.OpenDataFile(file, null, ref header);
-            list = ChannelList.Current = new ChannelList(df, header);
-            ChannelList.m_fileName = file;
-            for (int i = 0; i < header.nchan; i++)
-                list.Add(new Channel("ch" + i, i, list));
-            list.ChangeRange(0, N - 1);
-            MainForm.m_displayProgressProc = p => 0;
-        }
-
-        public void Dispose()
-        {
-            shown?.Close();
-            DataFile.CloseDataFile(df);
-            File.Delete(file);
-        }
-
-        static object Field(object o, string name)
-        {
-            for (Type t = o.GetType(); ; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null)
-                    return f.GetValue(o);
-            }
-        }
-
-        static void Call(object o, string name, params object[] args)
-        {
-            for (Type t = o.GetType(); ; t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (m != null)
-                {
-                    m.Invoke(o, args);
-                    return;
-                }
-            }
+            Open("# freq = 2\n", N, t => new[] {
+                Math.Sin(2 * Math.PI * t / 64), noisy(t), noisy(t - (int)Delay),
+                Math.Sin(2 * Math.PI * t / 16) + Math.Sin(2 * Math.PI * t / 256),
+                Math.Sin(2 * Math.PI * (0.02 * t + 0.15 * t * (double)t / N)),
+                t < N / 2 ? 0 : 3 * Math.Sin(2 * Math.PI * t / 64) });
         }
 
         /// <summary>
-        /// Shows the view with a 512 x 200 plot and calculates it, as the main window does.
+        /// The view the channel menu opened, given a 512 x 200 plot and recalculated with the
+        /// parameters set changes to.
         /// </summary>
-        T Open<T>(T view) where T : BaseCPView
+        T Plot<T>(string title, Action<T> set) where T : BaseCPView
         {
-            shown = view;
-            view.Show();
+            T view = m_form.MdiChildren.OfType<T>().Single(v => v.Text == title);
+            Assert.True(view.Initialized);
             view.PlotWidth = 512;
             view.PlotHeight = 200;
+            set(view);
             view.Initialized = true;
             return view;
+        }
+
+        WaveletView Wavelet(int chan, Action<WaveletParam> set)
+        {
+            ChannelMenu(chan, "tsmiWavelet");
+            return Plot<WaveletView>("ch" + (chan + 1) + " - Вейвлетограмма", v => set(v.Parameters));
+        }
+
+        static float Value(WaveletView view, int x, int y)
+        {
+            return (float)CallStatic(typeof(WaveletView), "GetScalogramValue", Field(view, "m_ptr"), x, y);
+        }
+
+        static float Value(SpectrogramView view, int x, int y)
+        {
+            return (float)CallStatic(typeof(SpectrogramView), "GetSpectrogramValue", view.PSpectrogram, x, y);
         }
 
         static Size BitmapSize(BaseCPView view)
@@ -143,39 +97,39 @@ namespace EvneNo.Tests
         {
             foreach (WaveletParam.Wavelets wavelet in Enum.GetValues(typeof(WaveletParam.Wavelets)))
             {
-                var p = new WaveletParam { Wavelet = wavelet, ExtMethod = WaveletParam.ExtentionMethod.Channel, Modulus = true,
-                                           LogPalette = false, LogarithmicScale = true, ShowCOI = true, ShowSignificance = false };
-                IntPtr sc = NewScalogram(df);
-                var view = Open(new WaveletView(sc, df, list[0], N, p));
-                int W = view.PlotWidth, H = view.PlotHeight, ridge = Ridge((x, y) => GetScalogramValue(sc, x, y), W, H);
-                Assert.InRange(p.ScaleToPeriod(p.YToScale(ridge)), 64 / 1.06, 64 * 1.06);
+                var view = Wavelet(0, p =>
+                {
+                    p.Wavelet = wavelet; p.ExtMethod = WaveletParam.ExtentionMethod.Channel; p.Modulus = true;
+                    p.LogPalette = false; p.LogarithmicScale = true; p.ShowCOI = true; p.ShowSignificance = false;
+                });
+                WaveletParam param = view.Parameters;
+                int W = view.PlotWidth, H = view.PlotHeight, ridge = Ridge((x, y) => Value(view, x, y), W, H);
+                Assert.InRange(param.ScaleToPeriod(param.YToScale(ridge)), 64 / 1.06, 64 * 1.06);
                 Assert.Equal(new Size(W, H), BitmapSize(view));
 
                 Bitmap withCone = Image.FromHbitmap((IntPtr)Field(view, "m_bmp"));
-                p.ShowCOI = false;
+                param.ShowCOI = false;
                 view.Initialized = true;
                 Bitmap without = Image.FromHbitmap((IntPtr)Field(view, "m_bmp"));
                 Assert.NotEqual(without.GetPixel(0, H - 1), withCone.GetPixel(0, H - 1));
                 Assert.Equal(without.GetPixel(W / 2, ridge), withCone.GetPixel(W / 2, ridge));
                 view.Close();
-                DeleteScalogram(sc);
             }
         }
 
         [Fact]
         public void CoherenceOfAChannelAndItsDelayedCopyIsOneAndItsArrowsShowTheDelay()
         {
-            var p = new XwtParam { ShowArg = true, ArgStep = 20 };
-            IntPtr sc = NewScalogram(df);
-            var view = Open(new WaveletView(sc, df, list[1], list[2], N, p));
-            int W = view.PlotWidth, y = p.ScaleToY(64 / 1.03304f);
-            Assert.InRange(Enumerable.Range(W / 4, W / 2).Average(x => GetScalogramValue(sc, x, y)), 0.9, 1);
+            ChannelMenu(1, "tsmiXWT", 2);
+            var view = Plot<WaveletView>("ch2 - ch3", v => { var p = (XwtParam)v.Parameters; p.ShowArg = true; p.ArgStep = 20; });
+            WaveletParam param = view.Parameters;
+            int W = view.PlotWidth, y = param.ScaleToY(64 / 1.03304f);
+            Assert.InRange(Enumerable.Range(W / 4, W / 2).Average(x => Value(view, x, y)), 0.9, 1);
 
             var arg = (float[])Field(view, "argAR");
             int nx = (int)Field(view, "argNX"), row = (int)Math.Round((y - 10) / 20.0);
             for (int x = nx / 4; x < 3 * nx / 4; x++)
                 Assert.InRange(arg[row * nx + x], 2 * Math.PI * Delay / 64 - 0.1, 2 * Math.PI * Delay / 64 + 0.1);
-            DeleteScalogram(sc);
         }
 
         /// <summary>
@@ -184,11 +138,12 @@ namespace EvneNo.Tests
         /// </summary>
         WaveletView SelectBand(int chan, bool modulus, float s1, float s2)
         {
-            var p = new WaveletParam { Wavelet = WaveletParam.Wavelets.Morlet, ExtMethod = WaveletParam.ExtentionMethod.Channel,
-                                       Modulus = modulus, LogPalette = modulus, LogarithmicScale = true, EnableDerivativeView = true };
-            var view = Open(new WaveletView(NewScalogram(df), df, list[chan], N, p));
-            view.SetFiltrationControl(new Filtration.FiltrationWavelet());
-            Call(view, "ProcessSelection", p.ScaleToY(s1), p.ScaleToY(s2));
+            var view = Wavelet(chan, p =>
+            {
+                p.Wavelet = WaveletParam.Wavelets.Morlet; p.ExtMethod = WaveletParam.ExtentionMethod.Channel;
+                p.Modulus = modulus; p.LogPalette = modulus; p.LogarithmicScale = true; p.EnableDerivativeView = true;
+            });
+            Call(view, "ProcessSelection", view.Parameters.ScaleToY(s1), view.Parameters.ScaleToY(s2));
             return view;
         }
 
@@ -214,10 +169,14 @@ namespace EvneNo.Tests
 
         SpectrogramView Spectrogram(int chan, bool log)
         {
-            var p = new SpectrogramParam { log = log, reverseOYScale = false, compromizeValue = 0.5, polyfitDegree = 0,
-                                           EnableDerivativeView = true, DerivativeViewContent = SpectrogramDerivedView.Content.ZerothMoment };
-            p.winParam.winType = WindowingParam.Window.Hann;
-            return Open(new SpectrogramView(NewSpectrogram(df), df, list[chan], N, p));
+            ChannelMenu(chan, "tsmiSpectrogram");
+            return Plot<SpectrogramView>("ch" + (chan + 1) + " - Спектрограмма", v =>
+            {
+                SpectrogramParam p = v.Parameters;
+                p.log = log; p.reverseOYScale = false; p.compromizeValue = 0.5; p.polyfitDegree = 0;
+                p.EnableDerivativeView = true; p.DerivativeViewContent = SpectrogramDerivedView.Content.ZerothMoment;
+                p.winParam.winType = WindowingParam.Window.Hann;
+            });
         }
 
         [Fact]
@@ -227,12 +186,11 @@ namespace EvneNo.Tests
             int W = view.PlotWidth, H = view.PlotHeight;
             for (int x = 20; x < W - 20; x += 40)
             {
-                int row = Enumerable.Range(0, H).OrderByDescending(y => GetSpectrogramValue(view.PSpectrogram, x, y)).First();
+                int row = Enumerable.Range(0, H).OrderByDescending(y => Value(view, x, y)).First();
                 Assert.InRange(view.Parameters.PixToFreq(row) - Chirp((x + 0.5) * N / W), -0.015, 0.015);
             }
             Assert.Equal(new Size(W, H), BitmapSize(view));
-            Assert.Equal(N / W, list.ScrollStep);
-            DeleteSpectrogram(view.PSpectrogram);
+            Assert.Equal(N / W, ChannelList.Current.ScrollStep);
         }
 
         [Fact]
@@ -245,10 +203,9 @@ namespace EvneNo.Tests
             int W = m0.Length;
             Assert.InRange(Mean(m0, W / 4, 3 * W / 4), 0.49, 0.51); // a unit sinusoid's variance
 
-            string saved = Path.Combine(Path.GetTempPath(), "m0 файл.txt");
+            string saved = WriteFile("m0 файл.txt", "");
             ((SpectrogramDerivedView)Field(view, "m_drvView")).SaveData(saved);
             string[] lines = File.ReadAllLines(saved);
-            File.Delete(saved);
             Assert.Equal(W, lines.Count(l => !l.StartsWith("#")));
             string[] middle = lines.Where(l => !l.StartsWith("#")).ElementAt(W / 2).Split('\t');
             Assert.Equal((W / 2 + 0.5) * N / W / 2, double.Parse(middle[0], MainSettings.m_nfi), 6);
@@ -310,21 +267,21 @@ namespace EvneNo.Tests
         public void CancelledCalculationsLeaveNoScalogramAndTheLastSpectrogram()
         {
             var view = Spectrogram(4, true);
-            float before = GetSpectrogramValue(view.PSpectrogram, 100, 100);
+            float before = Value(view, 100, 100);
             view.Parameters.log = false;
-            SetProgressProc(cancel);
+            CallStatic(typeof(MainForm), "SetProgressProc", cancel);
             try
             {
                 view.Initialized = true;
-                Assert.Equal(before, GetSpectrogramValue(view.PSpectrogram, 100, 100));
+                Assert.Equal(before, Value(view, 100, 100));
                 view.Close();
 
-                var scalogram = Open(new WaveletView(NewScalogram(df), df, list[0], N, new WaveletParam()));
+                var scalogram = Wavelet(0, p => { });
                 Assert.Equal(IntPtr.Zero, (IntPtr)Field(scalogram, "m_bmp"));
             }
             finally
             {
-                SetProgressProc(null);
+                CallStatic(typeof(MainForm), "SetProgressProc", MainForm.m_displayProgressProc);
             }
         }
     }

@@ -1,7 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace EvneNo.Tests
@@ -11,61 +11,31 @@ namespace EvneNo.Tests
     /// direction turning between 0 and 90 degrees, and i % 7 with a negative spike at row 70.
     /// </summary>
     [Collection("EvneNo")]
-    public class DataFileTests
+    public class DataFileTests : EvneNoTest
     {
         const string Header = "# EvneNo text 1\n# freq = 4\n# start = 2024-05-01 12:00:00.250\n" +
             "# names = Уровень; Скорость; Направление; Давление\n# units = м; м/с; °; гПа\n";
 
-        static string Rows(int n, Func<int, FormattableString> row)
+        static double[] Row(int i)
         {
-            return string.Join("\n", Enumerable.Range(0, n).Select(i => FormattableString.Invariant(row(i))));
+            return new double[] { i >= 40 && i < 45 ? double.NaN : i, 2, i % 2 * 90, i == 70 ? -50 : i % 7 };
         }
 
-        static readonly string Record = Header + Rows(100, i => $"{(i >= 40 && i < 45 ? "NaN" : i.ToString())} 2 {i % 2 * 90} {(i == 70 ? -50 : i % 7)}");
-
-        static string Write(string text)
+        ChannelList Open()
         {
-            string path = Path.GetTempFileName();
-            File.WriteAllText(path, text);
-            return path;
-        }
-
-        /// <summary>
-        /// Opens the file as the main window does: the handle and header go to a new current
-        /// channel list, which gets one channel a column and the whole record as its range.
-        /// </summary>
-        internal static ChannelList Open(string text)
-        {
-            string path = Write(text);
-            var header = new DataFileHeader();
-            IntPtr df = DataFile.OpenDataFile(path, null, ref header);
-            File.Delete(path);
-            Assert.NotEqual(IntPtr.Zero, df);
-            var list = ChannelList.Current = new ChannelList(df, header);
-            ChannelList.m_fileName = path;
-            string[] names = header.GetChannelNames();
-            for (int i = 0; i < header.nchan; i++)
-                list.Add(new Channel(names[i], i, list));
-            list.ChangeRange(0, header.npoints - 1);
-            return list;
-        }
-
-        internal static object Call(Type type, string name, params object[] args)
-        {
-            return type.GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
+            return Open(Header, 100, Row);
         }
 
         [Fact]
         public void HeaderGivesCountLengthRateStartNamesAndUnits()
         {
-            string path = Write(Record);
+            string path = WriteDataFile(Header, 100, Row);
             var header = new DataFileHeader();
             Assert.Equal(0, DataFile.LoadFileHeader(path, ref header));
             // The narrow name is read when the wide one is empty.
             IntPtr narrow = DataFile.OpenDataFile("", path, ref header);
             Assert.NotEqual(IntPtr.Zero, narrow);
             DataFile.CloseDataFile(narrow);
-            File.Delete(path);
             Assert.Equal(4, header.nchan);
             Assert.Equal(100, header.npoints);
             Assert.Equal(4.0, header.freq);
@@ -74,35 +44,33 @@ namespace EvneNo.Tests
             Assert.Equal(new[] { "Уровень", "Скорость", "Направление", "Давление" }, header.GetChannelNames());
             Assert.Equal(new[] { "м", "м/с", "°", "гПа" }, header.GetUnits());
 
-            Assert.Equal(header.GetChannelNames(), Open(Record).Select(c => c.Name));
+            Assert.Equal(header.GetChannelNames(), Open().Select(c => c.Name));
             Assert.Equal(25.0, (ChannelList.End - ChannelList.Beginning).TotalSeconds);
 
-            path = Write("# start = 1714564800\n1\n");
-            DataFile.LoadFileHeader(path, ref header);
-            File.Delete(path);
+            DataFile.LoadFileHeader(WriteFile("seconds.txt", "# start = 1714564800\n1 2\n"), ref header);
             Assert.Equal(new[] { 1714564800L, 0, 1 }, new[] { header.start, header.milliseconds, (long)header.freq });
+            Assert.Equal(new[] { "ch1", "ch2" }, header.GetChannelNames());
         }
 
         [Fact]
         public void UnreadableFilesAreRefused()
         {
             var header = new DataFileHeader();
-            string missing = Path.Combine(Path.GetTempPath(), "no such record.txt");
+            string missing = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "no such record.txt");
             Assert.Equal(-2, DataFile.LoadFileHeader(missing, ref header));
             Assert.Equal(IntPtr.Zero, DataFile.OpenDataFile(missing, null, ref header));
             foreach (var (text, code) in new[] { ("# freq = 4\n1 2\n3\n", -3), ("1 2\nabc 4\n", -3), ("# freq = 0\n1\n", -3), ("# freq = 4\n", -4) })
             {
-                string path = Write(text);
+                string path = WriteFile("bad.txt", text);
                 Assert.Equal(code, DataFile.LoadFileHeader(path, ref header));
                 Assert.Equal(IntPtr.Zero, DataFile.OpenDataFile(path, null, ref header));
-                File.Delete(path);
             }
         }
 
         [Fact]
         public void RangeIsDecimatedIntoPixelsSkippingTheGap()
         {
-            Open(Record);
+            Open();
             float[] max = new float[8], min = new float[8], mean = new float[8];
             Assert.True(DataFile.GetPoints(0, 10, 49, 8, max, min));
             // Pixel 6 is the gap: nothing to show.
@@ -120,8 +88,9 @@ namespace EvneNo.Tests
         [Fact]
         public void StatisticsOfTheRampWithItsGapBridgedAreItsMomentsExtremesAndQuantiles()
         {
-            var list = Open(Record);
-            Statistics s = new ChannelStatistics(list[0]).Calculate(false);
+            Open();
+            ChannelMenu(0, "tsmiChannelStats");
+            Statistics s = m_form.MdiChildren.OfType<ChannelStatisticsForm>().Single().channelStat.Calculate(false);
             Assert.Equal(49.5f, s.Average);
             Assert.Equal(100 * 101 / 12f, s.Variance, 2);
             Assert.Equal(Math.Sqrt(100 * 101 / 12.0), s.StdDev, 3);
@@ -134,7 +103,7 @@ namespace EvneNo.Tests
         [Fact]
         public void LimitsPointAtTheLargestMagnitude()
         {
-            Open(Record);
+            Open();
             float max = float.MinValue, min = float.MaxValue;
             int maxi = -1;
             Assert.True(DataFile.GetLimits(3, ref max, ref min, ref maxi));
@@ -142,13 +111,26 @@ namespace EvneNo.Tests
             Assert.Equal(70, maxi);
         }
 
-        [Fact]
-        public void DeletedRangeGoesToANewMaskChannelOrIsBridged()
+        /// <summary>
+        /// A range cut from the oscillogram in select-range mode, the dialog answered with fill.
+        /// </summary>
+        bool CutRange(int chan, int left, int right, Action<Form> fill)
         {
-            var list = Open(Record);
-            Channel mask = DataFile.NewMaskChannel("Маска");
-            Assert.Equal(4, mask.id);
-            Call(typeof(OscView), "DeleteRange", ChannelList.m_dataFile, 0, 20, 29, 0, mask.id);
+            ChannelMenu(chan, "tsmiSource");
+            var ok = AnswerOK<DeleteRangeForm>(fill);
+            Call(View("осциллограмма")[chan], "OnSelection", left, right);
+            return ok();
+        }
+
+        [Fact]
+        public void ACutRangeGoesToANewOrAnExistingMaskChannelOrIsBridgedAndAnAddedChannelIsRemoved()
+        {
+            var list = Open();
+            ChannelMenu(0, "tsmiSource");
+            Click(View("осциллограмма"), "tsbSelectRange");
+            Assert.True(CutRange(0, 20, 29, dlg => Type(dlg, "tbName", "Маска")));
+            Channel mask = list.Last();
+            Assert.Equal(new[] { 4, 5 }, new[] { mask.id, list.Count });
             float[] m = new float[10], v = new float[20];
             DataFile.GetMaskPoints(mask.id, 0, 99, 10, m);
             Assert.Equal(new float[] { 0, 0, 1, 0, 0, 0, 0, 0, 0, 0 }, m);
@@ -159,21 +141,25 @@ namespace EvneNo.Tests
             DataFile.GetPoints(0, 20, 29, 10, v, null);
             Assert.Equal(20f, v[0]);
 
+            // A binary channel is offered as the existing mask; a new one needs a name.
+            Assert.True(CutRange(1, 90, 99, dlg =>
+            {
+                Find<RadioButton>(dlg, "rbExistingChannel").Checked = true;
+                Find<ComboBox>(dlg, "cmbChannels").SelectedItem = mask;
+            }));
+            DataFile.GetMaskPoints(mask.id, 0, 99, 10, m);
+            Assert.Equal(new float[] { 0, 0, 1, 0, 0, 0, 0, 0, 0, 1 }, m);
+            Assert.False(CutRange(1, 50, 59, dlg => Type(dlg, "tbName", " ")));
+            Assert.Equal(5, list.Count);
+
             // Without a mask the range is bridged from sample 60 (4) to sample 80 (3).
-            Call(typeof(OscView), "DeleteRange", ChannelList.m_dataFile, 3, 61, 79, 0, -1);
+            Assert.True(CutRange(3, 61, 79, dlg => Find<RadioButton>(dlg, "rbNoMask").Checked = true));
             DataFile.GetPoints(3, 70, 70, 1, v, null);
             Assert.Equal(3.5f, v[0]);
-        }
 
-        [Fact]
-        public void RemovingAnAddedChannelDropsItFromListAndFile()
-        {
-            var list = Open(Record);
-            Channel mask = DataFile.NewMaskChannel("Маска");
-            list.Add(mask);
             Channel removing = null;
             list.ChannelRemoving += (sender, c) => removing = c;
-            list.Remove(mask);
+            ChannelMenu(mask.id, "tsmiHideRemove");
             Assert.Same(mask, removing);
             Assert.Equal(4, list.Count);
             Assert.False(DataFile.GetPoints(mask.id, 0, 99, 10, new float[10], null));
@@ -181,15 +167,34 @@ namespace EvneNo.Tests
         }
 
         [Fact]
-        public void SpeedAndDirectionAreVectorAveragedAndTheRoseCountsThem()
+        public void SpeedAndDirectionOfTheChosenChannelsAreVectorAveragedAndTheRoseCountsThem()
         {
-            var list = Open(Record);
+            var list = Open();
+            Action<Form> choose = dlg =>
+            {
+                Find<ComboBox>(dlg, "cbSpeed").SelectedIndex = 1;
+                Find<ComboBox>(dlg, "cbDirection").SelectedIndex = 2;
+            };
+            var ok = AnswerOK<SpeedDirectionForm>(choose);
+            MainMenu("tsmiSpeedDirection");
+            Assert.True(ok());
+            // The arrows start from the zero line across the middle of the plot.
+            ViewControl view = View("Скорость и направление")[1, 2];
+            var image = (System.Drawing.Bitmap)Field(view, "m_memoryBitmap");
+            System.Drawing.Rectangle plot = view.PlotRectangle;
+            Assert.Contains(Enumerable.Range(-1, 3), d => Enumerable.Range(plot.Left, plot.Width)
+                .All(x => image.GetPixel(x, plot.Top + plot.Height / 2 + d).ToArgb() == MainSettings.Current.GetGraph(0).Color.ToArgb()));
             float[] speed = new float[50], dir = new float[50];
             DataFile.GetSpeedDirectionPoints(ChannelList.m_dataFile, 1, 2, 0, 99, 50, speed, dir, true, true, -1);
             Assert.All(speed, s => Assert.Equal(Math.Sqrt(2), s, 5));
             Assert.All(dir, d => Assert.Equal(45, d, 4));
 
-            var rose = new Rose(list[1], list[2], new SpeedDirectionSettings { dirUnits = DirectionUnits.Degrees });
+            ok = AnswerOK<SpeedDirectionForm>(choose);
+            MainMenu("tsmiRose");
+            Assert.True(ok());
+            RoseForm roseForm = m_form.MdiChildren.OfType<RoseForm>().Single();
+            Assert.Same(list[1], roseForm.SpeedChannel);
+            var rose = (Rose)Field(roseForm, "rose");
             rose.CalculateRose(8, new[] { 1f, 3f }, false);
             Assert.Equal(new[] { 0.5f, 0, 0.5f, 0 }, Enumerable.Range(0, 4).Select(rose.DirectionPortion));
             Assert.Equal(new[] { 0f, 1, 0 }, rose.SpeedPortions(2));
@@ -198,12 +203,12 @@ namespace EvneNo.Tests
         [Fact]
         public void QuantileIgnoresTheGapAndPalettesRunFromTheirLowToTheirHighEnd()
         {
-            Open(Record);
+            Open();
             // Without the gap's five samples the ramp's 0.9 quantile is 89.6, not 89.1.
             Assert.Equal(89.6f, RoseForm.GetQuantile(ChannelList.m_dataFile, 0, 0.9f), 4);
 
             var legend = new ColorLegend();
-            var rgb = (RGBQUAD[])typeof(ColorLegend).GetField("m_paletteRGB", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(legend);
+            var rgb = (RGBQUAD[])Field(legend, "m_paletteRGB");
             Func<RGBQUAD, int[]> colour = c => new int[] { c.rgbRed, c.rgbGreen, c.rgbBlue };
             legend.PaletteId = ColorPlotParam.P_GREY;
             Assert.Equal(new[] { 0, 0, 0, 255, 255, 255 }, colour(rgb[0]).Concat(colour(rgb[255])));

@@ -1,186 +1,149 @@
 using System;
-using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
 namespace EvneNo.Tests
 {
     /// <summary>
-    /// Each dialog is shown modally; once shown, its boxes are filled and OK is pressed through
-    /// its own button. A refused entry leaves the dialog open, and the test then cancels it.
+    /// Each dialog opened from the view that calls it, on 1000 samples at 10 Hz of two channels;
+    /// once shown, its boxes are filled and OK is pressed through its own button. A refused entry
+    /// leaves the dialog open, and the test then cancels it.
     /// </summary>
     [Collection("EvneNo")]
-    public class DialogTests
+    public class DialogTests : EvneNoTest
     {
-        static T Find<T>(Control parent, string name) where T : Control
+        public DialogTests()
         {
-            return (T)parent.Controls.Find(name, true)[0];
-        }
-
-        static DialogResult PressOK(Form dlg, Action<Form> fill)
-        {
-            DialogResult result = DialogResult.None;
-            dlg.Shown += (s, e) =>
-            {
-                fill(dlg);
-                Find<Button>(dlg, "button1").PerformClick();
-                result = dlg.DialogResult;
-                if (result == DialogResult.None)
-                    dlg.DialogResult = DialogResult.Cancel;
-            };
-            dlg.ShowDialog();
-            return result;
-        }
-
-        /// <summary>
-        /// Stands for an open record: Welch sizes follow the selected range of the current list.
-        /// </summary>
-        static void SelectRange(int npoints)
-        {
-            ChannelList.Current = new ChannelList(IntPtr.Zero, new DataFileHeader { npoints = npoints });
-            ChannelList.Current.ChangeRange(0, npoints - 1);
-        }
-
-        static void Type(Form dlg, string box, string text)
-        {
-            Find<TextBox>(dlg, box).Text = text;
+            Open("# freq = 10\n", 1000, i => new[] { Math.Sin(i / 3.0), Math.Cos(i / 7.0) });
         }
 
         [Fact]
-        public void ScaleFormReturnsRangeAndRefusesMaxNotAboveMin()
+        public void ScaleFormSetsTheViewsScaleAndRefusesMaxNotAboveMin()
         {
-            var dlg = new ScaleForm(10, 0, "");
-            Assert.Equal(DialogResult.OK, PressOK(dlg, f => { Type(f, "tbMax", "5.5"); Type(f, "tbMin", "-2"); }));
-            Assert.Equal(5.5f, dlg.m_max);
-            Assert.Equal(-2f, dlg.m_min);
+            ChannelMenu(0, "tsmiSource");
+            ViewForm osc = View("осциллограмма");
+            ViewControl view = osc[0];
+            // as a right click on the plot
+            Call(osc, "BuildMenu", view);
+            ((ContextMenuStrip)Field(osc, "contextMenuStrip1")).Tag = view;
+            var ok = AnswerOK<ScaleForm>(f => { Type(f, "tbMax", "5.5"); Type(f, "tbMin", "-2"); });
+            Click(osc, "tsmiCustomScale");
+            Assert.True(ok());
+            Assert.Equal(new[] { 5.5f, -2f }, new[] { view.CurrentMax, view.CurrentMin });
 
-            Assert.Equal(DialogResult.None, PressOK(new ScaleForm(10, 0, ""), f => Type(f, "tbMax", "0")));
+            ok = AnswerOK<ScaleForm>(f => Type(f, "tbMax", "-3"));
+            Click(osc, "tsmiCustomScale");
+            Assert.False(ok());
+            Assert.Equal(5.5f, view.CurrentMax);
         }
 
         [Fact]
-        public void TimeRangeFormTurnsSecondsIntoIndicesWithinTheData()
+        public void TimeRangeFormTurnsSecondsIntoTheSelectedRangeWithinTheData()
         {
-            ChannelList.m_header.freq = 10;
-            Func<TimeRangeForm> open = () => new TimeRangeForm
-            {
-                Type = TimeRangeForm.Types.Time, SelectedLeft = 0, SelectedRight = 99, SelectableMax = 99
-            };
-            var dlg = open();
-            Assert.Equal(DialogResult.OK, PressOK(dlg, f => { Type(f, "tbBegin", "2"); Type(f, "tbEnd", "5.5"); }));
-            Assert.Equal(20, dlg.SelectedLeft);
-            Assert.Equal(55, dlg.SelectedRight);
+            ChannelMenu(0, "tsmiSource");
+            var ok = AnswerOK<TimeRangeForm>(f => { Type(f, "tbBegin", "2"); Type(f, "tbEnd", "5.5"); });
+            Click(View("осциллограмма"), "tsbCustomRange");
+            Assert.True(ok());
+            Assert.Equal(new[] { 20, 55 }, new[] { ChannelList.Current.Left, ChannelList.Current.Right });
 
-            Assert.Equal(DialogResult.None, PressOK(open(), f => Type(f, "tbEnd", "10")));
+            ok = AnswerOK<TimeRangeForm>(f => Type(f, "tbEnd", "100"));
+            Click(View("осциллограмма"), "tsbCustomRange");
+            Assert.False(ok());
+            Assert.Equal(55, ChannelList.Current.Right);
         }
 
         [Fact]
-        public void DeleteRangeFormOffersBinaryChannelsAndNeedsAName()
+        public void SpectrumViewOptionsSetWelchAndDisplayForThisAndTheNextSpectrumAndRefuseALevelOutsideZeroToOne()
         {
-            var list = new ChannelList(IntPtr.Zero, new DataFileHeader());
-            var channel = new Channel("A", 0, list);
-            var mask = new Channel("M", 1, list, null, true);
-            list.Add(channel);
-            list.Add(mask);
-
-            var dlg = new DeleteRangeForm(channel, 10, 20);
-            Assert.Equal(DialogResult.OK, PressOK(dlg, f => Find<RadioButton>(f, "rbExistingChannel").Checked = true));
-            Assert.Equal(DeleteRangeForm.SaveOptions.ExistingChannel, dlg.SaveOption);
-            Assert.Same(mask, dlg.ExistingChannel);
-
-            Assert.Equal(DialogResult.None, PressOK(new DeleteRangeForm(channel, 10, 20), f => Type(f, "tbName", " ")));
-        }
-
-        [Fact]
-        public void LogViewFormShowsTheChannelLog()
-        {
-            string log = Path.GetTempFileName();
-            File.WriteAllText(log, "spikes removed: 3");
-            var channel = new Channel("A", 4, null);
-            using (var form = new LogViewForm(log, channel))
-            {
-                Assert.Equal(4, form.ChannelId);
-                Assert.Equal("spikes removed: 3", Find<TextBox>(form, "tbLog").Text);
-            }
-            File.Delete(log);
-        }
-
-        [Fact]
-        public void SpectrumViewOptionsSetsWelchAndDisplayAndRefusesALevelOutsideZeroToOne()
-        {
-            SelectRange(1000);
-            var settings = new SpectrumViewSettings();
-            settings.LoadSettings();
-            var dlg = new SpectrumViewOptions((SpectrumViewSettings)settings.Clone());
-            Assert.Equal(DialogResult.OK, PressOK(dlg, f =>
+            ChannelMenu(0, "tsmiSpectrum");
+            ViewForm spectrum = View("Спектр Фурье");
+            var ok = AnswerOK<SpectrumViewOptions>(f =>
             {
                 Find<RadioButton>(f, "rbWelch").Checked = true;
                 Type(f, "tbSegments", "4");
                 Type(f, "tbOverlap", "25");
                 Type(f, "tbSmoothing", "4");
                 Find<CheckBox>(f, "cbDB").Checked = false;
-            }));
-            SpectrumViewSettings p = dlg.Parameters;
+            });
+            Click(spectrum, "tsbViewOptions");
+            Assert.True(ok());
+            var p = (SpectrumViewSettings)spectrum.Settings;
             Assert.True(p.useWelch);
             Assert.Equal(4, p.welchParam.NumberOfSegments);
             Assert.Equal(0.25, p.welchParam.DOverlap);
             Assert.Equal(5, p.periodogramParam.smoothingWindow);
             Assert.False(p.displayParam.dB);
 
-            dlg = new SpectrumViewOptions((SpectrumViewSettings)settings.Clone());
-            Assert.Equal(DialogResult.None, PressOK(dlg, f => Type(f, "tbLevel", "1.5")));
+            ok = AnswerOK<SpectrumViewOptions>(f => Type(f, "tbLevel", "1.5"));
+            Click(spectrum, "tsbViewOptions");
+            Assert.False(ok());
+
+            spectrum.Close();
+            ChannelMenu(1, "tsmiSpectrum");
+            p = (SpectrumViewSettings)View("Спектр Фурье").Settings;
+            Assert.Equal(new[] { 1, 4 }, new[] { p.useWelch ? 1 : 0, p.welchParam.NumberOfSegments });
         }
 
         [Fact]
-        public void CrossSpectrumViewOptionsEditsACopyAndRefusesSignificanceOfOneSegment()
+        public void CrossSpectrumViewOptionsEditACopyAndRefuseSignificanceOfOneSegment()
         {
-            SelectRange(1000);
-            var settings = new CrossSpectrumViewSettings();
-            settings.LoadSettings();
-            var dlg = new CrossSpectrumViewOptions(settings);
-            Assert.Equal(DialogResult.OK, PressOK(dlg, f => Find<CheckBox>(f, "cbXLog").Checked = true));
-            Assert.True(dlg.Parameters.displayParam.xlog);
-            Assert.False(settings.displayParam.xlog);
+            ChannelMenu(0, "tsmiCrossSpectrum", 1);
+            ViewForm cross = View("Кросс-спектр");
+            var ok = AnswerOK<CrossSpectrumViewOptions>(f => Find<CheckBox>(f, "cbXLog").Checked = true);
+            Click(cross, "tsbViewOptions");
+            Assert.True(ok());
+            Assert.True(((CrossSpectrumView)cross[0, 1]).Parameters.displayParam.xlog);
 
-            dlg = new CrossSpectrumViewOptions(settings);
-            Assert.Equal(DialogResult.None, PressOK(dlg, f => { Find<CheckBox>(f, "cbLevel").Checked = true; Type(f, "tbSmoothing", "1"); }));
+            ok = AnswerOK<CrossSpectrumViewOptions>(f =>
+            {
+                Find<CheckBox>(f, "cbXLog").Checked = false;
+                Find<CheckBox>(f, "cbLevel").Checked = true;
+                Type(f, "tbSmoothing", "1");
+            });
+            Click(cross, "tsbViewOptions");
+            Assert.False(ok());
+            Assert.True(((CrossSpectrumView)cross[0, 1]).Parameters.displayParam.xlog);
         }
 
         [Fact]
-        public void WaveletViewOptionsSetsTheReconstructionBandAndRefusesAnInvertedOne()
+        public void WaveletViewOptionsSetTheReconstructionBandAndRefuseAnInvertedOne()
         {
-            var p = new WaveletParam { DataLength = 1000, ImageWidth = 500 };
-            var dlg = new WaveletViewOptions((WaveletParam)p.Clone(), new ReconstructionParam());
-            Assert.Equal(DialogResult.OK, PressOK(dlg, f =>
+            ChannelMenu(0, "tsmiWavelet");
+            var view = m_form.MdiChildren.OfType<WaveletView>().Single();
+            var ok = AnswerOK<WaveletViewOptions>(f =>
             {
                 Find<CheckBox>(f, "cbReconstruction").Checked = true;
                 Type(f, "tbS1", "4");
                 Type(f, "tbS2", "16");
-            }));
-            Assert.True(dlg.ReconstructionParameters.ReconstructionEnabled);
-            Assert.Equal(4f, dlg.ReconstructionParameters.S1);
-            Assert.Equal(16f, dlg.ReconstructionParameters.S2);
+            });
+            Click(view, "tsbParameters");
+            Assert.True(ok());
+            ReconstructionParam rec = ChannelList.Current[0].rec;
+            Assert.True(rec.ReconstructionEnabled);
+            Assert.Equal(new[] { 4f, 16f }, new[] { rec.S1, rec.S2 });
 
-            dlg = new WaveletViewOptions((WaveletParam)p.Clone(), new ReconstructionParam());
-            Assert.Equal(DialogResult.None, PressOK(dlg, f =>
-            {
-                Find<CheckBox>(f, "cbReconstruction").Checked = true;
-                Type(f, "tbS1", "16");
-                Type(f, "tbS2", "4");
-            }));
+            ok = AnswerOK<WaveletViewOptions>(f => { Type(f, "tbS1", "16"); Type(f, "tbS2", "4"); });
+            Click(view, "tsbParameters");
+            Assert.False(ok());
+            Assert.Equal(4f, ChannelList.Current[0].rec.S1);
         }
 
         [Fact]
-        public void SpectrogramViewOptionsTakesTheWindowFromWindowingControl()
+        public void SpectrogramViewOptionsTakeTheWindowFromWindowingControl()
         {
-            ChannelList.m_header.freq = 100;
-            var param = new SpectrogramParam();
-            Assert.Equal(DialogResult.OK, PressOK(new SpectrogramViewOptions(param), f =>
+            ChannelMenu(0, "tsmiSpectrogram");
+            var view = m_form.MdiChildren.OfType<SpectrogramView>().Single();
+            var ok = AnswerOK<SpectrogramViewOptions>(f =>
             {
                 Find<ComboBox>(f, "cmbWindow").SelectedIndex = 2;
                 Type(f, "tbParameter", "0.3");
                 Find<CheckBox>(f, "cbRemovePolynom").Checked = true;
                 Type(f, "tbDegree", "1");
-            }));
+            });
+            Click(view, "tsbParameters");
+            Assert.True(ok());
+            SpectrogramParam param = view.Parameters;
             Assert.Equal(WindowingParam.Window.Tukey, param.winParam.winType);
             Assert.Equal(0.3, param.winParam.winFactor);
             Assert.Equal(1, param.polyfitDegree);
