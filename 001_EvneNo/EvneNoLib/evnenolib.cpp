@@ -160,9 +160,9 @@ static int ReadDataFile(const std::string &path, DataFileHeader &h, std::vector<
   }
   if (!h.npoints)
     return -4;
-  if (names.empty())
-    for (int c = 0; c < h.nchan; c++)
-      names += (c ? "; ch" : "ch") + std::to_string(c + 1);
+  // Channels beyond the names given are named chN.
+  for (int c = names.empty() ? 0 : std::count(names.begin(), names.end(), ';') + 1; c < h.nchan; c++)
+    names += (c ? "; ch" : "ch") + std::to_string(c + 1);
   CopyText(h.chanNames, sizeof h.chanNames, names);
   CopyText(h.units, sizeof h.units, units);
   return 0;

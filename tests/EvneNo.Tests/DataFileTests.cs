@@ -47,9 +47,11 @@ namespace EvneNo.Tests
             Assert.Equal(header.GetChannelNames(), Open().Select(c => c.Name));
             Assert.Equal(25.0, (ChannelList.End - ChannelList.Beginning).TotalSeconds);
 
-            DataFile.LoadFileHeader(WriteFile("seconds.txt", "# start = 1714564800\n1 2\n"), ref header);
+            DataFile.LoadFileHeader(WriteFile("seconds.txt", "# start = 1714564800\n1 2 3\n"), ref header);
             Assert.Equal(new[] { 1714564800L, 0, 1 }, new[] { header.start, header.milliseconds, (long)header.freq });
-            Assert.Equal(new[] { "ch1", "ch2" }, header.GetChannelNames());
+            Assert.Equal(new[] { "ch1", "ch2", "ch3" }, header.GetChannelNames());
+            DataFile.LoadFileHeader(WriteFile("names.txt", "# names = a; b\n1 2 3\n"), ref header);
+            Assert.Equal(new[] { "a", "b", "ch3" }, header.GetChannelNames());
         }
 
         [Fact]
