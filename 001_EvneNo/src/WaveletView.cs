@@ -278,7 +278,8 @@ namespace EvneNo
                 return;
             if (m_bmp != IntPtr.Zero)
                 DeleteObject(m_bmp);
-            // Max and min are filled by the native call and then set the legend range.
+            // Max and min are filled by the native call and then set the legend range; a range the
+            // user fixed is handed to it and comes back.
             float max = 0, min = 0;
             Rectangle rect = PlotRectangle;
             CreateScalogram(m_ptr, 
@@ -287,7 +288,7 @@ namespace EvneNo
 
             SetScalogramPlotParam(m_ptr, 
                 m_param.ShowCOI, m_param.ShowSignificance, m_param.LogPalette, m_param.Palette,
-                m_amp, m_param.Autoscale, 0, 0);
+                m_amp, m_param.Autoscale, m_fixedScale ? colorLegend1.MaxValue : 0, m_fixedScale ? colorLegend1.MinValue : 0);
 
             if (m_channel2 != null)
             {

@@ -118,6 +118,17 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void ALegendRangeTheUserSetsIsKeptByTheScalogram()
+        {
+            var view = Wavelet(0, p => { p.Modulus = true; p.LogPalette = false; });
+            var ok = AnswerOK<ScaleForm>(f => { Type(f, "tbMax", "0.5"); Type(f, "tbMin", "0.1"); });
+            Click(view, "tsmiLegendRange");
+            Assert.True(ok());
+            var legend = (ColorLegend)Field(view, "colorLegend1");
+            Assert.Equal(new[] { 0.5f, 0.1f }, new[] { legend.MaxValue, legend.MinValue });
+        }
+
+        [Fact]
         public void CoherenceOfAChannelAndItsDelayedCopyIsOneAndItsArrowsShowTheDelay()
         {
             ChannelMenu(1, "tsmiXWT", 2);
