@@ -1,6 +1,7 @@
 using System;
+using System.Drawing;
+using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -58,7 +59,7 @@ namespace EvneNo.Tests
         public void UnreadableFilesAreRefused()
         {
             var header = new DataFileHeader();
-            string missing = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "no such record.txt");
+            string missing = Path.Combine(Path.GetTempPath(), "no such record.txt");
             Assert.Equal(-2, DataFile.LoadFileHeader(missing, ref header));
             Assert.Equal(IntPtr.Zero, DataFile.OpenDataFile(missing, null, ref header));
             foreach (var (text, code) in new[] { ("# freq = 4\n1 2\n3\n", -3), ("1 2\nabc 4\n", -3), ("# freq = 0\n1\n", -3), ("# freq = 4\n", -4) })
@@ -182,8 +183,8 @@ namespace EvneNo.Tests
             Assert.True(ok());
             // The arrows start from the zero line across the middle of the plot.
             ViewControl view = View("Скорость и направление")[1, 2];
-            var image = (System.Drawing.Bitmap)Field(view, "m_memoryBitmap");
-            System.Drawing.Rectangle plot = view.PlotRectangle;
+            var image = (Bitmap)Field(view, "m_memoryBitmap");
+            Rectangle plot = view.PlotRectangle;
             Assert.Contains(Enumerable.Range(-1, 3), d => Enumerable.Range(plot.Left, plot.Width)
                 .All(x => image.GetPixel(x, plot.Top + plot.Height / 2 + d).ToArgb() == MainSettings.Current.GetGraph(0).Color.ToArgb()));
             float[] speed = new float[50], dir = new float[50];
