@@ -407,6 +407,7 @@ namespace QAVIS
 			this.MaximizeBox=false;
 			this.MinimizeBox=false;
 			this.ShowInTaskbar=false;
+			this.StartPosition=FormStartPosition.Manual;
 			this.TopMost=true;
 			this.Text=Strings.StrIfc;
 			this.Paint+=new PaintEventHandler(this.IfcView_Paint);

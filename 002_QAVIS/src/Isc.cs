@@ -215,7 +215,7 @@ namespace QAVIS
 			NumberFormatInfo nfi=new NumberFormatInfo();
 			// A fixed decimal point keeps the files independent of the system locale.
 			nfi.NumberDecimalSeparator=".";
-			wr.Write(FileHeader(nfi));
+			wr.WriteLine(FileHeader(nfi));
 			double kmul=AppSettings.PixelLength;
 			string pixelsuf=AppSettings.PixelUnits;
 			wr.WriteLine("# Количество каналов");
