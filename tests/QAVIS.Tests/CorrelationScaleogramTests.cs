@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -15,23 +14,13 @@ namespace QAVIS.Tests
     /// up around the centre of the screen, under the selectors.
     /// </summary>
     [Collection("QAVIS")]
-    public class CorrelationScaleogramTests : IDisposable
+    public class CorrelationScaleogramTests : PictureTest
     {
-        MainForm main = new MainForm();
-        Form picture = new Form { FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.Manual };
         Bitmap noise = Picture((x, y, r) => r.Next(256));
 
-        public CorrelationScaleogramTests()
+        public CorrelationScaleogramTests() : base(7)
         {
             AppSettings.SetPixelSize(1, "мм");
-            main.Show();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToList())
-                if (!(f is Selector) && !f.IsDisposed)
-                    f.Close();
         }
 
         static Bitmap Picture(Func<int, int, Random, int> grey)
@@ -48,54 +37,12 @@ namespace QAVIS.Tests
         }
 
         /// <summary>
-        /// Shows the picture 300 x 200 around the centre of the screen, moved by (dx, dy), and lets
-        /// the screen catch up.
+        /// Shows the picture 300 x 200 around the centre of the screen, moved by (dx, dy).
         /// </summary>
         void Show(Bitmap bmp, int dx, int dy)
         {
             Size screen = SystemInformation.PrimaryMonitorSize;
-            picture.BackgroundImage = bmp;
-            picture.Bounds = new Rectangle(screen.Width / 2 - 150 + dx, screen.Height / 2 - 100 + dy, 300, 200);
-            picture.Show();
-            picture.BringToFront();
-            for (int i = 0; i < 10; i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c))
-                    yield return d;
-            }
-        }
-
-        static void Press(Form form, string text)
-        {
-            All(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).Where(b => b.Text == text).Select(b => (Action)b.PerformClick)
-                .Concat(All(form).OfType<Button>().Where(b => b.Text == text).Select(b => (Action)b.PerformClick)).First()();
-        }
-
-        static T Click<T>(Form form, string text) where T : Form
-        {
-            Press(form, text);
-            return Application.OpenForms.OfType<T>().Last();
-        }
-
-        static T Field<T>(Form dlg, string label) where T : Control
-        {
-            Control l = All(dlg).First(c => c is Label && c.Text == label);
-            return (T)l.Parent.Controls[l.Parent.Controls.GetChildIndex(l) + 1];
-        }
-
-        static string[] Readout(Form view)
-        {
-            return All(view).OfType<DisplayBox>().Select(d => d.Text).ToArray();
+            Show(new Rectangle(screen.Width / 2 - 150 + dx, screen.Height / 2 - 100 + dy, 300, 200), (x, y) => bmp.GetPixel(x, y));
         }
 
         [Fact]
@@ -103,7 +50,7 @@ namespace QAVIS.Tests
         {
             var view = Click<CorrelationView>(main, "Корреляция");
             var model = (Correlation)view.GetModel();
-            Press(main, "Пауза");
+            Click(main, "Пауза");
             model.NumberOfSamples = 3;
             model.SetUpdateMode(true);
             AppSettings.CurrentFrequency.actualInterval = 500; // 3 samples span 1 s
@@ -115,13 +62,13 @@ namespace QAVIS.Tests
             Size size = ((RectSelector)view.GetSelector()).SelectedRectangle.Size;
             Assert.Equal(new Point(size.Width / 2 + 4, size.Height / 2 - 3), model.Maximum);
             Assert.InRange(model.GetResult(model.Maximum.X, model.Maximum.Y), 0.8f, 1f);
-            Assert.Equal(new[] { "Fi=36", "V=5мм/c" }, Readout(view).Skip(1));
+            Assert.Matches(@"^B=\S+ Fi=36 V=5мм/c$", Shown(view));
 
-            Press(view, "Автокорреляция");
+            Click(view, "Автокорреляция");
             Assert.Equal(new Point(size.Width / 2, size.Height / 2), model.Maximum);
             Assert.Equal(1f, model.GetResult(size.Width / 2, size.Height / 2), 4);
             Assert.InRange(model.GetResult(size.Width / 2 + 1, size.Height / 2), -0.2f, 0.2f);
-            Assert.Equal(new[] { "B=1", "Fi=", "R=0" }, Readout(view));
+            Assert.Equal("B=1 Fi= R=0", Shown(view));
             Assert.True(float.IsNaN(model.GetResult(size.Width, 0)));
         }
 
@@ -130,9 +77,9 @@ namespace QAVIS.Tests
         {
             var view = Click<CorrelationView>(main, "Корреляция");
             var model = (Correlation)view.GetModel();
-            Press(main, "Пауза");
+            Click(main, "Пауза");
             Show(noise, 0, 0);
-            Press(view, "Автокорреляция");
+            Click(view, "Автокорреляция");
             Point zero = model.Maximum;
             var dlg = Click<CorrelationParam>(view, "Настройки");
             Field<ComboBox>(dlg, "Фильтр:").SelectedIndex = 2;
@@ -158,10 +105,10 @@ namespace QAVIS.Tests
         {
             var view = Click<SectionView>(main, "Сечение");
             var sp = (Spectrum1d)view.GetModel();
-            Press(main, "Пауза");
+            Click(main, "Пауза");
             Show(noise, 0, 0);
-            Press(view, "Спектр");
-            Press(view, "Корреляционная функция");
+            Click(view, "Спектр");
+            Click(view, "Корреляционная функция");
             view.SetUpdateMode(true);
             var corr = (Correlation1d)typeof(Generic1dView).GetField("m_corr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
             for (int i = 1; i < corr.NumberOfSamples; i++)
@@ -187,7 +134,7 @@ namespace QAVIS.Tests
             var view = Click<ScaleogramView>(main, "Сечение со скейлограммой");
             var model = (Scaleogram)view.GetModel();
             var sp = (Spectrum1d)model.Spectrum01d;
-            Press(main, "Пауза");
+            Click(main, "Пауза");
             Show(Picture((x, y, r) => 128 + (int)(100 * Math.Sin(2 * Math.PI * x / 16))), 0, 0);
             // The view reads a period off the scale by a factor of its wavelet.
             var factors = new Dictionary<WaveletType, double> { { WaveletType.Sombrero, 3.9738 }, { WaveletType.Morlet, 1.03304 } };

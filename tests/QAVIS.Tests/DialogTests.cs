@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -12,68 +11,18 @@ namespace QAVIS.Tests
     /// through its own buttons. A refused entry leaves the dialog open and changes nothing.
     /// </summary>
     [Collection("QAVIS")]
-    public class DialogTests : IDisposable
+    public class DialogTests : PictureTest
     {
-        MainForm main = new MainForm();
-
-        public DialogTests()
+        public DialogTests() : base(7)
         {
-            main.Show();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToList())
-                if (!(f is Selector) && !f.IsDisposed)
-                    f.Close();
-        }
-
-        internal static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c))
-                    yield return d;
-            }
-        }
-
-        internal static T Opened<T>() where T : Form
-        {
-            return Application.OpenForms.OfType<T>().Last();
-        }
-
-        /// <summary>
-        /// Clicks the toolbar button with the text and returns the form of type T it opened.
-        /// </summary>
-        internal static T Click<T>(Form form, string text) where T : Form
-        {
-            All(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).First(b => b.Text == text).PerformClick();
-            return Opened<T>();
-        }
-
-        /// <summary>
-        /// The field in the row labelled label.
-        /// </summary>
-        internal static T Field<T>(Form dlg, string label) where T : Control
-        {
-            Control l = All(dlg).First(c => c is Label && c.Text == label);
-            return (T)l.Parent.Controls[l.Parent.Controls.GetChildIndex(l) + 1];
-        }
-
-        internal static void Type(Form dlg, string label, string text)
-        {
-            Field<TextBox>(dlg, label).Text = text;
-        }
-
-        internal static void Press(Form dlg, string button)
-        {
-            All(dlg).OfType<Button>().First(b => b.Text == button).PerformClick();
         }
 
         [Fact]
         public void MainOptionsRefusesAnEmptyPixelLengthAndAnInvertedRangeAndAppliesTheRest()
         {
+            // Mono keeps the test host's settings across runs: the values this test saves are set back first.
+            AppSettings.SetPixelSize(1, "мм");
+            Properties.Settings.Default.appCurFreqIndex = 0;
             var dlg = Click<MainOptions>(main, "Настройки");
             Type(dlg, "Размер пикселя:", "");
             Press(dlg, "OK");
@@ -83,7 +32,7 @@ namespace QAVIS.Tests
             Type(dlg, "Наибольшее значение:", "2");
             Press(dlg, "OK");
             Assert.True(dlg.Visible);
-            Assert.NotEqual("мкм", AppSettings.PixelUnits);
+            Assert.Equal("мм", AppSettings.PixelUnits);
 
             Type(dlg, "Наибольшее значение:", "4");
             Field<ComboBox>(dlg, "Частота опроса:").SelectedIndex = 6;
@@ -223,6 +172,7 @@ namespace QAVIS.Tests
             AppSettings.m_curFreqIndex = 5;
             AppSettings.FrameColor = System.Drawing.Color.Blue;
             AppSettings.DefSpectrumS.Palette = 2;
+            AppSettings.paletteFileName = "";
             AppSettings.Save();
             AppSettings.DefSpectrumS.Save();
 

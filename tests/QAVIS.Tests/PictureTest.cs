@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -7,9 +8,10 @@ using System.Windows.Forms;
 namespace QAVIS.Tests
 {
     /// <summary>
-    /// MainForm on the Xvfb screen, and a picture of known content that the test puts up where a
-    /// selector samples: a borderless window shown after the views, so nothing covers it but the
-    /// selectors, which the screen source leaves out. Files are written in a directory of their own.
+    /// MainForm on the Xvfb screen, its buttons and dialogs worked by their texts as a user works
+    /// them, and a picture of known content that the test puts up where a selector samples: a
+    /// borderless window shown after the views, so nothing covers it but the selectors, which the
+    /// screen source leaves out. Files are written in a directory of their own.
     /// </summary>
     public abstract class PictureTest : IDisposable
     {
@@ -73,14 +75,47 @@ namespace QAVIS.Tests
             return Color.FromArgb(level, level, level);
         }
 
-        protected static T Click<T>(Form form, string button) where T : Form
+        protected static IEnumerable<Control> All(Control parent)
         {
-            return DialogTests.Click<T>(form, button);
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                    yield return d;
+            }
         }
 
-        protected static void Click(Form form, string button)
+        /// <summary>
+        /// Clicks the toolbar button with the text and returns the form of type T it opened.
+        /// </summary>
+        protected static T Click<T>(Form form, string text) where T : Form
         {
-            DialogTests.Click<Form>(form, button);
+            All(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).First(b => b.Text == text).PerformClick();
+            return Application.OpenForms.OfType<T>().Last();
+        }
+
+        protected static void Click(Form form, string text)
+        {
+            Click<Form>(form, text);
+        }
+
+        /// <summary>
+        /// The field in the row labelled label.
+        /// </summary>
+        protected static T Field<T>(Form dlg, string label) where T : Control
+        {
+            Control l = All(dlg).First(c => c is Label && c.Text == label);
+            return (T)l.Parent.Controls[l.Parent.Controls.GetChildIndex(l) + 1];
+        }
+
+        protected static void Type(Form dlg, string label, string text)
+        {
+            Field<TextBox>(dlg, label).Text = text;
+        }
+
+        protected static void Press(Form dlg, string button)
+        {
+            All(dlg).OfType<Button>().First(b => b.Text == button).PerformClick();
         }
 
         /// <summary>
@@ -88,7 +123,7 @@ namespace QAVIS.Tests
         /// </summary>
         protected static string Shown(Form view)
         {
-            return string.Join(" ", DialogTests.All(view).OfType<DisplayBox>().Select(b => b.Text));
+            return string.Join(" ", All(view).OfType<DisplayBox>().Select(b => b.Text));
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace QAVIS.Tests
         {
             SectionView view = OpenSection();
             Spectrum1d sp = (Spectrum1d)view.GetModel();
-            NumericUpDown smoothing = DialogTests.All(view).OfType<NumericUpDown>().Single();
+            NumericUpDown smoothing = All(view).OfType<NumericUpDown>().Single();
             sp.Calculate();
             Assert.Equal(Enumerable.Range(0, 200).Select(k => (float)Columns(k)), sp.Result[0]);
             // The triangular window of 5 weighs 1, 2, 3, 2, 1: where the light columns begin,

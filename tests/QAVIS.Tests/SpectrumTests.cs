@@ -22,11 +22,6 @@ namespace QAVIS.Tests
         Spectrum2d sp;
         Rectangle area;
 
-        static T Field<T>(Form dlg, string label) where T : Control
-        {
-            return DialogTests.Field<T>(dlg, label);
-        }
-
         static int Stripes(int x, int y)
         {
             return (x + 2 * y) / 8 % 2 == 0 ? 64 : 192;
@@ -237,16 +232,16 @@ namespace QAVIS.Tests
                     reported = null;
                     MainOptions dlg = Click<MainOptions>(main, "Настройки");
                     Field<ComboBox>(dlg, "Палитра:").SelectedIndex = source.Item1;
-                    DialogTests.Type(dlg, "Файл палитры:", source.Item2);
-                    DialogTests.Type(dlg, "Наименьшее значение:", "0");
-                    DialogTests.Type(dlg, "Наибольшее значение:", "24.5");
+                    Type(dlg, "Файл палитры:", source.Item2);
+                    Type(dlg, "Наименьшее значение:", "0");
+                    Type(dlg, "Наибольшее значение:", "24.5");
                     Field<NumericUpDown>(dlg, "Первый индекс палитры:").Value = 0;
                     Field<NumericUpDown>(dlg, "Последний индекс палитры:").Value = 245;
                     Field<NumericUpDown>(dlg, "Палитра на экране, X:").Value = area.X;
                     Field<NumericUpDown>(dlg, "Y:").Value = area.Bottom + 5;
                     Field<NumericUpDown>(dlg, "Ширина:").Value = 246;
                     Field<NumericUpDown>(dlg, "Высота:").Value = 7;
-                    DialogTests.Press(dlg, "OK");
+                    Press(dlg, "OK");
                     // MainForm has recalculated the spectrum; a file it cannot read leaves the last palette.
                     Assert.Equal(new[] { 12.8, 19.2, 6.4 }, new[] { sp.Statistics[0], sp.Statistics[5], sp.Statistics[6] }.Select(v => Math.Round(v, 2)));
                     // 256 bins over 0..24.5: 6.4 in bin 66, 19.2 in bin 200.
@@ -259,9 +254,7 @@ namespace QAVIS.Tests
                 answer.Dispose();
                 MainOptions dlg = Click<MainOptions>(main, "Настройки");
                 Field<ComboBox>(dlg, "Палитра:").SelectedIndex = 0;
-                DialogTests.Press(dlg, "OK");
-                AppSettings.paletteFileName = "";
-                AppSettings.Save();
+                Press(dlg, "OK");
             }
             // Back to the intensity, the same for every colour of the palette.
             sp.Calculate();
