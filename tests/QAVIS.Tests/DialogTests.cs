@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -79,6 +80,19 @@ namespace QAVIS.Tests
             Assert.Equal(new[] { 45, 90, 10, 0, 32 }, new[] { p.angle1, p.angle2, p.N, p.radius1, p.radius2 });
             Assert.True(p.full);
             Assert.Equal(10, ifc.Result.Length);
+        }
+
+        /// <summary>
+        /// The toolbar starts at the right edge of the screen, 100 pixels down; views open below it,
+        /// one under the other.
+        /// </summary>
+        [Fact]
+        public void ViewsOpenInAColumnBelowTheToolbar()
+        {
+            var first = Click<SectionView>(main, "Сечение");
+            var second = Click<PointView>(main, "Длительность озвучивания");
+            Assert.Equal(new Point(SystemInformation.PrimaryMonitorSize.Width - main.Width, 100), main.Location);
+            Assert.Equal(new[] { new Point(main.Left, main.Bottom), new Point(main.Left, first.Bottom) }, new[] { first.Location, second.Location });
         }
 
         [Fact]

@@ -175,6 +175,7 @@ namespace QAVIS.Tests
                 string[] values = c.Item2.Select(v => Math.Round(v, 2).ToString(CultureInfo.InvariantCulture)).ToArray();
                 string[] saved = Written(c.Item1, c.Item1 + " 2*"), record = Written(c.Item1, c.Item1 + "2*");
                 Assert.Equal(values, saved.Skip(saved.Length - values.Length));
+                Assert.Equal("1", saved[Array.IndexOf(saved, "# Количество каналов") + 1]);
                 Assert.Equal("2", record[Array.IndexOf(record, "# samples number") + 1].Trim());
                 Assert.Equal(Enumerable.Repeat(string.Join(" ", values) + " ", 2), record.Skip(record.Length - 2));
             }
