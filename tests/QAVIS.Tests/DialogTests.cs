@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -12,68 +12,18 @@ namespace QAVIS.Tests
     /// through its own buttons. A refused entry leaves the dialog open and changes nothing.
     /// </summary>
     [Collection("QAVIS")]
-    public class DialogTests : IDisposable
+    public class DialogTests : PictureTest
     {
-        MainForm main = new MainForm();
-
-        public DialogTests()
+        public DialogTests() : base(7)
         {
-            main.Show();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToList())
-                if (!(f is Selector) && !f.IsDisposed)
-                    f.Close();
-        }
-
-        internal static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c))
-                    yield return d;
-            }
-        }
-
-        internal static T Opened<T>() where T : Form
-        {
-            return Application.OpenForms.OfType<T>().Last();
-        }
-
-        /// <summary>
-        /// Clicks the toolbar button with the text and returns the form of type T it opened.
-        /// </summary>
-        internal static T Click<T>(Form form, string text) where T : Form
-        {
-            All(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripButton>()).First(b => b.Text == text).PerformClick();
-            return Opened<T>();
-        }
-
-        /// <summary>
-        /// The field in the row labelled label.
-        /// </summary>
-        internal static T Field<T>(Form dlg, string label) where T : Control
-        {
-            Control l = All(dlg).First(c => c is Label && c.Text == label);
-            return (T)l.Parent.Controls[l.Parent.Controls.GetChildIndex(l) + 1];
-        }
-
-        internal static void Type(Form dlg, string label, string text)
-        {
-            Field<TextBox>(dlg, label).Text = text;
-        }
-
-        internal static void Press(Form dlg, string button)
-        {
-            All(dlg).OfType<Button>().First(b => b.Text == button).PerformClick();
         }
 
         [Fact]
         public void MainOptionsRefusesAnEmptyPixelLengthAndAnInvertedRangeAndAppliesTheRest()
         {
+            // Mono keeps the test host's settings across runs: the values this test saves are set back first.
+            AppSettings.SetPixelSize(1, "мм");
+            Properties.Settings.Default.appCurFreqIndex = 0;
             var dlg = Click<MainOptions>(main, "Настройки");
             Type(dlg, "Размер пикселя:", "");
             Press(dlg, "OK");
@@ -83,7 +33,7 @@ namespace QAVIS.Tests
             Type(dlg, "Наибольшее значение:", "2");
             Press(dlg, "OK");
             Assert.True(dlg.Visible);
-            Assert.NotEqual("мкм", AppSettings.PixelUnits);
+            Assert.Equal("мм", AppSettings.PixelUnits);
 
             Type(dlg, "Наибольшее значение:", "4");
             Field<ComboBox>(dlg, "Частота опроса:").SelectedIndex = 6;
@@ -130,6 +80,19 @@ namespace QAVIS.Tests
             Assert.Equal(new[] { 45, 90, 10, 0, 32 }, new[] { p.angle1, p.angle2, p.N, p.radius1, p.radius2 });
             Assert.True(p.full);
             Assert.Equal(10, ifc.Result.Length);
+        }
+
+        /// <summary>
+        /// The toolbar starts at the right edge of the screen, 100 pixels down; views open below it,
+        /// one under the other.
+        /// </summary>
+        [Fact]
+        public void ViewsOpenInAColumnBelowTheToolbar()
+        {
+            var first = Click<SectionView>(main, "Сечение");
+            var second = Click<PointView>(main, "Длительность озвучивания");
+            Assert.Equal(new Point(SystemInformation.PrimaryMonitorSize.Width - main.Width, 100), main.Location);
+            Assert.Equal(new[] { new Point(main.Left, main.Bottom), new Point(main.Left, first.Bottom) }, new[] { first.Location, second.Location });
         }
 
         [Fact]
@@ -223,6 +186,7 @@ namespace QAVIS.Tests
             AppSettings.m_curFreqIndex = 5;
             AppSettings.FrameColor = System.Drawing.Color.Blue;
             AppSettings.DefSpectrumS.Palette = 2;
+            AppSettings.paletteFileName = "";
             AppSettings.Save();
             AppSettings.DefSpectrumS.Save();
 
