@@ -292,7 +292,7 @@ void PixelMap(const float *x, const float *mask, int left, int right, int n, boo
       a = (int64_t)p * L / n;
       b = (int64_t)(p + 1) * L / n - 1;
     }
-    float mx = 0, mn = 0;
+    float mx = NAN, mn = NAN;
     double sum = 0;
     int count = 0;
     for (int i = a; i <= b; i++) {
@@ -305,7 +305,7 @@ void PixelMap(const float *x, const float *mask, int left, int right, int n, boo
       sum += x[i];
       count++;
     }
-    float avg = count ? sum / count : 0;
+    float avg = count ? sum / count : NAN;
     if (outMax)
       outMax[p] = outMin ? mx : avg;
     if (outMin)

@@ -127,13 +127,13 @@ namespace EvneNo
             int ki = 0;
             int kSum = 0;
             // Running cumulative count over buckets: buckets[ki] becomes the first bucket whose
-            // cumulative share reaches ks[ki]. Several quantiles may land in the same bucket,
+            // cumulative count exceeds the zero-based rank (int)(DataLength * ks[ki]), so the
+            // sample of that rank lies in it. Several quantiles may land in the same bucket,
             // hence the while loop.
             for (int bi = 0; bi < Statistics.HistogramLength; bi++)
             {
                 kSum += S.Histogram[bi];
-                float p = (float)kSum / DataLength;
-                while (ki < Statistics.KCount && p >= S.ks[ki])
+                while (ki < Statistics.KCount && kSum > (int)(DataLength * S.ks[ki]))
                     buckets[ki++] = bi;
 
                 // Once every quantile has a bucket, later cumulative counts are never read, so

@@ -63,6 +63,8 @@ namespace EvneNo
         /// <param name="neatRange">Выравнивание по формату</param>
         public virtual void Create(double min, double max, bool neatRange)
         {
+            // A flat range has no step, so it is widened by one on each side, as the views do.
+            if (min == max) { min -= 1; max += 1; }
             CreateWithStep(min, max, LabelStep(min, max), neatRange);
         }
 

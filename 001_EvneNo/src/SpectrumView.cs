@@ -520,8 +520,13 @@ namespace EvneNo
                     format += NeatValue.Round(val, 3).ToString(MainSettings.m_nfi);
                     if (m_settings.showConfidenceInterval)
                     {
-                        float lowValue = m_confIntLow.m_v[i];
-                        float highValue = m_confIntHigh.m_v[i];
+                        float lowValue = this.Value(i, m_confIntLow);
+                        float highValue = this.Value(i, m_confIntHigh);
+                        if (m_settings.displayParam.dB)
+                        {
+                            lowValue = (float)Math.Pow(10, lowValue / 10);
+                            highValue = (float)Math.Pow(10, highValue / 10);
+                        }
                         format += " (" + NeatValue.Round(lowValue, 3).ToString(MainSettings.m_nfi) +
                             ", " + NeatValue.Round(highValue, 3).ToString(MainSettings.m_nfi) + ")";
                     }

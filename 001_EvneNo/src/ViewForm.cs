@@ -419,8 +419,7 @@ namespace EvneNo
 			}
 			if (m_rangeStack.Count > 0)
 			{
-				var lastRange = m_rangeStack[m_rangeStack.Count - 1];
-				if (lastRange.left != newLeft || lastRange.right != newRight)
+				if (m_currentSelection.left != newLeft || m_currentSelection.right != newRight)
 				{
 					m_rangeStack.Add(m_currentSelection);
 				}
@@ -1157,7 +1156,7 @@ namespace EvneNo
 			right = Math.Min(right + halfDelta, m_views[0].DataLength - 1);
 
 			Navigate(left, right);
-			// Called after Navigate, so it compares against the range that is now shown.
+			// Called after Navigate; it records the change only if Navigate has not (same width).
 			MoveRangeStack();
 		}
 

@@ -77,10 +77,10 @@ namespace EvneNo.Tests
             float[] max = new float[8], min = new float[8], mean = new float[8];
             Assert.True(DataFile.GetPoints(0, 10, 49, 8, max, min));
             // Pixel 6 is the gap: nothing to show.
-            Assert.Equal(Enumerable.Range(0, 8).Select(p => p == 6 ? 0 : 14f + 5 * p), max);
-            Assert.Equal(Enumerable.Range(0, 8).Select(p => p == 6 ? 0 : 10f + 5 * p), min);
+            Assert.Equal(Enumerable.Range(0, 8).Select(p => p == 6 ? float.NaN : 14f + 5 * p), max);
+            Assert.Equal(Enumerable.Range(0, 8).Select(p => p == 6 ? float.NaN : 10f + 5 * p), min);
             DataFile.GetPoints(0, 10, 49, 8, mean, null);
-            Assert.Equal(Enumerable.Range(0, 8).Select(p => p == 6 ? 0 : 12f + 5 * p), mean);
+            Assert.Equal(Enumerable.Range(0, 8).Select(p => p == 6 ? float.NaN : 12f + 5 * p), mean);
 
             // 38..47 in two pixels: the gap leaves 38, 39 in the first and 45..47 in the second.
             DataFile.GetPoints(0, 38, 47, 2, max, min);
@@ -100,7 +100,48 @@ namespace EvneNo.Tests
             Assert.Equal(0f, s.Assymentry, 4);
             Assert.Equal(-6 * (1e4 + 1) / (5 * (1e4 - 1)), s.ExcessKurtosis, 4);
             Assert.Equal(new[] { 99f, 0f }, new[] { s.Max, s.Min });
-            Assert.Equal(new[] { 4f, 94f }, new[] { s.kstats[2], s.kstats[3] });
+            // The samples of zero-based rank (int)(100 * 0.05) and (int)(100 * 0.95).
+            Assert.Equal(new[] { 5f, 95f }, new[] { s.kstats[2], s.kstats[3] });
+        }
+
+        [Fact]
+        public void QuantilesOfALongRampAreItsSamplesOfTheirRank()
+        {
+            Open("# freq = 4\n", 1000, i => new double[] { i });
+            ChannelMenu(0, "tsmiChannelStats");
+            Statistics s = m_form.MdiChildren.OfType<ChannelStatisticsForm>().Single().channelStat.Calculate(false);
+            Assert.Equal(new[] { 1f, 10, 50, 950, 990, 999 }, s.kstats);
+        }
+
+        [Fact]
+        public void HistogramsOfAConstantChannelAndOfEqualWavesArePaintedOnAScaleAroundTheirValue()
+        {
+            Open("# freq = 4\n", 300, i => new[] { 1.5, Math.Sin(Math.PI * (i + 0.5) / 10) });
+            ChannelMenu(0, "tsmiChannelStats");
+            Call(m_form.MdiChildren.OfType<ChannelStatisticsForm>().Single(), "DrawHistogram");
+            ChannelMenu(1, "tsmiWaveStatistics");
+            var waves = m_form.MdiChildren.OfType<WaveStatisticsForm>().Single();
+            var panel = (Panel)Field(waves, "panelHist");
+            using (var image = new Bitmap(panel.Width, panel.Height))
+            using (var g = Graphics.FromImage(image))
+                Call(waves, "panelHist_Paint", panel, new PaintEventArgs(g, panel.ClientRectangle));
+            var scale = new NeatScale();
+            scale.Create(1.5, 1.5, false);
+            Assert.Equal(new[] { 0.5, 1, 1.5, 2, 2.5 }, scale.labels);
+        }
+
+        [Fact]
+        public void AGapInMoreSamplesThanPixelsIsLeftOutOfTheOscillogram()
+        {
+            Open("# freq = 4\n", 4000, i => new[] { i >= 1000 && i < 1500 ? double.NaN : 5 + Math.Sin(i / 50.0) });
+            ChannelMenu(0, "tsmiSource");
+            ViewControl view = View("осциллограмма")[0];
+            float[] max = view[0].m_vmax, min = view[0].m_vmin;
+            int width = view.PlotRectangle.Width, gap = 1250 * width / 4000;
+            Assert.True(width < 4000);
+            Assert.Equal(new[] { float.NaN, float.NaN }, new[] { max[gap], min[gap] });
+            Assert.All(max.Concat(min).Where(v => !float.IsNaN(v)), v => Assert.InRange(v, 4f, 6f));
+            Assert.Equal(4, view.OYScale.labels.Min(), 1);
         }
 
         [Fact]
@@ -140,7 +181,7 @@ namespace EvneNo.Tests
             Assert.True(mask.IsBinaryChannel(out float zero, out float one));
             Assert.Equal(new[] { 0f, 1f }, new[] { zero, one });
             DataFile.GetPoints(0, 0, 99, 20, v, null, mask.id);
-            Assert.Equal(new[] { 17f, 0f, 0f, 32f }, v.Skip(3).Take(4));
+            Assert.Equal(new[] { 17f, float.NaN, float.NaN, 32f }, v.Skip(3).Take(4));
             DataFile.GetPoints(0, 20, 29, 10, v, null);
             Assert.Equal(20f, v[0]);
 

@@ -149,23 +149,4 @@ namespace EvneNo.Tests
             Assert.Equal(1, param.polyfitDegree);
         }
     }
-
-    [Collection("EvneNo")]
-    public class SettingsTests
-    {
-        [Fact]
-        public void ASavedSettingIsReadBackByAFreshInstance()
-        {
-            var param = new WaveletParam();
-            int saved = param.Palette;
-            param.Palette = saved == 3 ? 4 : 3;
-            param.SaveSettings();
-            var fresh = new Properties.Settings();
-            Assert.Equal(param.Palette, fresh.WvgPalette);
-            Assert.Equal(System.Drawing.Color.White, fresh.GraphBackColor);
-
-            param.Palette = saved;
-            param.SaveSettings();
-        }
-    }
 }

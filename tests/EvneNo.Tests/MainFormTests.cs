@@ -103,6 +103,22 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void OneUndoTakesTheOscillogramBackFromAZoomAndFromAMouseSelection()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelMenu(0, "tsmiSource");
+            ViewForm osc = View("осциллограмма");
+            Func<int[]> range = () => new[] { ChannelList.Current.Left, ChannelList.Current.Right };
+            Call(osc[0], "OnSelection", 100, 899);
+            Click(osc, "tsbZoomIn");
+            Assert.Equal(new[] { 300, 699 }, range());
+            Click(osc, "tsbUndoSelection");
+            Assert.Equal(new[] { 100, 899 }, range());
+            Click(osc, "tsbUndoSelection");
+            Assert.Equal(new[] { 0, 1023 }, range());
+        }
+
+        [Fact]
         public void ClosingTheMainWindowClosesTheViewsBeforeTheChannelStrips()
         {
             m_form.OpenDataFile(Record("data.txt"));

@@ -72,6 +72,31 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void ReadOutOfAWelchSpectrumGivesTheConfidenceBoundsOfTheBinItShowsInLinearUnits()
+        {
+            var settings = Settings(SpectrumDisplayParam.SpectrumMethod.PSD, true);
+            settings.welchParam.SetFixedFFTSize(64, 0);
+            settings.showConfidenceInterval = true;
+            settings.confidenceLevel = 0.95;
+            var view = Spectrum(1, settings);
+            Assert.True(view.NoInterpolation && view[0].m_v.Length < view.PlotRectangle.Width);
+            foreach (bool dB in new[] { false, true })
+            {
+                settings.displayParam.dB = dB;
+                view.SetSpectrumParam(settings);
+                for (int x = 0; x < view.PlotRectangle.Width; x++)
+                {
+                    string text = (string)Call(view, "GetToolTipInfo", view.PlotRectangle.Left + x);
+                    var m = System.Text.RegularExpressions.Regex.Match(text, @"S = (\S+) \((\S+), (\S+)\)");
+                    Func<int, double> value = g => double.Parse(m.Groups[g].Value, MainSettings.m_nfi);
+                    // The read-out rounds to three digits.
+                    Assert.InRange(value(2) / value(1) / settings.ConfIntLowCoeff, 0.98, 1.02);
+                    Assert.InRange(value(3) / value(1) / settings.ConfIntHighCoeff, 0.98, 1.02);
+                }
+            }
+        }
+
+        [Fact]
         public void BandDraggedOnTheSpectrumShowsItsButterworthMaskHalfPowerAtTheCutoffs()
         {
             var settings = Settings(SpectrumDisplayParam.SpectrumMethod.Amplitude);
