@@ -242,7 +242,8 @@ QAPI PairHBitmap CSpectrum1dDebugBitmaps(void *p, int32_t x1, int32_t y1, int32_
 }
 
 // The point: the mean and RMSD of the values of the disk of radius around (x, y), kept as time
-// series of the object's length, oldest first, NaN where not filled yet.
+// series of the object's length, newest last; until they are filled, their first sample stands in
+// for the samples not taken yet.
 class CSpectrum0d : public CGeneric1d
 {
 public:
@@ -259,7 +260,8 @@ public:
     std::vector<float> mean, rmsd;
 };
 
-// Advancing appends (the oldest sample drops out when full); otherwise the newest is replaced.
+// Advancing shifts the series left and appends (the oldest sample drops out); otherwise the newest
+// is replaced.
 void CSpectrum0d::Take(int x, int y, bool advance, float *stats, int32_t *hist)
 {
     int side = 2 * radius + 1;
@@ -278,13 +280,14 @@ void CSpectrum0d::Take(int x, int y, bool advance, float *stats, int32_t *hist)
     double mu = valid.empty() ? DefaultValue() : sum / valid.size();
     for (float v : valid)
         squares += (v - mu) * (v - mu);
-    if (advance && count == length) {
+    if (advance || !count) {
         std::rotate(mean.begin(), mean.begin() + 1, mean.end());
         std::rotate(rmsd.begin(), rmsd.begin() + 1, rmsd.end());
-    } else if (advance || !count)
-        count++;
-    mean[count - 1] = mu;
-    rmsd[count - 1] = valid.empty() ? 0 : std::sqrt(squares / valid.size());
+        count = std::min(count + 1, length);
+    }
+    float sigma = valid.empty() ? 0 : std::sqrt(squares / valid.size());
+    std::fill(count == 1 ? mean.begin() : mean.end() - 1, mean.end(), mu);
+    std::fill(count == 1 ? rmsd.begin() : rmsd.end() - 1, rmsd.end(), sigma);
     series = mean;
 }
 
@@ -313,7 +316,7 @@ QAPI void CSpectrum0dGetSource(void *p, int32_t x, int32_t y, float *output, BOO
     s.Take(x, y, advance, stats, hist);
     if (output) {
         std::copy(s.mean.begin(), s.mean.end(), output);
-        s.Smooth(output, s.count, s.sourceMask);
+        s.Smooth(output + s.length - s.count, s.count, s.sourceMask);
     }
     if (rmsd)
         std::copy(s.rmsd.begin(), s.rmsd.end(), rmsd);
@@ -327,10 +330,10 @@ QAPI void CSpectrum0dCalculate(void *p, int32_t x, int32_t y, float *output, flo
     CSpectrum0d &s = *Point(p);
     s.Take(x, y, advance, stats, hist);
     std::vector<float> series = type ? s.rmsd : s.mean;
-    s.Smooth(series.data(), s.count, s.sourceMask);
+    s.Smooth(series.data() + s.length - s.count, s.count, s.sourceMask);
     double mean = 0;
-    for (int i = 0; i < s.count; i++)
+    for (int i = s.length - s.count; i < s.length; i++)
         mean += series[i] / s.count;
-    std::fill(series.begin() + s.count, series.end(), mean);
+    std::fill(series.begin(), series.end() - s.count, mean);
     s.Spectrum(series, output, maxMin, leftI, rightI, splineN);
 }

@@ -251,9 +251,9 @@ namespace QAVIS
 			string names="";
 			for (int i=0;i<m_param.Param.N;i++)
 			{
-				// 360/N is integer division, so N=36 gives the columns 0;10;...;350;.
-				int fi=360/m_param.Param.N*i;
-				names+=fi.ToString()+";";
+				// The sector's direction in degrees, N=48 gives the columns 0;7.5;...;352.5;.
+				double fi=Math.Round(360.0*i/m_param.Param.N,2);
+				names+=fi.ToString(nfi)+";";
 			}
 			m_rec=new PoiTextFile("ИПХ","ИПХ",header,m_param.Param.N,names);
 			if (RecordingStarted!=null)
@@ -612,9 +612,8 @@ namespace QAVIS
 		private void SetInfo(int index, double data)
 		{
 			info[0]=Strings.StrIsc+"="+Convert.ToString(Math.Round(data,2));
-			// Uses the same integer angle as the recording columns, so the panel and the file
-			// agree.
-			int fi=360/m_isc.ParamX.N*index;
+			// The same angle as the recording columns, so the panel and the file agree.
+			double fi=Math.Round(360.0*index/m_isc.ParamX.N,2);
 			info[1]="Fi="+Convert.ToString(fi);
 		}
 		//Область окна, в которой производится рисование.

@@ -158,6 +158,24 @@ namespace QAVIS.Tests
             Assert.Equal(30, sp.Maximum, 0);
         }
 
+        [Fact]
+        public void PointRecordStartedAtOnceHoldsTheSamplesTaken()
+        {
+            PointView view = Click<PointView>(main, "Длительность озвучивания");
+            Spectrum0d sp = (Spectrum0d)view.GetModel();
+            Point c = ((PointSelector)view.GetSelector()).SelectedPoint;
+            Show(new Rectangle(c.X - 15, c.Y - 15, 31, 31), (x, y) => Grey(100));
+            int n = 0;
+            sp.Calculated += (s, e) => n++;
+            Click(view, "Начать запись");
+            Tick(ref n, 5);
+            Click(view, "Остановить запись");
+            string[] record = Written("Временная развертка", "2*");
+            int count = int.Parse(record[Array.IndexOf(record, "# samples number") + 1].Trim());
+            Assert.InRange(count, 5, 195);
+            Assert.All(record.Skip(record.Length - count), r => Assert.Equal("100", r.Split(' ')[0]));
+        }
+
         /// <summary>
         /// Lets MainForm's timer calculate count more times.
         /// </summary>

@@ -144,6 +144,23 @@ namespace QAVIS.Tests
         }
 
         [Fact]
+        public void IscReadsOutAndRecordsTheDirectionsOfItsSectors()
+        {
+            IscView iscView = Click<IscView>(view, "ВЗК");
+            Rectangle plot = (Rectangle)typeof(IscView).GetProperty("DrawingRectangle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(iscView);
+            // The pointer at 120° from the plot's centre, on sector 16 of 48, the stripes' lobe.
+            Point centre = new Point(plot.Left + plot.Width / 2, plot.Top + plot.Height / 2);
+            Cursor.Position = iscView.PointToScreen(new Point(centre.X - 20, centre.Y - 35));
+            sp.Calculate();
+            Assert.Contains("Fi=120", Shown(iscView));
+
+            Click(iscView, "Начать запись");
+            sp.Calculate();
+            Click(iscView, "Остановить запись");
+            Assert.Contains(string.Join(";", Enumerable.Range(0, 48).Select(i => (7.5 * i).ToString(CultureInfo.InvariantCulture))) + ";", Written("ИПХ", "ИПХ2*"));
+        }
+
+        [Fact]
         public void SourceImageIsSavedWithTheStripesAndIscAndIfcSaveAndRecordTheirCurves()
         {
             Click(view, "Исходное изображение");
