@@ -1,6 +1,6 @@
 /* Stand-in for the Windows API user32.dll under Mono. Under Mono's X11 driver a window handle is
-   an X window whose parent is the frame; ShowWindow and SetWindowPos show, hide, raise and place
-   that frame with Xlib. */
+   an X window whose parent is the frame; ShowWindow and SetWindowPos show, hide, raise, place and
+   size that frame with Xlib. */
 #include <X11/Xlib.h>
 #include <stdint.h>
 
@@ -51,8 +51,10 @@ int SetWindowPos(void *hwnd, int insertAfter, int x, int y, int cx, int cy, unsi
         return 0;
     if (!(flags & SWP_NOMOVE))
         XMoveWindow(display, w, x, y);
-    if (!(flags & SWP_NOSIZE) && cx > 0 && cy > 0)
+    if (!(flags & SWP_NOSIZE) && cx > 0 && cy > 0) {
         XResizeWindow(display, w, cx, cy);
+        XResizeWindow(display, (Window)(uintptr_t)hwnd, cx, cy); /* the client of a borderless form */
+    }
     if (flags & (SWP_SHOWWINDOW | SWP_HIDEWINDOW))
         show(hwnd, w, flags & SWP_SHOWWINDOW);
     else

@@ -121,6 +121,9 @@ namespace EvneNo
                         idxAtMin = i;
                 }
             }
+            // A flat range has every sample at Max, so its first minimum is its first maximum.
+            if (idxAtMin == -1)
+                idxAtMin = idxAtMax;
 
             int[] buckets = new int[Statistics.KCount];
             int[] indices = new int[Statistics.HistogramLength];

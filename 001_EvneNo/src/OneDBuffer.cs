@@ -155,10 +155,11 @@ namespace EvneNo
                 {
                     if (m_maskView == null)
                     {
-                        // Without a mask this indexes [0], so an empty array throws.
+                        // Without a mask this indexes [0], so an empty array throws. A leading gap
+                        // (NaN) gives way to the first value after it.
                         float max = m_v[0];
                         for (int i = 1; i < m_v.Length; i++)
-                            if (m_v[i] > max)
+                            if (m_v[i] > max || float.IsNaN(max))
                                 max = m_v[i];
                         return max;
                     }
@@ -179,7 +180,7 @@ namespace EvneNo
                     {
                         float max = m_vmax[0];
                         for (int i = 1; i < m_vmax.Length; i++)
-                            if (m_vmax[i] > max)
+                            if (m_vmax[i] > max || float.IsNaN(max))
                                 max = m_vmax[i];
                         return max;
                     }
@@ -206,7 +207,7 @@ namespace EvneNo
                     {
                         float min = m_v[0];
                         for (int i = 1; i < m_v.Length; i++)
-                            if (m_v[i] < min)
+                            if (m_v[i] < min || float.IsNaN(min))
                                 min = m_v[i];
                         return min;
                     }
@@ -226,7 +227,7 @@ namespace EvneNo
                     {
                         float min = m_vmin[0];
                         for (int i = 1; i < m_vmax.Length; i++)
-                            if (m_vmin[i] < min)
+                            if (m_vmin[i] < min || float.IsNaN(min))
                                 min = m_vmin[i];
                         return min;
                     }

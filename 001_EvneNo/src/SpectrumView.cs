@@ -610,13 +610,14 @@ namespace EvneNo
 
         override public void AddChannel(Channel c)
         {
-            base.AddChannel(c);
+            // The bounds are sized first: the channel's calculation fills them at its own length.
             if (m_settings.showConfidenceInterval)
             {
                 Int32 length = PlotRectangle.Width;
                 m_confIntHigh.Init(length, length);
                 m_confIntLow.Init(length, length);
             }
+            base.AddChannel(c);
         }
 
         private double XValue(int i)

@@ -118,7 +118,11 @@ namespace EvneNo.Tests
         {
             Open("# freq = 4\n", 300, i => new[] { 1.5, Math.Sin(Math.PI * (i + 0.5) / 10) });
             ChannelMenu(0, "tsmiChannelStats");
-            Call(m_form.MdiChildren.OfType<ChannelStatisticsForm>().Single(), "DrawHistogram");
+            var stats = m_form.MdiChildren.OfType<ChannelStatisticsForm>().Single();
+            Call(stats, "DrawHistogram");
+            // The first maximum and the first minimum are the first sample.
+            Statistics s = stats.channelStat.Calculate(false);
+            Assert.Equal(new[] { " " + ChannelList.Beginning, " " + ChannelList.Beginning }, new[] { s.statUnits[5], s.statUnits[6] });
             ChannelMenu(1, "tsmiWaveStatistics");
             var waves = m_form.MdiChildren.OfType<WaveStatisticsForm>().Single();
             var panel = (Panel)Field(waves, "panelHist");
@@ -142,6 +146,9 @@ namespace EvneNo.Tests
             Assert.Equal(new[] { float.NaN, float.NaN }, new[] { max[gap], min[gap] });
             Assert.All(max.Concat(min).Where(v => !float.IsNaN(v)), v => Assert.InRange(v, 4f, 6f));
             Assert.Equal(4, view.OYScale.labels.Min(), 1);
+            // A range that starts in the gap is scaled to the values after it.
+            ChannelList.Current.ChangeRange(1000, 2999);
+            Assert.Equal(new[] { 4.0, 6 }, new[] { view.OYScale.labels.Min(), view.OYScale.labels.Max() });
         }
 
         [Fact]

@@ -74,16 +74,31 @@ namespace EvneNo.Tests
         [Fact]
         public void ReadOutOfAWelchSpectrumGivesTheConfidenceBoundsOfTheBinItShowsInLinearUnits()
         {
-            var settings = Settings(SpectrumDisplayParam.SpectrumMethod.PSD, true);
-            settings.welchParam.SetFixedFFTSize(64, 0);
-            settings.showConfidenceInterval = true;
-            settings.confidenceLevel = 0.95;
-            var view = Spectrum(1, settings);
+            ChannelMenu(1, "tsmiSpectrum");
+            var ok = AnswerOK<SpectrumViewOptions>(f =>
+            {
+                Find<RadioButton>(f, "rbWelch").Checked = true;
+                Type(f, "tbSegments", "4");
+                Find<CheckBox>(f, "cbXLog").Checked = false;
+                Find<CheckBox>(f, "cbLevel").Checked = true;
+                Type(f, "tbLevel", "0.95");
+                Find<CheckBox>(f, "cbDB").Checked = false;
+            });
+            Click(View("Спектр Фурье"), "tsbViewOptions");
+            Assert.True(ok());
+            // The next spectrum view opens with these settings.
+            View("Спектр Фурье").Close();
+            ChannelMenu(1, "tsmiSpectrum");
+            var view = (SpectrumView)View("Спектр Фурье")[1];
+            var settings = (SpectrumViewSettings)View("Спектр Фурье").Settings;
             Assert.True(view.NoInterpolation && view[0].m_v.Length < view.PlotRectangle.Width);
             foreach (bool dB in new[] { false, true })
             {
-                settings.displayParam.dB = dB;
-                view.SetSpectrumParam(settings);
+                if (dB)
+                {
+                    settings.displayParam.dB = true;
+                    view.SetSpectrumParam(settings);
+                }
                 for (int x = 0; x < view.PlotRectangle.Width; x++)
                 {
                     string text = (string)Call(view, "GetToolTipInfo", view.PlotRectangle.Left + x);
