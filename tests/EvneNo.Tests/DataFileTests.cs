@@ -100,17 +100,8 @@ namespace EvneNo.Tests
             Assert.Equal(0f, s.Assymentry, 4);
             Assert.Equal(-6 * (1e4 + 1) / (5 * (1e4 - 1)), s.ExcessKurtosis, 4);
             Assert.Equal(new[] { 99f, 0f }, new[] { s.Max, s.Min });
-            // The samples of zero-based rank (int)(100 * 0.05) and (int)(100 * 0.95).
-            Assert.Equal(new[] { 5f, 95f }, new[] { s.kstats[2], s.kstats[3] });
-        }
-
-        [Fact]
-        public void QuantilesOfALongRampAreItsSamplesOfTheirRank()
-        {
-            Open("# freq = 4\n", 1000, i => new double[] { i });
-            ChannelMenu(0, "tsmiChannelStats");
-            Statistics s = m_form.MdiChildren.OfType<ChannelStatisticsForm>().Single().channelStat.Calculate(false);
-            Assert.Equal(new[] { 1f, 10, 50, 950, 990, 999 }, s.kstats);
+            // The samples of zero-based rank (int)(100 * ks), ks = 0.001, 0.01, 0.05, 0.95, 0.99, 0.999.
+            Assert.Equal(new[] { 0f, 1, 5, 95, 99, 99 }, s.kstats);
         }
 
         [Fact]
