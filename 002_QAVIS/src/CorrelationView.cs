@@ -200,6 +200,8 @@ namespace QAVIS
 			y = drawingRect.Top + drawingRect.Height/2-selectedRect.Height/2;
 			form_gr.DrawImageUnscaled(corrbitmap,new Point(x,y));
 			form_gr.Dispose();
+			gr.Dispose();
+			corrbitmap.Dispose();
 			m_imageRect = new Rectangle(x,y,selectedRect.Width, selectedRect.Height);
 			
 			// The cursor position wins when it is over the image. Otherwise the info panel shows

@@ -130,8 +130,8 @@ namespace QAVIS
             }
             set
             {
-                // The native object is recreated after resizing so its buffer matches m_length.
-                // The previous m_ptr is not released here.
+                // The native object is recreated after resizing so its buffer matches m_length;
+                // the previous one is released first.
                 SetNewLength(value);
 
                 if (m_showRmsd)
@@ -144,6 +144,7 @@ namespace QAVIS
                 Cursor current = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
 
+                DisposeCSpectrum0d(m_ptr);
                 m_ptr = CreateCSpectrum0d(m_selector.SelectedDiameter / 2, value);
 
                 Cursor.Current = current;
