@@ -109,6 +109,7 @@ namespace QAVIS
 		private void m_parent_FrequencyChanged(object sender, double previousFrequency)
 		{
 			this.m_model.StopRecording();
+			this.StopRecording();
 		}
 		private void m_model_Calculated(object sender, EventArgs e)
 		{

@@ -80,6 +80,9 @@ namespace QAVIS
 		{
 			//Смена частоты => смена длины буфера. Останавливаем запись.
 			( (Spectrum0d) m_spectrum ).StopRecording();
+			// The button follows the source recording; a correlation recording goes on.
+			if ( m_mode != Mode.Correlation )
+				StopRecording();
 		}
 		/// <summary>
 		/// Установить подсказки для значений, зависящие от режима.

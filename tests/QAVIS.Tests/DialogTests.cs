@@ -48,6 +48,29 @@ namespace QAVIS.Tests
             Assert.Equal(6, Properties.Settings.Default.appCurFreqIndex);
         }
 
+        /// <summary>
+        /// A new polling frequency ends the recordings; the views' record buttons then start new ones.
+        /// </summary>
+        [Fact]
+        public void MainOptionsFrequencyEndsThePointAndCorrelationRecordingsAndTheirButtonsStartAgain()
+        {
+            var point = Click<PointView>(main, "Длительность озвучивания");
+            var correlation = Click<CorrelationView>(main, "Корреляция");
+            Click(point, "Начать запись");
+            Click(correlation, "Начать запись");
+            var dlg = Click<MainOptions>(main, "Настройки");
+            Field<ComboBox>(dlg, "Частота опроса:").SelectedIndex = 6;
+            Press(dlg, "OK");
+            Assert.True(main.MinimizeBox);
+
+            Click(correlation, "Начать запись");
+            Assert.False(main.MinimizeBox);
+            Click(point, "Начать запись");
+            Click(point, "Остановить запись");
+            Click(correlation, "Начать запись");
+            Assert.True(main.MinimizeBox);
+        }
+
         [Fact]
         public void IscAndIfcOptionsRefuseAnInnerRadiusNotBelowTheOuterOne()
         {
