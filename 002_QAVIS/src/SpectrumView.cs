@@ -363,7 +363,8 @@ namespace QAVIS
             }
             DrawMarkers(lgr);
 
-            if (m_spectrum.FindMax && !m_showSource)
+            // The search area is framed once fixed, and while a drag defines it.
+            if ((m_spectrum.FindMax || m_selectedX1 > -1) && !m_showSource)
             {
                 // отметка максимума
                 Pen blp = AppSettings.FramePen;
@@ -803,8 +804,9 @@ namespace QAVIS
             Rectangle rect = m_plotRectangle;
             m_selectedY1 = e.Y - rect.Y;
             m_selectedX1 = e.X - rect.X;
-            // X2 = -1 means no second point yet. The ring drawing and MouseMove rely on this.
-            m_selectedX2 = -1;
+            // The second point starts at the first, so a click without a drag stores no area.
+            m_selectedX2 = m_selectedX1;
+            m_selectedY2 = m_selectedY1;
             m_selector.RemoveMarker();
             info.Clear();
             // Starting a new drag releases any fixed search area, so the frame follows the drag.
@@ -820,7 +822,6 @@ namespace QAVIS
             {
                 info.Clear();
             }
-            if (!panelInfo.Visible) return;
 
             if (m_spectrum.m_plotMode != Spectrum2d.PlotMode.Spectrum)
                 return;
@@ -862,6 +863,9 @@ namespace QAVIS
                 return;
 
             }
+
+            // A drag is followed without the info panel; the hover readout needs it.
+            if (!panelInfo.Visible) return;
 
             // Hover readout happens only while no search area is fixed. Otherwise the info shows
             // the maximum.

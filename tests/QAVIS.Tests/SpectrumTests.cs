@@ -102,6 +102,51 @@ namespace QAVIS.Tests
             Assert.Equal(new[] { 72, 48 }, new[] { sp.XMax, sp.YMax });
         }
 
+        /// <summary>
+        /// With the information panel hidden, a drag on the spectrum from (20, 20) to (60, 50) is
+        /// framed while it goes on and then searched; a click releases the search area.
+        /// </summary>
+        [Fact]
+        public void SearchAreaDraggedOnTheSpectrumIsFramedAndSearchedAndAClickReleasesIt()
+        {
+            sp.SearchAreaShape = SpectrumSettings.SearchAreaShapes.Rectangle;
+            var dlg = Click<SpectrumViewOptions>(view, "Настройки");
+            All(dlg).OfType<CheckBox>().First(c => c.Text == "Информационная панель").Checked = false;
+            Press(dlg, "OK");
+            sp.Calculate();
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            Rectangle plot = (Rectangle)typeof(SpectrumView).GetField("m_plotRectangle", flags).GetValue(view);
+            Point a = view.PointToScreen(new Point(plot.X + 20, plot.Y + 20)), b = new Point(a.X + 40, a.Y + 30);
+            Point moved = Point.Empty;
+            int ups = 0;
+            view.MouseMove += (s, e) => moved = view.PointToScreen(e.Location);
+            view.MouseUp += (s, e) => ups++;
+            Func<Color> frame = () => ((Bitmap)typeof(SpectrumView).GetField("m_bmp", flags).GetValue(view)).GetPixel(30, 20);
+            Pointer(string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {3}", a.X, a.Y, b.X, b.Y), () => moved == b);
+            Assert.Equal(AppSettings.FramePen.Color.ToArgb(), frame().ToArgb());
+            Pointer("mouseup 1", () => ups == 1);
+            Assert.True(sp.FindMax);
+            Assert.Equal(new Rectangle(20, 20, 40, 30), sp.MaxRectangle);
+
+            Pointer("click 1", () => ups == 2);
+            Assert.False(sp.FindMax);
+            // Where the next test's views open, the pointer would give their readouts.
+            Cursor.Position = Point.Empty;
+        }
+
+        /// <summary>
+        /// Has xdotool work the pointer and waits until done.
+        /// </summary>
+        static void Pointer(string actions, Func<bool> done)
+        {
+            System.Diagnostics.Process.Start("xdotool", actions).WaitForExit();
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
         [Fact]
         public void StatisticsWindowGetsTheStatisticsAndHistogramOfThePicture()
         {
