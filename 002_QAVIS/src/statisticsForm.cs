@@ -270,7 +270,7 @@ namespace QAVIS
                 {
                     // The cursor position is converted to panel coordinates so it can be compared
                     // with the bar rectangles.
-                    Point pt = PointToClient(Cursor.Position);
+                    Point pt = splitContainer1.PointToClient(Cursor.Position);
                     pt.X -= splitContainer1.Panel2.Left;
                     pt.Y -= splitContainer1.Panel2.Top;
                     if (pt.X > rc.X && pt.X <= rc.Right &&
@@ -292,10 +292,10 @@ namespace QAVIS
         private string ToolTipText(int index)
         {
             // Find the range of this histogram
-            int low = (int)((double)index * (double)m_hist.Length / m_final.Length);
-            // This is the range of source bins merged into the bar. For example, 256 bins in 58
-            // bars gives bar 0 = "0-3".
-            int high = (int)((double)(index + 1) * (double)m_hist.Length / m_final.Length) - 1;
+            int low = (int)Math.Ceiling((double)index * (double)m_hist.Length / m_final.Length);
+            // This is the range of source bins UpdateHistogram merges into the bar. For example,
+            // 256 bins in 58 bars gives bar 0 = "0-4".
+            int high = (int)Math.Ceiling((double)(index + 1) * (double)m_hist.Length / m_final.Length) - 1;
             if (low == high)
                 return low.ToString();
             else
@@ -442,6 +442,9 @@ namespace QAVIS
             // splitContainer1.Panel2
             // 
             this.splitContainer1.Panel2.MouseHover += new System.EventHandler(this.splitContainer1_Panel2_MouseHover);
+            // The panels paint over the form: they draw the buffers again themselves.
+            this.splitContainer1.Panel1.Paint += new System.Windows.Forms.PaintEventHandler(this.StatisticsForm_Paint);
+            this.splitContainer1.Panel2.Paint += new System.Windows.Forms.PaintEventHandler(this.StatisticsForm_Paint);
             this.splitContainer1.Size = new System.Drawing.Size(252, 194);
             this.splitContainer1.SplitterDistance = 90;
             this.splitContainer1.TabIndex = 2;

@@ -155,6 +155,27 @@ namespace QAVIS.Tests
             // Mean, variance (N - 1), deviation, skewness, excess kurtosis, maximum, minimum.
             Assert.Equal(new[] { 128, 4096.25, 64, 0, -2, 192, 64 }, sp.Statistics.Select(v => Math.Round(v, 2)));
             Assert.Equal(new[] { 8192, 8192, 16384 }, new[] { sp.Histogram[64], sp.Histogram[192], sp.Histogram.Sum() });
+
+            // 58 bars in 252 - 20 pixels: bar 14, bins 62-66 (i * 58 / 256 = 14), holds the dark pixels.
+            form.ClientSize = new Size(252, 219);
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var split = (SplitContainer)typeof(StatisticsForm).GetField("splitContainer1", flags).GetValue(form);
+            Cursor.Position = split.Panel2.PointToScreen(new Point(10 + (int)(14.5 * (split.Panel2.Width - 20) / 58), split.Panel2.Height - 12));
+            sp.Calculate();
+            Assert.Equal("62-66", ((ToolTip)typeof(StatisticsForm).GetField("tt", flags).GetValue(form)).GetToolTip(split.Panel2));
+            Cursor.Position = Point.Empty;
+            // Exposed again, the panels show the statistics and histogram drawn before.
+            foreach (Control panel in new[] { split.Panel1, split.Panel2 })
+            {
+                panel.Invalidate();
+                panel.Update();
+                using (Bitmap shown = new Bitmap(panel.Width - 20, panel.Height - 20))
+                {
+                    using (Graphics g = Graphics.FromImage(shown))
+                        g.CopyFromScreen(panel.PointToScreen(new Point(10, 10)), Point.Empty, shown.Size);
+                    Assert.Contains(Enumerable.Range(0, shown.Width).SelectMany(x => Enumerable.Range(0, shown.Height).Select(y => shown.GetPixel(x, y))), c => c.G < 200);
+                }
+            }
             form.Close();
             sp.Calculate();
             Assert.Null(sp.Statistics);
