@@ -400,9 +400,9 @@ namespace QAVIS
 
             if (dx != 0 || dy != 0)
             {
-                // Moves from the current Left and Top rather than a stored origin. The total and
-                // incremental deltas passed to OnDrag are the same step.
-                this.DesktopLocation = new Point(Left + dx, Top + dy);
+                // Moves from the current desktop location rather than a stored origin. The total
+                // and incremental deltas passed to OnDrag are the same step.
+                this.DesktopLocation = new Point(DesktopLocation.X + dx, DesktopLocation.Y + dy);
 
                 OnDrag(dx, dy, dx, dy);
 
