@@ -97,9 +97,10 @@ namespace QAVIS
             if (m_sedLength > 0)
             {
                 // Selector pixels per sediment point. For example, a 200-pixel selector over 50
-                // sediment points gives 4, so a 20-pixel drag moves the start by 5 points.
+                // sediment points gives 4, so a 20-pixel drag moves the start by 5 points. The
+                // points are counted on a grid of that step, so drags of fewer pixels add up.
                 double resize = m_selector.Length / m_sedLength;
-                m_sedLeft += (int)((m_selector.SelectedVertex1.X - m_prevLeft) / resize);
+                m_sedLeft += (int)(Math.Floor(m_selector.SelectedVertex1.X / resize) - Math.Floor(m_prevLeft / resize));
             }
 			m_prevLeft = m_selector.SelectedVertex1.X;
 		}
@@ -357,7 +358,7 @@ namespace QAVIS
                 }
                 value /= ind2 - ind1;
                 int depth = m_sedLeft + i;
-                sw.WriteLine(depth.ToString() + " " + value.ToString());
+                sw.WriteLine(depth.ToString() + " " + value.ToString(numberFormat));
             }
 
             sw.Close();

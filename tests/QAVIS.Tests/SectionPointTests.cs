@@ -103,6 +103,44 @@ namespace QAVIS.Tests
         }
 
         /// <summary>
+        /// A sediment of 50 points on the section of 200 pixels takes one point per 4 pixels: 12
+        /// arrow key steps of one pixel move its start by 3. Of 70 points, point 3 (samples 8-10)
+        /// is (2 * 64 + 192) / 3, saved with a decimal point in a comma locale too.
+        /// </summary>
+        [Fact]
+        public void SedimentFollowsTheSectionMovedByArrowKeysAndIsSavedWithADecimalPoint()
+        {
+            SectionView view = OpenSection();
+            Spectrum1d sp = (Spectrum1d)view.GetModel();
+            LineSelector line = (LineSelector)view.GetSelector();
+            SectionViewOptions dlg = Click<SectionViewOptions>(view, "Настройки");
+            Field<NumericUpDown>(dlg, "Точек осадка:").Value = 50;
+            Press(dlg, "OK");
+            Message msg = new Message();
+            for (int i = 0; i < 12; i++)
+                typeof(Selector).GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(line, new object[] { msg, Keys.Right });
+            Assert.Equal(3, sp.m_sedLeft);
+
+            dlg = Click<SectionViewOptions>(view, "Настройки");
+            Field<NumericUpDown>(dlg, "Точек осадка:").Value = 70;
+            Press(dlg, "OK");
+            Show(new Rectangle(line.SelectedVertex1.X, line.SelectedVertex1.Y - 10, line.Length + 1, 21), (x, y) => Grey(Columns(x)));
+            sp.Calculate();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+            try
+            {
+                Click(view, "Сохранить результат");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Contains("6 106.6667", Written("Sediment color", "* 3-72.txt"));
+        }
+
+        /// <summary>
         /// Columns of one pixel alternately 20 above and 20 below a level that follows a sine of 13
         /// ticks, 128 + 60 sin(2πn/13), n counting the point's calculations; over the disk 122
         /// pixels are above and 131 below, so its mean is the level - 20 * 9/253 and its RMSD
