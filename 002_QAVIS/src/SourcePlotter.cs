@@ -103,13 +103,13 @@ namespace QAVIS
 			}
 			else if( m_mode == Mode.Amplifier ) //Амплитудный масштаб
 			{
-				m_lastMin = m_min;
-				m_lastMax = m_max;
 				// The range narrows around its midpoint; with 0..255 and an amplifier of 2 it
 				// becomes 63.75..191.25.
 				float center = ( m_max + m_min ) / 2;
 				float max = ( m_max - center ) / m_amplifier + center;
 				float min = ( m_min - center ) / m_amplifier + center;
+				m_lastMin = min;
+				m_lastMax = max;
 				Plotter.DrawPolyline( g, rect, data, max, min, oyPosition, Pens.Black );
 			}
 			else //автомасштабирование
