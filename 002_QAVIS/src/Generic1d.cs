@@ -110,11 +110,11 @@ public class Generic1d
 	}
 
 	/// <summary>
-	/// Window 1 always selects native mode 0 without a mask, whatever SmoothingMethod holds.
+	/// Window 1 or SM_NONE selects native mode 0 without a mask.
 	/// </summary>
 	protected void SetFSO()
 	{
-		if(m_smoothingWindowF == 1)
+		if(m_smoothingWindowF == 1 || m_smoothingMethod == SM_NONE)
 		{
 			CGeneric1dSpectrumSmoothing(m_ptr, 0, 1, null);
 			return;
@@ -134,7 +134,7 @@ public class Generic1d
 
 	protected void SetSSO()
 	{
-		if(m_smoothingWindowS == 1)
+		if(m_smoothingWindowS == 1 || m_smoothingMethod == SM_NONE)
 		{
 			CGeneric1dSourceSmoothing(m_ptr, 0, 1, null);
 			return;
@@ -154,7 +154,7 @@ public class Generic1d
 
 	/// <summary>
 	/// Returns null unless the method is triangular; SetSSO and SetFSO only reach here for window
-	/// above 1 with a non-rectangular method.
+	/// above 1 with the triangular method.
 	/// </summary>
 	private float[] CalculateMask(int window)//triangular
 	{            
