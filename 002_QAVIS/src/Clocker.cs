@@ -15,8 +15,8 @@ namespace QAVIS
 		double average;
 		bool opened;
 		/// <summary>
-		/// If the file cannot be opened the error is swallowed and str stays null, so later writes
-		/// throw.
+		/// If the file cannot be opened the error is swallowed and str stays null; End, Flush and
+		/// Close then write nothing.
 		/// </summary>
 		public Clocker(string fileName)
 		{
@@ -41,14 +41,15 @@ namespace QAVIS
 			// Incremental mean: after 10, then 20 ms, average is (10*1+20)/2 = 15.
 			average = (average * count + last)/(count+1);
 			count++;
-			str.WriteLine(text + " : " + Convert.ToString(last));
+			if(opened)str.WriteLine(text + " : " + Convert.ToString(last));
 		}
 		public void Flush()
 		{
-			str.Flush();
+			if(opened)str.Flush();
 		}
 		public void Close()
 		{
+			if(!opened)return;
 			str.WriteLine("mean = " + average.ToString());
 			try
 			{
@@ -59,11 +60,17 @@ namespace QAVIS
 			opened = false;
 		}
 		/// <summary>
-		/// Closes the writer only when Close has not already run.
+		/// Closes the writer only when Close has not already run. Its stream may have been
+		/// finalized first, so an error is dropped rather than thrown on the finalizer thread.
 		/// </summary>
 		~Clocker()
 		{
-			if(opened)str.Close();
+			try
+			{
+				if(opened)str.Close();
+			}catch
+			{
+			}
 		}
 	}
 	
