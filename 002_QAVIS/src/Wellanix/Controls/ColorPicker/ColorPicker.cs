@@ -39,11 +39,12 @@ namespace Wellanix.Controls.ColorPicker
 			}
 			set
 			{
-				// Null or the same collection is ignored; a new collection appends names to the
-				// existing base items without clearing them first.
+				// Null or the same collection is ignored; a new collection replaces the names in the
+				// base items, so their indices stay those of the collection.
 				if(m_ColorCollection!=value && value!=null)
 				{
 					m_ColorCollection = value;
+					base.Items.Clear();
 					foreach(Color item in value)
 					{
 						base.Items.Add(item.Name);
@@ -77,10 +78,9 @@ namespace Wellanix.Controls.ColorPicker
 			Graphics g = e.Graphics;
 			Color	 textColor = Color.Empty;
             int rectColorLeft = RECTCOLOR_LEFT;
-			if(e.State == DrawItemState.Selected || e.State == DrawItemState.None)
-			{
-				e.DrawBackground();
-			}
+			// Every state gets its background (the highlight when selected), whatever other
+			// flags, such as focus, come with it.
+			e.DrawBackground();
 			// Index -1 is the closed edit area: show the current selection, or plain background
 			// when nothing is selected.
 			if(e.Index==-1)
