@@ -161,12 +161,12 @@ namespace QAVIS
             }
 
             DefSpectrumS.Default();
-            // Assigned to fields directly, so cached pens and brushes built from earlier values
-            // are not dropped here.
-            m_markerColor = set.appMarkerColor;
-            m_frameColor = set.appFrameColor;
+            // Assigned through the properties, which drop the pens and brushes cached from earlier
+            // values.
+            MarkerColor = set.appMarkerColor;
+            FrameColor = set.appFrameColor;
             FrameContrast = set.appFrameContrast;
-            m_frameThickness = set.appFrameThickness;
+            FrameThickness = set.appFrameThickness;
             ArrowStretchFactor = set.appArrowStretchFactor;
 
             if (set.appUsePalette)
