@@ -157,7 +157,7 @@ namespace QAVIS
 			// the client area fits the bitmap.
 			int x = Width - ClientRectangle.Width;
 			int y = Height - ClientRectangle.Height;
-			MinimumSize = new Size( m_model.BitmapSize.Width + x + 2, m_model.BitmapSize.Height + infoControl1.Height + y + 2 ); //+2 - потому что 1 пиксел окантовка
+			MinimumSize = new Size( m_model.BitmapSize.Width + x + 2, m_model.BitmapSize.Height + toolStrip1.Height + infoControl1.Height + y + 2 ); //+2 - потому что 1 пиксел окантовка
 		}
 
 		private void toolStripButton1_Click( object sender, EventArgs e )
