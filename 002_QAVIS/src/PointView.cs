@@ -91,9 +91,9 @@ namespace QAVIS
 		{
 			if( m_mode == Mode.Source )
 			{
-				if( !( (Spectrum0d) m_spectrum ).ShowAverage ) //Показывается значение источника
+				if( ( (Spectrum0d) m_spectrum ).ShowAverage ) //Показывается значение источника
 					info.ToolTips[0] = Strings.StrInfValue;
-				else //Среднее значение источника и rmsd
+				else //Только rmsd
 					info.ToolTips[0] = Strings.StrInfRMSD;
 				info.ToolTips[1] = Strings.StrInfWTime;
 
