@@ -101,8 +101,10 @@ namespace QAVIS
             m_g.ReleaseHdc();		
             m_hdc = IntPtr.Zero;		
             DeleteObject(m_hnewPen);		
+            m_hnewPen = IntPtr.Zero;
             if(m_hrgn != IntPtr.Zero) 
                 DeleteObject(m_hrgn);		
+            m_hrgn = IntPtr.Zero;
         }
 
         public void SelectPen(Color c)
