@@ -671,7 +671,7 @@ namespace QAVIS
         /// </summary>
         private void SectionView_MouseLeave(object sender, EventArgs e)
         {
-            CreateGraphics().DrawImageUnscaled(m_memoryBitmap, new Point(0, 0));
+            using (Graphics g = CreateGraphics()) { g.DrawImageUnscaled(m_memoryBitmap, new Point(0, 0)); }
             m_controlLines[0] = m_controlLines[1] = -1;
             info.Clear();
         }

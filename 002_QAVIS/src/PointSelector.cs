@@ -132,9 +132,12 @@ namespace QAVIS
 			int radius2 = ( int) ( ( margin + radius1 + 5 ) / Math.Sqrt( 2 ) );
 			GraphicsPath path = new GraphicsPath();
 			path.AddEllipse( relativePoint.X - radius1 - radius2, relativePoint.Y - radius1 - radius2, radius1 * 2, radius1 * 2 );
+			// The shapes of the previous call are released as they are replaced.
+			if ( circle != null ) circle.Dispose();
 			circle = new Region( path );
 			
 			//Для внешней рамочки
+			if ( edge != null ) edge.Dispose();
 			edge = new GraphicsPath();
 			edge.AddPath( path, false );
 
@@ -152,11 +155,14 @@ namespace QAVIS
 			// Repeating the first vertex closes the outline, so the region and the edge path form
 			// a closed triangle.
 			points[3] = points[0];
+			path.Dispose();
 			path = new GraphicsPath();
 			path.AddLines( points );
+			if ( triangle != null ) triangle.Dispose();
 			triangle = new Region( path );
 			
 			edge.AddPath( path, false );
+			path.Dispose();
 		}
 		/// <summary>
 		/// Обработчик события отрисовки.
