@@ -347,6 +347,9 @@ namespace QAVIS
 
 		private void SectionView_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			// The model and the mediator outlive the view: they no longer call it.
+			((Spectrum1d)m_spectrum).Calculated -= sp_Calculated;
+			m_parent.m_mediator.ApplyChanges -= m_mediator_ApplyChanges;
 		}
 
 		/// <summary>
