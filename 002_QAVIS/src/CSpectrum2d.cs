@@ -624,7 +624,7 @@ namespace QAVIS
 						}
 					}
 				}
-				else
+				else if (m_findMax)
 				{
 					m_max = CSpectrum2dRingMaximum(m_pSpectrum2d, m_maxRing.OuterRadius, m_maxRing.InnerRadius,
 						ref m_xmax, ref m_ymax);
