@@ -367,8 +367,9 @@ namespace QAVIS
 			{
 				if (e.Control)
 				{
-					// Ctrl+Left or Right recentres the slider; m_wvAmplifier is not updated here.
+					// Ctrl+Left or Right recentres the slider and sets the gain it shows.
 					trackBar1.Value = (trackBar1.Maximum - trackBar1.Minimum)/2;
+					trackBar1_Scroll(trackBar1, EventArgs.Empty);
 				}
 			}
 
