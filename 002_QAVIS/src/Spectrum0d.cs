@@ -149,8 +149,10 @@ namespace QAVIS
 
                 Cursor.Current = current;
 
-                // The log-magnitude mode belongs to the native object, so it has to be applied
-                // again to each newly created one.
+                // The smoothing and the log-magnitude mode belong to the native object, so they
+                // have to be applied again to each newly created one.
+                SetSSO();
+                SetFSO();
                 if (m_decibels)
                     CGeneric1dFunction(m_ptr, SpectrumMode.LogMagnitude);
             }
@@ -250,6 +252,8 @@ namespace QAVIS
 
                 m_ptr = CreateCSpectrum0d(m_selector.SelectedDiameter / 2, m_length);
 
+                SetSSO();
+                SetFSO();
                 if (m_decibels)
                     CGeneric1dFunction(m_ptr, SpectrumMode.LogMagnitude);
 

@@ -130,8 +130,10 @@ namespace QAVIS
             System.Windows.Forms.Cursor tmp = System.Windows.Forms.Cursor.Current;
             System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 			m_ptr = CreateCSpectrum1d(m_length);
-            // Smoothing windows are capped at half the new length, and the native settings are
-            // pushed again after each cap.
+            // The new native object starts without smoothing: the settings are pushed to it, and
+            // again after a window is capped at half the new length.
+            SetSSO();
+            SetFSO();
             if (m_smoothingWindowS > m_length / 2)
             {
                 m_smoothingWindowS = m_length / 2;

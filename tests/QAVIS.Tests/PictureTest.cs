@@ -70,6 +70,19 @@ namespace QAVIS.Tests
             Point unused = Cursor.Position;
         }
 
+        /// <summary>
+        /// Has xdotool work the pointer and waits until done.
+        /// </summary>
+        protected static void Pointer(string actions, Func<bool> done)
+        {
+            System.Diagnostics.Process.Start("xdotool", actions).WaitForExit();
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
         protected static Color Grey(int level)
         {
             return Color.FromArgb(level, level, level);

@@ -196,6 +196,54 @@ namespace QAVIS.Tests
             Assert.Equal(30, sp.Maximum, 0);
         }
 
+        /// <summary>
+        /// The section's end handle dragged 20 pixels further; the point's buffer resized under a
+        /// picture of 100 for five ticks, then of 200.
+        /// </summary>
+        [Fact]
+        public void SectionAndPointKeepTheirSmoothingWhenResized()
+        {
+            SectionView section = Click<SectionView>(main, "Сечение");
+            LineSelector line = (LineSelector)section.GetSelector();
+            All(section).OfType<NumericUpDown>().Single().Value = 5;
+            Region handle = (Region)typeof(LineSelector).GetField("m_tr1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(line);
+            Point[] inside = Enumerable.Range(0, line.Width * line.Height).Select(i => new Point(i % line.Width, i / line.Width)).Where(p => handle.IsVisible(p)).ToArray();
+            Point end = line.PointToScreen(new Point((int)inside.Average(p => p.X), (int)inside.Average(p => p.Y)));
+            // The handle is looked for where the pointer is when the press is handled.
+            bool down = false;
+            line.MouseDown += (s, e) => down = true;
+            Pointer(string.Format("mousemove {0} {1} mousedown 1", end.X, end.Y), () => down);
+            Pointer(string.Format("mousemove {0} {1} mouseup 1", end.X + 20, end.Y), () => line.Length == 220);
+            Cursor.Position = Point.Empty;
+            Show(new Rectangle(line.SelectedVertex1.X, line.SelectedVertex1.Y - 10, line.Length + 1, 21), (x, y) => Grey(Columns(x)));
+            Spectrum1d sp1 = (Spectrum1d)section.GetModel();
+            sp1.Calculate();
+            Assert.Equal(220, sp1.Result[0].Length);
+            Assert.Equal(1344 / 9f, sp1.Result[0][10], 3);
+
+            PointView view = Click<PointView>(main, "Длительность озвучивания");
+            Spectrum0d sp = (Spectrum0d)view.GetModel();
+            Point c = ((PointSelector)view.GetSelector()).SelectedPoint;
+            Rectangle area = new Rectangle(c.X - 15, c.Y - 15, 31, 31);
+            Show(area, (x, y) => Grey(100));
+            All(view).OfType<NumericUpDown>().Single().Value = 5;
+            PointViewOptions dlg = Click<PointViewOptions>(view, "Настройки");
+            Field<NumericUpDown>(dlg, "Длина развёртки, отсчётов:").Value = 100;
+            Press(dlg, "OK");
+            int n = 0;
+            float newest = 0;
+            sp.Calculated += (s, e) =>
+            {
+                if (++n == 5)
+                    Paint(area, (x, y) => Grey(200));
+                else if (n == 6)
+                    newest = sp.Result[0][99];
+            };
+            Tick(ref n, 6);
+            // The triangular window of 5 weighs the newest sample and the two before it 3, 2, 1.
+            Assert.Equal((3 * 200 + 2 * 100 + 100) / 6f, newest, 3);
+        }
+
         [Fact]
         public void PointRecordStartedAtOnceHoldsTheSamplesTaken()
         {

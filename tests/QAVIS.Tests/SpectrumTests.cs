@@ -134,19 +134,6 @@ namespace QAVIS.Tests
             Cursor.Position = Point.Empty;
         }
 
-        /// <summary>
-        /// Has xdotool work the pointer and waits until done.
-        /// </summary>
-        static void Pointer(string actions, Func<bool> done)
-        {
-            System.Diagnostics.Process.Start("xdotool", actions).WaitForExit();
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(1);
-            }
-        }
-
         [Fact]
         public void StatisticsWindowGetsTheStatisticsAndHistogramOfThePicture()
         {
