@@ -106,6 +106,7 @@ namespace QAVIS
             // of lines per column
             float fLineHeight = gx.MeasureString(" \r\n ", this.Font).Height -
                 gx.MeasureString(" ", this.Font).Height;
+            gx.Dispose();
             // About 12 px of the panel height is kept free for padding.
             int nLines = System.Convert.ToInt32((splitContainer1.Panel1.Size.Height - 12) / fLineHeight);
 
@@ -194,6 +195,8 @@ namespace QAVIS
             if (m_text != null)
                 m_graphics1.DrawString(m_text, Font, Brushes.Black, rc, sf);
             g.DrawImageUnscaled(m_bitmap1, new Point(0, 0));
+            g.Dispose();
+            sf.Dispose();
         }
 
         private void UpdateHistogram()
@@ -336,9 +339,11 @@ namespace QAVIS
 
         private void StatisticsForm_Paint(object sender, PaintEventArgs e)
         {
-            splitContainer1.Panel1.CreateGraphics().DrawImageUnscaled(m_bitmap1, new Point(0, 0));
+            using (Graphics g = splitContainer1.Panel1.CreateGraphics())
+                g.DrawImageUnscaled(m_bitmap1, new Point(0, 0));
             if (!splitContainer1.Panel2Collapsed)
-                splitContainer1.Panel2.CreateGraphics().DrawImageUnscaled(m_bitmap2, new Point(0, 0));
+                using (Graphics g = splitContainer1.Panel2.CreateGraphics())
+                    g.DrawImageUnscaled(m_bitmap2, new Point(0, 0));
         }
 
         private void splitContainer1_Panel2_MouseHover(object sender, EventArgs e)
