@@ -72,6 +72,22 @@ namespace QAVIS.Tests
         }
 
         [Fact]
+        public void FrameColourPickerWithTheFocusHighlightsItsColour()
+        {
+            var dlg = Click<MainOptions>(main, "Настройки");
+            var picker = Field<Wellanix.Controls.ColorPicker.ColorPicker>(dlg, "Цвет рамки:");
+            picker.Focus();
+            picker.Refresh();
+            using (Bitmap shown = new Bitmap(picker.Width, picker.Height))
+            {
+                using (Graphics g = Graphics.FromImage(shown))
+                    g.CopyFromScreen(picker.PointToScreen(Point.Empty), Point.Empty, shown.Size);
+                Color highlight = SystemColors.Highlight;
+                Assert.Contains(Enumerable.Range(0, shown.Width).Select(x => shown.GetPixel(x, shown.Height / 2)), c => c.ToArgb() == highlight.ToArgb());
+            }
+        }
+
+        [Fact]
         public void IscAndIfcOptionsRefuseAnInnerRadiusNotBelowTheOuterOne()
         {
             var iscView = Click<IscView>(main, "Пространственный спектр и ВЗК");
