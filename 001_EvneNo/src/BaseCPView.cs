@@ -574,6 +574,10 @@ namespace EvneNo
         public event EventHandler WidthChanged;
         private void WaveletView_Resize(object sender, EventArgs e)
         {
+            // A minimized form leaves the panel no area, and a bitmap cannot have one; the old
+            // buffer and sizes are kept until the form is restored.
+            if (panelPlot.Width == 0 || panelPlot.Height == 0)
+                return;
             Rectangle r = PlotRectangle;
             bool widthChanged = r.Width != OldPlotWidth;
             // Moving the form or a resize that keeps the plot size does nothing, so the buffer is

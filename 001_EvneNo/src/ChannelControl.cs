@@ -922,6 +922,8 @@ namespace EvneNo
         {
             // SizeChanged can fire before SetChannel. Without a channel there is nothing to draw.
             if (m_channel == null) return;
+            // The columns are taken again for the new plot width before they are drawn.
+            UpdateChannel();
             DrawChannel();
         }
 

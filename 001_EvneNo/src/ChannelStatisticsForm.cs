@@ -113,6 +113,10 @@ namespace EvneNo
 
     private void ChannelStatisticsForm_Resize(object sender, EventArgs e)
     {
+      // A minimized form leaves the panel no area, and a bitmap cannot have one; the old buffer
+      // is kept until the form is restored.
+      if (panelHist.Width == 0 || panelHist.Height == 0)
+        return;
       InitBuffer();
       // Under Mono the form is scaled, and so resized, inside InitializeComponent, before Load has
       // calculated anything.

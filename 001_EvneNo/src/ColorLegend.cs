@@ -139,6 +139,10 @@ namespace EvneNo
 
         private void ColorLegend_Resize(object sender, EventArgs e)
         {
+            // A minimized parent leaves the legend no area, and a bitmap cannot have one; the old
+            // buffer is kept until it is restored.
+            if (Width == 0 || Height == 0)
+                return;
             InitBuffer();
             DrawPalette();
             DrawScale();

@@ -256,6 +256,10 @@ namespace EvneNo
 
         private void RoseForm_Resize(object sender, EventArgs e)
         {
+            // A minimized form leaves the panels no area, and a bitmap cannot have one; the old
+            // buffers are kept until the form is restored.
+            if (plotPanel.Width == 0 || plotPanel.Height == 0 || legendPanel.Width == 0 || legendPanel.Height == 0)
+                return;
             InitBuffer();
             DrawRose();
             DrawLegend();

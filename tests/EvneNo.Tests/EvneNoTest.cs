@@ -188,6 +188,27 @@ namespace EvneNo.Tests
             Call(view, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 1, r.Left + x2, r.Top, 0));
         }
 
+        /// <summary>
+        /// The exception the action throws, or that the window events it leaves behind throw.
+        /// </summary>
+        protected static Exception Thrown(Action action)
+        {
+            Exception thrown = null;
+            System.Threading.ThreadExceptionEventHandler caught = (s, e) => thrown = thrown ?? e.Exception;
+            Application.ThreadException += caught;
+            try
+            {
+                action();
+                Application.DoEvents();
+            }
+            catch (Exception e)
+            {
+                thrown = e;
+            }
+            Application.ThreadException -= caught;
+            return thrown;
+        }
+
         protected static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true)[0];

@@ -119,6 +119,32 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void MinimizedWindowsFollowTheRangeAndComeBack()
+        {
+            Properties.Settings.Default.chanStatSelectedInterval = true;
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelMenu(0, "tsmiChannelStats");
+            ChannelMenu(0, "tsmiSpectrogram");
+            var ok = AnswerOK<SpeedDirectionForm>(f => { });
+            MainMenu("tsmiRose");
+            Assert.True(ok());
+            foreach (Form form in m_form.MdiChildren.Where(f => f is ChannelStatisticsForm || f is RoseForm || f is BaseCPView))
+            {
+                Assert.Null(Thrown(() => form.WindowState = FormWindowState.Minimized));
+                Assert.Null(Thrown(() => ChannelList.Current.ChangeRange(100, 599)));
+                Assert.Null(Thrown(() => form.WindowState = FormWindowState.Normal));
+            }
+        }
+
+        [Fact]
+        public void AWiderChannelStripTakesItsColumnsAgain()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelControl strip = Strips.GetById(0);
+            Assert.Null(Thrown(() => strip.Width += 100));
+        }
+
+        [Fact]
         public void ClosingTheMainWindowClosesTheViewsBeforeTheChannelStrips()
         {
             m_form.OpenDataFile(Record("data.txt"));
