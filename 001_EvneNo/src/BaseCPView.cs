@@ -749,6 +749,12 @@ namespace EvneNo
                 m_memoryGraphics.Dispose();
             m_memoryBitmap = null;
             m_memoryGraphics = null;
+            // The channel, the settings and the channel list outlive the view, so it leaves the
+            // events the constructor joined.
+            m_channel.Recalculated -= m_channel_Recalculated;
+            m_channel.HiddenChanged -= m_channel_HiddenChanged;
+            m_mainSettings.SettingsChanged -= m_mainSettings_SettingsChanged;
+            ChannelList.Current.ScrollStepChanged -= new EventHandler(m_inst_ScrollStepChanged);
         }
 
         private float TrackBarToAmp(int trackBarValue)

@@ -157,6 +157,13 @@ namespace EvneNo
       ToggleSelectedInterval();
     }
 
+    protected override void OnFormClosed(FormClosedEventArgs e)
+    {
+      // The channel list outlives the form, so a form that follows the selection leaves its event.
+      ChannelList.Current.RangeChanged -= new ChannelList.RangeChangedEventHandler(RangeChanged);
+      base.OnFormClosed(e);
+    }
+
     /// <summary>
     /// Пересчет статистик и обновление отображения
     /// </summary>

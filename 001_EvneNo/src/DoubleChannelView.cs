@@ -81,6 +81,10 @@ namespace EvneNo
         }
         void channel_HiddenChanged(Channel c)
         {
+            // As in SingleChannelView: a view its form has already removed (when the other
+            // channel was hidden) is not closed again.
+            if (Parent == null)
+                return;
             (Parent as ViewForm).CloseView(this);
         }
 

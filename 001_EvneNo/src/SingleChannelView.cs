@@ -190,10 +190,16 @@ namespace EvneNo
 
         public override void CloseView()
         {
+            // The channels outlive the view, so it leaves the events AddChannel joined.
             foreach (ChannelBuffer v in m_viewList)
             {
                 if (v.m_type == OneDBuffer.Types.Main)
+                {
                     v.m_channel.DecViewCount();
+                    v.m_channel.HiddenChanged -= new Channel.ChannelEventHandler(channel_HiddenChanged);
+                    v.m_channel.Recalculated -= new Channel.ChannelEventHandler(channel_Recalculated);
+                    v.m_channel.ReconstructionChanged -= new Channel.ChannelEventHandler(channel_ReconstructionChanged);
+                }
             }
             ChannelList.Current.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
         }

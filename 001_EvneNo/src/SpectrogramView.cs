@@ -529,6 +529,8 @@ namespace EvneNo
         void SpectrogramView_FormClosing(object sender, FormClosingEventArgs e)
         {
             Current = null;
+            // The channel list outlives the view, so the view leaves its event.
+            m_channel.List.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
         }
 
         void tsbUnselect_Click(object sender, EventArgs e)

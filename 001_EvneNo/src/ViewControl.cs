@@ -1040,6 +1040,9 @@ namespace EvneNo
 					m_memoryBitmap.Dispose();
 				m_memoryGraphics = null;
 				m_memoryBitmap = null;
+				// The settings and the channel list outlive the view, so it leaves their events.
+				MainSettings.Current.SettingsChanged -= new EventHandler(MainSettings_SettingsChanged);
+				ChannelList.Current.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
 			}
 			base.Dispose(disposing);
 		}

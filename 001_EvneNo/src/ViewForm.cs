@@ -1319,6 +1319,8 @@ namespace EvneNo
 
 		private void ViewForm_FormClosed(object sender, FormClosedEventArgs e)
 		{
+			// The channel list outlives the form, so the form leaves its event.
+			m_channelList.RangeChanged -= new ChannelList.RangeChangedEventHandler(list_RangeChanged);
 			foreach (var view in m_views)
 			{
 				view.CloseView();

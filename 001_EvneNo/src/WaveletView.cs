@@ -642,6 +642,22 @@ namespace EvneNo
             Redraw(false, false);
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // The channels, their list and the filtration window outlive the view, so it leaves
+            // the events its constructor and SetFiltrationControl joined.
+            m_channel.ReconstructionChanged -= new Channel.ChannelEventHandler(m_channel_ReconstructionChanged);
+            m_channel.List.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
+            if (m_channel2 != null)
+            {
+                m_channel2.Recalculated -= new Channel.ChannelEventHandler(m_channel_Recalculated);
+                m_channel2.HiddenChanged -= new Channel.ChannelEventHandler(m_channel_HiddenChanged);
+            }
+            if (m_filtrationControl != null)
+                m_filtrationControl.ParamChanged -= new EventHandler(FiltrationParamChanged);
+            base.OnFormClosed(e);
+        }
+
         public bool DoReconstruction
         {
             get

@@ -145,6 +145,50 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void ClosedWindowsAndPlotsLeaveTheEventsOfTheChannelsTheirListTheSettingsAndTheFiltration()
+        {
+            Properties.Settings.Default.chanStatSelectedInterval = true;
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelList list = ChannelList.Current;
+            ChannelMenu(0, "tsmiSource");
+            ChannelMenu(1, "tsmiSource");
+            ChannelMenu(0, "tsmiSpectrum");
+            ChannelMenu(0, "tsmiChannelStats");
+            ChannelMenu(0, "tsmiSpectrogram");
+            ChannelMenu(0, "tsmiWavelet");
+            ChannelMenu(1, "tsmiXWT", 2);
+            // One plot closed from its menu, then every window.
+            ViewForm osc = View("осциллограмма");
+            var menu = (ContextMenuStrip)Field(osc, "contextMenuStrip1");
+            menu.Tag = osc[1];
+            menu.Items["tsmiClose"].PerformClick();
+            foreach (Form form in m_form.MdiChildren.Where(f => f.Visible && !(f is ChannelsForm)))
+                form.Close();
+
+            Assert.Null(Thrown(() =>
+            {
+                list.ChangeRange(100, 599);
+                MainSettings.Current.InvokeSettingsChanged();
+                list[0].InvokeRecalculated();
+            }));
+            var events = new[] { Field(list, "RangeChanged"), Field(list, "ScrollStepChanged"), Field(MainSettings.Current, "SettingsChanged"),
+                Field(m_form.m_filtrationForm.WaveletControl, "ParamChanged") }
+                .Concat(list.SelectMany(c => new[] { Field(c, "Recalculated"), Field(c, "HiddenChanged"), Field(c, "ReconstructionChanged") }));
+            Assert.DoesNotContain(events.OfType<Delegate>().SelectMany(d => d.GetInvocationList()), d => d.Target is Control c && c.IsDisposed);
+        }
+
+        [Fact]
+        public void HidingTheChannelsOfTwoCorrelationPlotsInTurnClosesThem()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelMenu(0, "tsmiCorrelation", 1);
+            ChannelMenu(0, "tsmiCorrelation", 2);
+            Assert.Null(Thrown(() => ChannelMenu(2, "tsmiHideRemove")));
+            Assert.Null(Thrown(() => ChannelMenu(0, "tsmiHideRemove")));
+            Assert.Null(View("Корреляционная функция"));
+        }
+
+        [Fact]
         public void ClosingTheMainWindowClosesTheViewsBeforeTheChannelStrips()
         {
             m_form.OpenDataFile(Record("data.txt"));
