@@ -178,10 +178,16 @@ namespace EvneNo
                     if (cv.m_type == OneDBuffer.Types.Main && cv.m_channel == c)
                         return;
                 }
-                // A buffer taken from another view is reused, so the spectrum is not recomputed.
+                // A buffer taken from another view is reused, so the spectrum is not recomputed;
+                // the channel's events, which that view left, are joined here as AddChannel does.
                 ChannelBuffer view = (Parent as ViewForm).RemoveChannelView(c);
                 if (view != null)
+                {
                     AddChannelView(view);
+                    c.HiddenChanged += new Channel.ChannelEventHandler(channel_HiddenChanged);
+                    c.Recalculated += new Channel.ChannelEventHandler(channel_Recalculated);
+                    c.ReconstructionChanged += new Channel.ChannelEventHandler(channel_ReconstructionChanged);
+                }
                 else
                     AddChannel(c);
             }

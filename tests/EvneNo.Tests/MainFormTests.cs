@@ -189,6 +189,19 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void AChannelDraggedFromAnotherPlotLeavesItsNewPlotWhenHidden()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelMenu(0, "tsmiSource");
+            ChannelMenu(1, "tsmiSource");
+            var plot = (SingleChannelView)View("осциллограмма")[0];
+            Call(plot, "OnDragDrop", new DragEventArgs(new DataObject(ChannelList.Current[1]), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move));
+            Assert.Equal(2, plot.MainViewCount);
+            ChannelMenu(1, "tsmiHideRemove");
+            Assert.Equal(1, plot.MainViewCount);
+        }
+
+        [Fact]
         public void ClosingTheMainWindowClosesTheViewsBeforeTheChannelStrips()
         {
             m_form.OpenDataFile(Record("data.txt"));
