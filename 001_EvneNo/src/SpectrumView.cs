@@ -455,8 +455,9 @@ namespace EvneNo
 
             // Only the first regular channel gets confidence bounds. Its stored extremes become
             // the bounds, so the axis fits them. In dB mode the minimum stays the spectrum
-            // minimum.
-            if ((code == 0) && (view.m_type == OneDBuffer.Types.Main) && m_settings.showConfidenceInterval)
+            // minimum. A Welch range too short for one segment has no spectrum (NaN extremes) and
+            // no segment count to give the bounds.
+            if ((code == 0) && (view.m_type == OneDBuffer.Types.Main) && m_settings.showConfidenceInterval && !Single.IsNaN(dp.max))
             {
                 m_confIntLow.Init(view.Length, view.Length);
                 m_confIntHigh.Init(view.Length, view.Length);

@@ -182,12 +182,13 @@ namespace EvneNo
 
 			// Rows are indexed by (int)ContentType, so their order must stay Source, Spectrum,
 			// Correlation, CrossSpectrum, SpeedDirection. Columns follow the indexes in the
-			// buttons array above, and 1 means visible.
+			// buttons array above, and 1 means visible. The log (dB) button is the spectrum's
+			// alone: it sets SpectrumViewSettings on SpectrumView plots.
 			byte[][] isVisible = new byte[][] {
 				/*осц.*/ new byte[]{ 0, 0, 1, 1, 1, 1, 1, 1, 1, 0, 1},
 				/*спектр*/ new byte[]{ 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 0},
 				/*корр.*/ new byte[]{ 1, 0, 0, 1, 1, 1, 1, 1, 1, 0, 0 },
-				/*кросс-спектр*/ new byte[]{ 1, 1, 1, 1, 1, 1, 1, 1, 1, 0, 0},
+				/*кросс-спектр*/ new byte[]{ 1, 0, 1, 1, 1, 1, 1, 1, 1, 0, 0},
 				/*скорость*/ new byte[]{ 0, 0, 0, 0, 0, 1, 1, 1, 1, 0, 0}
 			};
 			var visible = isVisible[(int)type];
@@ -1684,7 +1685,7 @@ namespace EvneNo
 
 		public void CloseView(int channelId)
 		{
-			if (m_type != ContentType.Correlation)
+			if (!ContentTypeClassification.IsDoubleChannel(m_type))
 			{
 				foreach (SingleChannelView view in m_views)
 				{
@@ -1707,7 +1708,7 @@ namespace EvneNo
 			{
 				// The list is copied first, because CloseView removes entries from m_views during
 				// the loop.
-				foreach (CorrelationView view in m_views.ToArray())
+				foreach (DoubleChannelView view in m_views.ToArray())
 				{
 					if (view.ChannelID1 == channelId || view.ChannelID2 == channelId)
 					{

@@ -135,6 +135,27 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void AWelchSpectrumWithConfidenceBoundsIsLeftEmptyOnARangeShorterThanASegment()
+        {
+            var settings = Settings(SpectrumDisplayParam.SpectrumMethod.PSD, true);
+            settings.showConfidenceInterval = true;
+            settings.confidenceLevel = 0.95;
+            var view = Spectrum(0, settings);
+            Assert.Null(Thrown(() => ChannelList.Current.ChangeRange(0, 9)));
+            Assert.Equal(float.MinValue, view.FragmentSignalMax);
+        }
+
+        [Fact]
+        public void ACrossSpectrumWindowHasNoDecibelButtonAndClosesThePlotsOfAChannel()
+        {
+            ChannelMenu(1, "tsmiCrossSpectrum", 2);
+            ViewForm cross = View("Кросс-спектр");
+            Assert.False(((ToolStripItem)Field(cross, "tsbLog")).Available);
+            cross.CloseView(2);
+            Assert.Null(View("Кросс-спектр"));
+        }
+
+        [Fact]
         public void DelayedScaledCopyIsCoherentWithTheDelaysPhase()
         {
             var settings = new CrossSpectrumViewSettings { periodogramParam = { smoothingWindow = 9 }, displayParam = { displayMode = CrossSpectrumDisplayParam.DisplayMode.Coherency } };
