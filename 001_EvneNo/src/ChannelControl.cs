@@ -515,6 +515,8 @@ namespace EvneNo
             
             if (!m_inSelection)
                 return;
+            // The selection ends with the release, so a later press outside the plot starts none.
+            m_inSelection = false;
 
             // The range is committed only on release. During the drag, m_s2 may be left of m_s1,
             // and SetRange puts the ends back in order.

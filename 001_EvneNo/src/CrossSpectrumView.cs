@@ -66,12 +66,13 @@ namespace EvneNo
             get { return m_param; }
             set
             {
-                // The level line is added only for coherency mode. It is removed whenever
-                // showSignificantLevel is off, whatever the mode.
-                if (value.showSignificantLevel && m_confIntViewList.Count == 0 && value.displayParam.displayMode == CrossSpectrumDisplayParam.DisplayMode.Coherency)
+                // The level line is shown only for coherency mode. It is removed whenever
+                // showSignificantLevel is off or the mode is another.
+                bool level = value.showSignificantLevel && value.displayParam.displayMode == CrossSpectrumDisplayParam.DisplayMode.Coherency;
+                if (level && m_confIntViewList.Count == 0)
                     m_confIntViewList.Add(m_significatLevelView);
 
-                if (!value.showSignificantLevel && m_confIntViewList.Count > 0)
+                if (!level && m_confIntViewList.Count > 0)
                     m_confIntViewList.Remove(m_significatLevelView);
 
                 // Buffers are refilled with the new parameters but not resized. Callers that
@@ -382,9 +383,10 @@ namespace EvneNo
             }
             else
             {
-                // For a partial fragment the full-range spectrum is computed only to update
-                // displayParam min/max, and the points array itself is discarded. Linear x is
-                // forced on a copy so the caller's log setting stays untouched.
+                // For a partial fragment the full-range spectrum is computed only for the min/max
+                // it leaves in the copy of displayParam, and the points array itself is
+                // discarded. Linear x is forced on the copy so the caller's log setting stays
+                // untouched.
                 float[] points = new float[DataLength];
                 CrossSpectrumDisplayParam dp = m_param.displayParam;
                 dp.xlog = false;
@@ -393,8 +395,8 @@ namespace EvneNo
                     0, DataLength - 1, DataLength,
                     points, null,
                     ref m_param.periodogramParam, ref dp);
-                m_channelMin = m_param.displayParam.min;
-                m_channelMax = m_param.displayParam.max;
+                m_channelMin = dp.min;
+                m_channelMax = dp.max;
             }
         }
 

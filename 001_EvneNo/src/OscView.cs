@@ -278,9 +278,8 @@ namespace EvneNo
                 }
 
             if (m_recView != null) {
-                // This passes the raw x, while the lines above subtract the plot's left edge
-                // first.
-                s += "\nVw = " + NeatValue.Round(this.Value(x, m_recView), 2).ToString(MainSettings.m_nfi);
+                // The same plot column as the lines above.
+                s += "\nVw = " + NeatValue.Round(this.Value(x - r.Left, m_recView), 2).ToString(MainSettings.m_nfi);
             }
             return s;
         }

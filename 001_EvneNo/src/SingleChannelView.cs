@@ -69,7 +69,10 @@ namespace EvneNo
             if (!c.rec.ReconstructionEnabled)
             {
                 // At most one reconstruction buffer is kept. It is removed and disposed when
-                // reconstruction is turned off for a channel shown here.
+                // reconstruction is turned off for the channel it shows; another channel's
+                // reconstruction stays.
+                if (m_recView != null && m_recView.m_channel != c)
+                    return;
                 if (m_viewList.Contains(m_recView))
                     m_viewList.Remove(m_recView);
                 if (m_recView != null)

@@ -202,7 +202,7 @@ namespace EvneNo
                 string units = "";
                 
                 if((this.MainViewCount == 1) && (this[0].m_channel.sourceChannel.id < ChannelList.m_header.nchan ))
-                    _ = ChannelList.m_header.GetUnits()[(Int32) this[0].m_channel.sourceChannel.id];
+                    units = ChannelList.m_header.GetUnits()[(Int32) this[0].m_channel.sourceChannel.id];
 
                 return (this.MainViewCount == 1) ? this[0].m_channel.Name.Trim() + (units == "" ? "" : " - " + units)  : units;
             }

@@ -439,7 +439,7 @@ namespace EvneNo
                     m_param.DataLength = newlength;
                     // When the length changes the scale rows move, so the band is clipped to the
                     // image; a band shrunk to a single row disables reconstruction.
-                    if (m_channel.rec.ReconstructionEnabled && m_channel2 != null)
+                    if (m_channel.rec.ReconstructionEnabled && m_channel2 == null)
                     {
                         int y1 = m_param.ScaleToY(m_channel.rec.S1);
                         int y2 = m_param.ScaleToY(m_channel.rec.S2);

@@ -178,6 +178,33 @@ namespace EvneNo.Tests
             Assert.InRange(rms, 0, 0.2);
         }
 
+        [Fact]
+        public void TheOscillogramReadsOutAndKeepsTheReconstructionOfTheChannelThatHasIt()
+        {
+            ChannelMenu(3, "tsmiSource");
+            var plot = (SingleChannelView)View("осциллограмма")[3];
+            Call(plot, "OnDragDrop", new DragEventArgs(new DataObject(ChannelList.Current[1]), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move));
+            WaveletView other = SelectBand(1, false, 150, 400);
+            SelectBand(3, false, 150, 400);
+            var rec = (ChannelBuffer)Field(plot, "m_recView");
+            Assert.Same(ChannelList.Current[3], rec.m_channel);
+            for (int x = 0; x < plot.PlotRectangle.Width; x += 50)
+                Assert.EndsWith("Vw = " + NeatValue.Round((float)Call(plot, "Value", x, rec), 2).ToString(MainSettings.m_nfi),
+                    (string)Call(plot, "GetToolTipInfo", plot.PlotRectangle.Left + x));
+            // Cancelling the other channel's reconstruction leaves channel 3's.
+            Call(other, "tsmiCancel_Click", null, EventArgs.Empty);
+            Assert.Same(rec, Field(plot, "m_recView"));
+        }
+
+        [Fact]
+        public void AReconstructionBandBeyondTheScalesOfAShorterRangeIsTurnedOff()
+        {
+            SelectBand(3, false, 150, 400);
+            Assert.True(ChannelList.Current[3].rec.ReconstructionEnabled);
+            ChannelList.Current.ChangeRange(0, 31);
+            Assert.False(ChannelList.Current[3].rec.ReconstructionEnabled);
+        }
+
         SpectrogramView Spectrogram(int chan, bool log)
         {
             ChannelMenu(chan, "tsmiSpectrogram");

@@ -56,6 +56,14 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void TheSpectrumOfOneChannelNamesItsUnits()
+        {
+            Open();
+            ChannelMenu(3, "tsmiSpectrum");
+            Assert.Equal("Давление - гПа", View("Спектр Фурье")[3].OYText);
+        }
+
+        [Fact]
         public void UnreadableFilesAreRefused()
         {
             var header = new DataFileHeader();

@@ -44,6 +44,23 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void APressOutsideTheStripsPlotAfterASelectionSelectsNothing()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelControl strip = Strips.GetById(0);
+            Func<int, int, MouseEventArgs> at = (x, y) => new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+            Call(strip, "ChannelControl_MouseDown", strip, at(20, 20));
+            Call(strip, "ChannelControl_MouseMove", strip, at(60, 20));
+            Call(strip, "ChannelControl_MouseUp", strip, at(60, 20));
+            int[] range = { ChannelList.Current.Left, ChannelList.Current.Right };
+            // below the plot, on the channel's name
+            Call(strip, "ChannelControl_MouseDown", strip, at(100, strip.Height - 5));
+            Call(strip, "ChannelControl_MouseMove", strip, at(120, 20));
+            Call(strip, "ChannelControl_MouseUp", strip, at(120, 20));
+            Assert.Equal(range, new[] { ChannelList.Current.Left, ChannelList.Current.Right });
+        }
+
+        [Fact]
         public void ClosedChannelStripsComeBackFromTheMenu()
         {
             m_form.OpenDataFile(Record("data.txt"));

@@ -174,6 +174,28 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void ACrossSpectrumKeepsItsChannelScaleOnAFragmentAndShowsTheSignificanceInCoherencyOnly()
+        {
+            ChannelMenu(1, "tsmiCrossSpectrum", 2);
+            var view = (CrossSpectrumView)View("Кросс-спектр")[1, 2];
+            float max = view.ChannelMax, min = view.ChannelMin;
+            Call(view, "OnSelection", 100, 128);
+            Assert.Equal(max, view.ChannelMax, 4);
+            Assert.Equal(min, view.ChannelMin, 4);
+
+            var settings = (CrossSpectrumViewSettings)view.Parameters.Clone();
+            settings.periodogramParam.smoothingWindow = 9;
+            settings.showSignificantLevel = true;
+            settings.significantLevel = 0.95;
+            settings.displayParam.displayMode = CrossSpectrumDisplayParam.DisplayMode.Coherency;
+            view.Parameters = settings;
+            var lines = (System.Collections.IList)Field(view, "m_confIntViewList");
+            Assert.Single(lines);
+            ((ToolStripComboBox)Field(View("Кросс-спектр"), "tscbDisplayOption")).SelectedIndex = (int)CrossSpectrumDisplayParam.DisplayMode.Phase;
+            Assert.Empty(lines);
+        }
+
+        [Fact]
         public void CorrelationOfTheCopyPeaksAtTheDelayAndTheFitGivesTheScale()
         {
             ChannelMenu(1, "tsmiCorrelation", 2);
