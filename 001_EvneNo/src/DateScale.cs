@@ -42,15 +42,15 @@ namespace EvneNo {
                 int begin = time2.Year;
                 int end = time3.Year;
                 base.Create(begin, end, neatRange);
+                // The labels are year numbers, counted here from the range's first year.
                 for (int i = 0; i < this.labels.Count; i++) {
-                    DateTime time5 = firstDayOfYear.AddYears((int)this.labels[i]);
+                    DateTime time5 = firstDayOfYear.AddYears((int)this.labels[i] - begin);
                     this.labels[i] = (time5 - beginning).TotalSeconds;
                 }
                 this.m_min = min;
                 this.m_max = max;
                 this.m_labelStep *= 30758400.0;
-            }
-            if (span.TotalDays > 90.0) {
+            } else if (span.TotalDays > 90.0) {
                 int begin = time2.Month;
                 int end = time3.Month + ((time3.Year - time2.Year) * 12);
                 base.Create(begin, end, neatRange);

@@ -295,6 +295,16 @@ namespace EvneNo
                 current = Math.Pow(this.logBase, Math.Ceiling(Math.Log(min, logBase)));
                 if (current != min && neatRange)
                     m_min = current /= logBase;
+                // The multiples of the power below the first label that lie in the range; a range
+                // within one decade has only these.
+                if (this.logBase == 10)
+                {
+                    for (int i = 2; i <= 9 && current / logBase * i <= m_max; ++i)
+                    {
+                        if (current / logBase * i > m_min)
+                            graticules.Add(current / logBase * i);
+                    }
+                }
                 while (current <= max || (neatRange && labels[labels.Count - 1] < max))
                 {
                     labels.Add(current);
@@ -442,8 +452,9 @@ namespace EvneNo
             if (msec / day >= minLabelCount)
             {
                 base.Create(min / day, max / day, neatRange);
-                m_min = min;
-                m_max = max;
+                // Back to seconds, keeping the range base.Create widened to whole labels.
+                m_min *= day;
+                m_max *= day;
                 for (int i = 0; i < labels.Count; i++)
                 {
                     labels[i] *= day;

@@ -9,6 +9,9 @@ namespace EvneNo {
         /// </summary>
         public static double NeatInRange(double min, double max) {
             double d = max - min;
+            // An empty or single-valued range has no step; min is the value in it.
+            if (d <= 0)
+                return min;
             double power = Math.Floor(Math.Log10(d));
             double num4 = Math.Pow(10, power);
             double num5 = (d / num4) + 0.5;

@@ -26,7 +26,9 @@ namespace EvneNo
                 return;
             }
 
-            int maxHeight = 0;
+            // Starts at 1, so bins that are all empty keep a finite scale and are drawn as
+            // one-pixel bars on a 0..1 axis.
+            int maxHeight = 1;
             for (int i = 0; i < budget; ++i)
             {
                 if (histogram[i] > maxHeight)
@@ -46,8 +48,6 @@ namespace EvneNo
             // The width is rounded to whole pixels, so the bars together can be slightly wider or
             // narrower than rcDraw.
             int barWidth = Convert.ToInt32((float)rcDraw.Width / (float)budget);
-            // If every count is zero, maxHeight is zero and the division yields infinity. Scaling
-            // a count of 0 by it then gives NaN, which is then cast to int.
             float yCoeff = (float)rcDraw.Height / (float)maxHeight;
 
             for (int i = 0; i < budget; ++i)

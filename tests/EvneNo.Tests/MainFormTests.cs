@@ -277,6 +277,29 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void AnOscillogramOfSeveralYearsIsLabelledAtTheirFirstDays()
+        {
+            var saved = (MainSettings)MainSettings.Current.Clone();
+            try
+            {
+                MainSettings.Current.ArgumentString = MainSettings.StrSeconds;
+                MainSettings.Current.m_timeDisplayType = MainSettings.TimeDisplayTypes.DateTime;
+                // a sample every 100000 s: 1200 samples span 3.8 years
+                Open("# freq = 0.00001\n# start = 2021-03-10 00:00:00\n", 1200, i => new[] { Math.Sin(i / 5.0) });
+                ChannelMenu(0, "tsmiSource");
+                NeatScale scale = View("осциллограмма")[0].OXScale;
+                Assert.Equal(new[] { 2022, 2023, 2024 }, scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x))
+                    .Where(t => t >= ChannelList.Beginning && t <= ChannelList.End).Select(t => t.Year).Distinct());
+                Assert.All(scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x)), t => Assert.Equal(new DateTime(t.Year, 1, 1), t));
+            }
+            finally
+            {
+                saved.CopyTo(MainSettings.Current);
+                MainSettings.Current.SaveSettings();
+            }
+        }
+
+        [Fact]
         public void TheSettingsDialogChangesWhatOpenViewsShow()
         {
             var saved = (MainSettings)MainSettings.Current.Clone();

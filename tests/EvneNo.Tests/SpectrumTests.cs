@@ -196,6 +196,18 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void ALogFrequencyAxisWithinOneDecadeIsLabelledWithItsMultiples()
+        {
+            var settings = Settings(SpectrumDisplayParam.SpectrumMethod.Amplitude);
+            settings.displayParam.xlog = true;
+            var view = Spectrum(0, settings);
+            // bins 10..30 of 0..128: 0.16 to 0.48 Hz
+            Call(view, "OnSelection", 10, 30);
+            NeatScale scale = view.OXScale;
+            Assert.Equal(new[] { "0.2", "0.3", "0.4" }, scale.labels.Select(x => scale.format(x)));
+        }
+
+        [Fact]
         public void CorrelationOfTheCopyPeaksAtTheDelayAndTheFitGivesTheScale()
         {
             ChannelMenu(1, "tsmiCorrelation", 2);
