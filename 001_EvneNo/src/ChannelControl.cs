@@ -526,10 +526,10 @@ namespace EvneNo
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData) 
  		{
 
-            // Without a selection every command key is reported as handled, so the arrows do
-            // nothing here and are not passed on.
+            // Without a selection the arrows are reported as handled, so they do nothing here and
+            // are not passed on; other keys (Tab, the menus' shortcuts) go on as usual.
             if (m_noSelection)
-                return true;
+                return keyData == Keys.Left || keyData == Keys.Right || base.ProcessCmdKey(ref msg, keyData);
             // 0x0100 and 0x0104 are WM_KEYDOWN and WM_SYSKEYDOWN. Other messages go to the base
             // handler.
             if (msg.Msg == 0x0100 || msg.Msg == 0x0104)  //WM_KEYDOWN || WM_SYSKEYDOWN
@@ -557,7 +557,7 @@ namespace EvneNo
                     m_s2 += inc;
 				}
 				else 
-					return false;
+					return base.ProcessCmdKey(ref msg, keyData);
 			}
  			else 
                 return base.ProcessCmdKey(ref msg, keyData);

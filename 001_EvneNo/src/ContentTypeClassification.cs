@@ -19,7 +19,8 @@ namespace EvneNo
         public static bool IsDoubleChannel(this ContentType type)
         {
             // These content types take a pair of channels.
-            return type == ContentType.Correlation || type == ContentType.CrossSpectrum || type == ContentType.SpeedDirection;
+            return type == ContentType.Correlation || type == ContentType.CrossSpectrum || type == ContentType.SpeedDirection
+                || type == ContentType.XWT;
         }
     }
 }

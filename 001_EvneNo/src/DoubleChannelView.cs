@@ -64,7 +64,7 @@ namespace EvneNo
             {
                 if (m_recView == null)
                 {
-                    m_recView = new ChannelBuffer(m_channel1, OneDBuffer.Types.WaveletReconstruction);
+                    m_recView = new TwoChannelBuffer(m_channel1, m_channel2, OneDBuffer.Types.WaveletReconstruction);
                     m_viewList.Add(m_recView);
                     // Buffers are sized only after the new view has joined the list.
                     InitDataBuffers();

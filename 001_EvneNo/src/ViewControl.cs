@@ -1022,7 +1022,10 @@ namespace EvneNo
 
 		private void View_Paint(object sender, PaintEventArgs e)//Draw to the graphics
 		{
-			// The whole back buffer is copied and clipped to the invalid area.
+			// The whole back buffer is copied and clipped to the invalid area. As in Redraw, nothing
+			// is drawn before the first resize has made the buffer.
+			if (m_memoryBitmap == null)
+				return;
 			e.Graphics.SetClip(e.ClipRectangle);
 			e.Graphics.DrawImageUnscaled(m_memoryBitmap,0,0);
 		}

@@ -61,6 +61,18 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void AMenuShortcutReachesTheMenuFromAStripWithoutASelection()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelControl strip = Strips.GetById(1);
+            bool shown = false;
+            WhenShown(f => f.GetType().Name == "DialogForm", f => { shown = true; f.Close(); });
+            var ctrlO = Message.Create(strip.Handle, 0x0100, (IntPtr)(int)Keys.O, IntPtr.Zero);
+            Assert.True((bool)Call(strip, "ProcessCmdKey", ctrlO, Keys.Control | Keys.O));
+            Assert.True(shown);
+        }
+
+        [Fact]
         public void ClosedChannelStripsComeBackFromTheMenu()
         {
             m_form.OpenDataFile(Record("data.txt"));
