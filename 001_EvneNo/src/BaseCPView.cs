@@ -925,6 +925,7 @@ namespace EvneNo
                     DrawLine(hdc, r.Left, m_controlY, r.Right - 1, m_controlY);
 
                     gr.ReleaseHdc();
+                    gr.Dispose();
                     m_controlX = x;
                     m_controlY = y;
                 }

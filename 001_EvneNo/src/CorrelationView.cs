@@ -313,6 +313,7 @@ namespace EvneNo
             StringFormat sf = new StringFormat();
 
             m_memoryGraphics.DrawString(s, this.Font, Brushes.Black, r, sf);
+            sf.Dispose();
 
             if (m_max > m_min)
             {

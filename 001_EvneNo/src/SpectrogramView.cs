@@ -32,10 +32,9 @@ namespace EvneNo
             tsbLog.Visible = true;
             tsbUnselect.Visible = true;
             tsbLog.Checked = SpectrogramParam.log;
-            // The unselect button is enabled only when the band differs from the default. This
-            // constructor compares f1 with 2.0, while other handlers compare with
+            // The unselect button is enabled only when the band differs from the default, 0 to
             // ChannelList.NyquistFrequency.
-            tsbUnselect.Enabled = SpectrogramParam.f0 != 0 || SpectrogramParam.f1 != 2.0;
+            tsbUnselect.Enabled = SpectrogramParam.f0 != 0 || SpectrogramParam.f1 != ChannelList.NyquistFrequency;
 
             FormClosing += new FormClosingEventHandler(SpectrogramView_FormClosing);
             // Only the most recently opened view is held here. Closing any view sets it back to

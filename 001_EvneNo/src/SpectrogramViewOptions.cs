@@ -58,10 +58,10 @@ namespace EvneNo
             cbLegend.Checked = m_param.ShowLegend;
             this.windowingControl1.WindowingParam = param.winParam;
             this.windowingControl1.PolyfitDegree = param.polyfitDegree;
-            // Maps 0..1 onto the 0..100 slider, truncating (0.257 gives 25). Setting Value raises
-            // ValueChanged, which checks the matching radio button. A result outside 0..100
-            // throws.
-            this.trackBar1.Value = (int)(param.compromizeValue * 100);
+            // Maps 0..1 onto the 0..100 slider, rounding (0.257 gives 26, and 0.29, whose product
+            // lies just below 29, gives 29). Setting Value raises ValueChanged, which checks the
+            // matching radio button. A result outside 0..100 throws.
+            this.trackBar1.Value = (int)Math.Round(param.compromizeValue * 100);
         }
 
         private void button3_Click(object sender, EventArgs e)

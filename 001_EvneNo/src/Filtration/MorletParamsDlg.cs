@@ -48,11 +48,12 @@ namespace EvneNo.Filtration {
             // After an edit the text is parsed with MainSettings.m_nfi, and an empty box reads as
             // 0.
             get { return m_lowerChanged ? (tbLower.Text != "" ? Convert.ToSingle(tbLower.Text, MainSettings.m_nfi) : 0f) : m_lowerScale; }
-            set { m_lowerChanged = false; tbLower.Text = value.ToString(MainSettings.m_nfi); m_lowerScale = value; }
+            // The flag is cleared after the text is set, as setting it raises TextChanged.
+            set { tbLower.Text = value.ToString(MainSettings.m_nfi); m_lowerScale = value; m_lowerChanged = false; }
         }
         public float UpperScale {
             get { return m_upperChanged ? (tbUpper.Text != "" ? Convert.ToSingle(tbUpper.Text, MainSettings.m_nfi) : 0f) : m_upperScale; }
-            set { m_upperChanged = false; tbUpper.Text = value.ToString(MainSettings.m_nfi); m_upperScale = value; }
+            set { tbUpper.Text = value.ToString(MainSettings.m_nfi); m_upperScale = value; m_upperChanged = false; }
         }
         public WaveletParam.Wavelets Wavelet {
             // Index -1 (no selection) is cast as is, so it reads as a value outside the enum.
