@@ -125,8 +125,8 @@ namespace EvneNo
 
         /// <summary>
         /// The coherence significance threshold from the F distribution with (2, 2n−2) degrees of
-        /// freedom, computed as F/(n−1+F). With n = 8 this gives F(2, 14). For n = 1 the second
-        /// degree of freedom is 0, which is not a valid value.
+        /// freedom, computed as F/(n−1+F). With n = 8 this gives F(2, 14). Below n = 2 the second
+        /// degree of freedom is not positive, and there is no threshold (NaN, a line not drawn).
         /// </summary>
         public double SignificantLevel()
         {
@@ -141,6 +141,9 @@ namespace EvneNo
             {
                 numberOfSegments = periodogramParam.smoothingWindow*2;
             }
+            // A fixed Welch segment length on a range shorter than two segments gives n < 2.
+            if (numberOfSegments < 4)
+                return double.NaN;
             double p = MathNet.Numerics.Distributions.FisherSnedecor.InvCDF(2, numberOfSegments - 2, significantLevel);
             return p / ((numberOfSegments / 2) - 1 + p);
         }

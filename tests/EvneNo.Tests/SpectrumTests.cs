@@ -196,6 +196,22 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void ACoherencyOfARangeShorterThanTwoWelchSegmentsHasNoSignificanceLevel()
+        {
+            ChannelMenu(1, "tsmiCrossSpectrum", 2);
+            var view = (CrossSpectrumView)View("Кросс-спектр")[1, 2];
+            var settings = (CrossSpectrumViewSettings)view.Parameters.Clone();
+            settings.useWelch = true;
+            settings.welchParam.SetFixedFFTSize(64, 32);
+            settings.showSignificantLevel = true;
+            settings.significantLevel = 0.95;
+            settings.displayParam.displayMode = CrossSpectrumDisplayParam.DisplayMode.Coherency;
+            view.Parameters = settings;
+            Assert.Null(Thrown(() => ChannelList.Current.ChangeRange(0, 60)));
+            Assert.All(((OneDBuffer)Field(view, "m_significatLevelView")).m_v, v => Assert.True(float.IsNaN(v)));
+        }
+
+        [Fact]
         public void ALogFrequencyAxisWithinOneDecadeIsLabelledWithItsMultiples()
         {
             var settings = Settings(SpectrumDisplayParam.SpectrumMethod.Amplitude);
