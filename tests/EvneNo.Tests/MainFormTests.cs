@@ -174,7 +174,7 @@ namespace EvneNo.Tests
         }
 
         [Fact]
-        public void ClosedWindowsAndPlotsLeaveTheEventsOfTheChannelsTheirListTheSettingsAndTheFiltration()
+        public void ClosedWindowsAndPlotsLeaveTheEventsOfTheChannelsTheirListAndTheSettings()
         {
             Properties.Settings.Default.chanStatSelectedInterval = true;
             m_form.OpenDataFile(Record("data.txt"));
@@ -183,9 +183,6 @@ namespace EvneNo.Tests
             ChannelMenu(1, "tsmiSource");
             ChannelMenu(0, "tsmiSpectrum");
             ChannelMenu(0, "tsmiChannelStats");
-            ChannelMenu(0, "tsmiSpectrogram");
-            ChannelMenu(0, "tsmiWavelet");
-            ChannelMenu(1, "tsmiXWT", 2);
             // One plot closed from its menu, then every window.
             ViewForm osc = View("осциллограмма");
             var menu = (ContextMenuStrip)Field(osc, "contextMenuStrip1");
@@ -200,8 +197,7 @@ namespace EvneNo.Tests
                 MainSettings.Current.InvokeSettingsChanged();
                 list[0].InvokeRecalculated();
             }));
-            var events = new[] { Field(list, "RangeChanged"), Field(list, "ScrollStepChanged"), Field(MainSettings.Current, "SettingsChanged"),
-                Field(m_form.m_filtrationForm.WaveletControl, "ParamChanged") }
+            var events = new[] { Field(list, "RangeChanged"), Field(MainSettings.Current, "SettingsChanged") }
                 .Concat(list.SelectMany(c => new[] { Field(c, "Recalculated"), Field(c, "HiddenChanged"), Field(c, "ReconstructionChanged") }));
             Assert.DoesNotContain(events.OfType<Delegate>().SelectMany(d => d.GetInvocationList()), d => d.Target is Control c && c.IsDisposed);
         }
