@@ -574,6 +574,10 @@ namespace EvneNo
         public event EventHandler WidthChanged;
         private void WaveletView_Resize(object sender, EventArgs e)
         {
+            // A minimized form leaves the panel no area, and a bitmap cannot have one; the old
+            // buffer and sizes are kept until the form is restored.
+            if (panelPlot.Width == 0 || panelPlot.Height == 0)
+                return;
             Rectangle r = PlotRectangle;
             bool widthChanged = r.Width != OldPlotWidth;
             // Moving the form or a resize that keeps the plot size does nothing, so the buffer is
@@ -745,6 +749,12 @@ namespace EvneNo
                 m_memoryGraphics.Dispose();
             m_memoryBitmap = null;
             m_memoryGraphics = null;
+            // The channel, the settings and the channel list outlive the view, so it leaves the
+            // events the constructor joined.
+            m_channel.Recalculated -= m_channel_Recalculated;
+            m_channel.HiddenChanged -= m_channel_HiddenChanged;
+            m_mainSettings.SettingsChanged -= m_mainSettings_SettingsChanged;
+            ChannelList.Current.ScrollStepChanged -= new EventHandler(m_inst_ScrollStepChanged);
         }
 
         private float TrackBarToAmp(int trackBarValue)
@@ -915,6 +925,7 @@ namespace EvneNo
                     DrawLine(hdc, r.Left, m_controlY, r.Right - 1, m_controlY);
 
                     gr.ReleaseHdc();
+                    gr.Dispose();
                     m_controlX = x;
                     m_controlY = y;
                 }

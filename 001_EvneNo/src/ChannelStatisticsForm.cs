@@ -113,6 +113,10 @@ namespace EvneNo
 
     private void ChannelStatisticsForm_Resize(object sender, EventArgs e)
     {
+      // A minimized form leaves the panel no area, and a bitmap cannot have one; the old buffer
+      // is kept until the form is restored.
+      if (panelHist.Width == 0 || panelHist.Height == 0)
+        return;
       InitBuffer();
       // Under Mono the form is scaled, and so resized, inside InitializeComponent, before Load has
       // calculated anything.
@@ -151,6 +155,13 @@ namespace EvneNo
     private void cbSelectedInterval_CheckedChanged(object sender, EventArgs e)
     {
       ToggleSelectedInterval();
+    }
+
+    protected override void OnFormClosed(FormClosedEventArgs e)
+    {
+      // The channel list outlives the form, so a form that follows the selection leaves its event.
+      ChannelList.Current.RangeChanged -= new ChannelList.RangeChangedEventHandler(RangeChanged);
+      base.OnFormClosed(e);
     }
 
     /// <summary>

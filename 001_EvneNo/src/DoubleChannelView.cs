@@ -64,7 +64,7 @@ namespace EvneNo
             {
                 if (m_recView == null)
                 {
-                    m_recView = new ChannelBuffer(m_channel1, OneDBuffer.Types.WaveletReconstruction);
+                    m_recView = new TwoChannelBuffer(m_channel1, m_channel2, OneDBuffer.Types.WaveletReconstruction);
                     m_viewList.Add(m_recView);
                     // Buffers are sized only after the new view has joined the list.
                     InitDataBuffers();
@@ -81,6 +81,10 @@ namespace EvneNo
         }
         void channel_HiddenChanged(Channel c)
         {
+            // As in SingleChannelView: a view its form has already removed (when the other
+            // channel was hidden) is not closed again.
+            if (Parent == null)
+                return;
             (Parent as ViewForm).CloseView(this);
         }
 

@@ -69,7 +69,10 @@ namespace EvneNo
             if (!c.rec.ReconstructionEnabled)
             {
                 // At most one reconstruction buffer is kept. It is removed and disposed when
-                // reconstruction is turned off for a channel shown here.
+                // reconstruction is turned off for the channel it shows; another channel's
+                // reconstruction stays.
+                if (m_recView != null && m_recView.m_channel != c)
+                    return;
                 if (m_viewList.Contains(m_recView))
                     m_viewList.Remove(m_recView);
                 if (m_recView != null)
@@ -178,10 +181,16 @@ namespace EvneNo
                     if (cv.m_type == OneDBuffer.Types.Main && cv.m_channel == c)
                         return;
                 }
-                // A buffer taken from another view is reused, so the spectrum is not recomputed.
+                // A buffer taken from another view is reused, so the spectrum is not recomputed;
+                // the channel's events, which that view left, are joined here as AddChannel does.
                 ChannelBuffer view = (Parent as ViewForm).RemoveChannelView(c);
                 if (view != null)
+                {
                     AddChannelView(view);
+                    c.HiddenChanged += new Channel.ChannelEventHandler(channel_HiddenChanged);
+                    c.Recalculated += new Channel.ChannelEventHandler(channel_Recalculated);
+                    c.ReconstructionChanged += new Channel.ChannelEventHandler(channel_ReconstructionChanged);
+                }
                 else
                     AddChannel(c);
             }
@@ -190,10 +199,16 @@ namespace EvneNo
 
         public override void CloseView()
         {
+            // The channels outlive the view, so it leaves the events AddChannel joined.
             foreach (ChannelBuffer v in m_viewList)
             {
                 if (v.m_type == OneDBuffer.Types.Main)
+                {
                     v.m_channel.DecViewCount();
+                    v.m_channel.HiddenChanged -= new Channel.ChannelEventHandler(channel_HiddenChanged);
+                    v.m_channel.Recalculated -= new Channel.ChannelEventHandler(channel_Recalculated);
+                    v.m_channel.ReconstructionChanged -= new Channel.ChannelEventHandler(channel_ReconstructionChanged);
+                }
             }
             ChannelList.Current.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
         }

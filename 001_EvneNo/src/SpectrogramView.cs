@@ -32,10 +32,9 @@ namespace EvneNo
             tsbLog.Visible = true;
             tsbUnselect.Visible = true;
             tsbLog.Checked = SpectrogramParam.log;
-            // The unselect button is enabled only when the band differs from the default. This
-            // constructor compares f1 with 2.0, while other handlers compare with
+            // The unselect button is enabled only when the band differs from the default, 0 to
             // ChannelList.NyquistFrequency.
-            tsbUnselect.Enabled = SpectrogramParam.f0 != 0 || SpectrogramParam.f1 != 2.0;
+            tsbUnselect.Enabled = SpectrogramParam.f0 != 0 || SpectrogramParam.f1 != ChannelList.NyquistFrequency;
 
             FormClosing += new FormClosingEventHandler(SpectrogramView_FormClosing);
             // Only the most recently opened view is held here. Closing any view sets it back to
@@ -529,6 +528,8 @@ namespace EvneNo
         void SpectrogramView_FormClosing(object sender, FormClosingEventArgs e)
         {
             Current = null;
+            // The channel list outlives the view, so the view leaves its event.
+            m_channel.List.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
         }
 
         void tsbUnselect_Click(object sender, EventArgs e)

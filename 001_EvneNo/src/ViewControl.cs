@@ -1022,7 +1022,10 @@ namespace EvneNo
 
 		private void View_Paint(object sender, PaintEventArgs e)//Draw to the graphics
 		{
-			// The whole back buffer is copied and clipped to the invalid area.
+			// The whole back buffer is copied and clipped to the invalid area. As in Redraw, nothing
+			// is drawn before the first resize has made the buffer.
+			if (m_memoryBitmap == null)
+				return;
 			e.Graphics.SetClip(e.ClipRectangle);
 			e.Graphics.DrawImageUnscaled(m_memoryBitmap,0,0);
 		}
@@ -1040,6 +1043,9 @@ namespace EvneNo
 					m_memoryBitmap.Dispose();
 				m_memoryGraphics = null;
 				m_memoryBitmap = null;
+				// The settings and the channel list outlive the view, so it leaves their events.
+				MainSettings.Current.SettingsChanged -= new EventHandler(MainSettings_SettingsChanged);
+				ChannelList.Current.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
 			}
 			base.Dispose(disposing);
 		}

@@ -439,7 +439,7 @@ namespace EvneNo
                     m_param.DataLength = newlength;
                     // When the length changes the scale rows move, so the band is clipped to the
                     // image; a band shrunk to a single row disables reconstruction.
-                    if (m_channel.rec.ReconstructionEnabled && m_channel2 != null)
+                    if (m_channel.rec.ReconstructionEnabled && m_channel2 == null)
                     {
                         int y1 = m_param.ScaleToY(m_channel.rec.S1);
                         int y2 = m_param.ScaleToY(m_channel.rec.S2);
@@ -640,6 +640,22 @@ namespace EvneNo
         private void m_channel_ReconstructionChanged(Channel c)
         {
             Redraw(false, false);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // The channels, their list and the filtration window outlive the view, so it leaves
+            // the events its constructor and SetFiltrationControl joined.
+            m_channel.ReconstructionChanged -= new Channel.ChannelEventHandler(m_channel_ReconstructionChanged);
+            m_channel.List.RangeChanged -= new ChannelList.RangeChangedEventHandler(List_RangeChanged);
+            if (m_channel2 != null)
+            {
+                m_channel2.Recalculated -= new Channel.ChannelEventHandler(m_channel_Recalculated);
+                m_channel2.HiddenChanged -= new Channel.ChannelEventHandler(m_channel_HiddenChanged);
+            }
+            if (m_filtrationControl != null)
+                m_filtrationControl.ParamChanged -= new EventHandler(FiltrationParamChanged);
+            base.OnFormClosed(e);
         }
 
         public bool DoReconstruction

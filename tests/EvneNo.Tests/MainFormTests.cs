@@ -44,6 +44,35 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void APressOutsideTheStripsPlotAfterASelectionSelectsNothing()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelControl strip = Strips.GetById(0);
+            Func<int, int, MouseEventArgs> at = (x, y) => new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+            Call(strip, "ChannelControl_MouseDown", strip, at(20, 20));
+            Call(strip, "ChannelControl_MouseMove", strip, at(60, 20));
+            Call(strip, "ChannelControl_MouseUp", strip, at(60, 20));
+            int[] range = { ChannelList.Current.Left, ChannelList.Current.Right };
+            // below the plot, on the channel's name
+            Call(strip, "ChannelControl_MouseDown", strip, at(100, strip.Height - 5));
+            Call(strip, "ChannelControl_MouseMove", strip, at(120, 20));
+            Call(strip, "ChannelControl_MouseUp", strip, at(120, 20));
+            Assert.Equal(range, new[] { ChannelList.Current.Left, ChannelList.Current.Right });
+        }
+
+        [Fact]
+        public void AMenuShortcutReachesTheMenuFromAStripWithoutASelection()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelControl strip = Strips.GetById(1);
+            bool shown = false;
+            WhenShown(f => f.GetType().Name == "DialogForm", f => { shown = true; f.Close(); });
+            var ctrlO = Message.Create(strip.Handle, 0x0100, (IntPtr)(int)Keys.O, IntPtr.Zero);
+            Assert.True((bool)Call(strip, "ProcessCmdKey", ctrlO, Keys.Control | Keys.O));
+            Assert.True(shown);
+        }
+
+        [Fact]
         public void ClosedChannelStripsComeBackFromTheMenu()
         {
             m_form.OpenDataFile(Record("data.txt"));
@@ -119,6 +148,85 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void MinimizedWindowsFollowTheRangeAndComeBack()
+        {
+            Properties.Settings.Default.chanStatSelectedInterval = true;
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelMenu(0, "tsmiChannelStats");
+            ChannelMenu(0, "tsmiSpectrogram");
+            var ok = AnswerOK<SpeedDirectionForm>(f => { });
+            MainMenu("tsmiRose");
+            Assert.True(ok());
+            foreach (Form form in m_form.MdiChildren.Where(f => f is ChannelStatisticsForm || f is RoseForm || f is BaseCPView))
+            {
+                Assert.Null(Thrown(() => form.WindowState = FormWindowState.Minimized));
+                Assert.Null(Thrown(() => ChannelList.Current.ChangeRange(100, 599)));
+                Assert.Null(Thrown(() => form.WindowState = FormWindowState.Normal));
+            }
+        }
+
+        [Fact]
+        public void AWiderChannelStripTakesItsColumnsAgain()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelControl strip = Strips.GetById(0);
+            Assert.Null(Thrown(() => strip.Width += 100));
+        }
+
+        [Fact]
+        public void ClosedWindowsAndPlotsLeaveTheEventsOfTheChannelsTheirListAndTheSettings()
+        {
+            Properties.Settings.Default.chanStatSelectedInterval = true;
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelList list = ChannelList.Current;
+            ChannelMenu(0, "tsmiSource");
+            ChannelMenu(1, "tsmiSource");
+            ChannelMenu(0, "tsmiSpectrum");
+            ChannelMenu(0, "tsmiChannelStats");
+            // One plot closed from its menu, then every window.
+            ViewForm osc = View("осциллограмма");
+            var menu = (ContextMenuStrip)Field(osc, "contextMenuStrip1");
+            menu.Tag = osc[1];
+            menu.Items["tsmiClose"].PerformClick();
+            foreach (Form form in m_form.MdiChildren.Where(f => f.Visible && !(f is ChannelsForm)))
+                form.Close();
+
+            Assert.Null(Thrown(() =>
+            {
+                list.ChangeRange(100, 599);
+                MainSettings.Current.InvokeSettingsChanged();
+                list[0].InvokeRecalculated();
+            }));
+            var events = new[] { Field(list, "RangeChanged"), Field(MainSettings.Current, "SettingsChanged") }
+                .Concat(list.SelectMany(c => new[] { Field(c, "Recalculated"), Field(c, "HiddenChanged"), Field(c, "ReconstructionChanged") }));
+            Assert.DoesNotContain(events.OfType<Delegate>().SelectMany(d => d.GetInvocationList()), d => d.Target is Control c && c.IsDisposed);
+        }
+
+        [Fact]
+        public void HidingTheChannelsOfTwoCorrelationPlotsInTurnClosesThem()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelMenu(0, "tsmiCorrelation", 1);
+            ChannelMenu(0, "tsmiCorrelation", 2);
+            Assert.Null(Thrown(() => ChannelMenu(2, "tsmiHideRemove")));
+            Assert.Null(Thrown(() => ChannelMenu(0, "tsmiHideRemove")));
+            Assert.Null(View("Корреляционная функция"));
+        }
+
+        [Fact]
+        public void AChannelDraggedFromAnotherPlotLeavesItsNewPlotWhenHidden()
+        {
+            m_form.OpenDataFile(Record("data.txt"));
+            ChannelMenu(0, "tsmiSource");
+            ChannelMenu(1, "tsmiSource");
+            var plot = (SingleChannelView)View("осциллограмма")[0];
+            Call(plot, "OnDragDrop", new DragEventArgs(new DataObject(ChannelList.Current[1]), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move));
+            Assert.Equal(2, plot.MainViewCount);
+            ChannelMenu(1, "tsmiHideRemove");
+            Assert.Equal(1, plot.MainViewCount);
+        }
+
+        [Fact]
         public void ClosingTheMainWindowClosesTheViewsBeforeTheChannelStrips()
         {
             m_form.OpenDataFile(Record("data.txt"));
@@ -174,6 +282,29 @@ namespace EvneNo.Tests
 
             ChannelMenu(0, "tsmiCorrelation", 1);
             Assert.Equal(width, View("Корреляционная функция")[0, 1].PlotRectangle.Width);
+        }
+
+        [Fact]
+        public void AnOscillogramOfSeveralYearsIsLabelledAtTheirFirstDays()
+        {
+            var saved = (MainSettings)MainSettings.Current.Clone();
+            try
+            {
+                MainSettings.Current.ArgumentString = MainSettings.StrSeconds;
+                MainSettings.Current.m_timeDisplayType = MainSettings.TimeDisplayTypes.DateTime;
+                // a sample every 100000 s: 1200 samples span 3.8 years
+                Open("# freq = 0.00001\n# start = 2021-03-10 00:00:00\n", 1200, i => new[] { Math.Sin(i / 5.0) });
+                ChannelMenu(0, "tsmiSource");
+                NeatScale scale = View("осциллограмма")[0].OXScale;
+                Assert.Equal(new[] { 2022, 2023, 2024 }, scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x))
+                    .Where(t => t >= ChannelList.Beginning && t <= ChannelList.End).Select(t => t.Year).Distinct());
+                Assert.All(scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x)), t => Assert.Equal(new DateTime(t.Year, 1, 1), t));
+            }
+            finally
+            {
+                saved.CopyTo(MainSettings.Current);
+                MainSettings.Current.SaveSettings();
+            }
         }
 
         [Fact]

@@ -135,6 +135,27 @@ namespace EvneNo.Tests
         }
 
         [Fact]
+        public void AWelchSpectrumWithConfidenceBoundsIsLeftEmptyOnARangeShorterThanASegment()
+        {
+            var settings = Settings(SpectrumDisplayParam.SpectrumMethod.PSD, true);
+            settings.showConfidenceInterval = true;
+            settings.confidenceLevel = 0.95;
+            var view = Spectrum(0, settings);
+            Assert.Null(Thrown(() => ChannelList.Current.ChangeRange(0, 9)));
+            Assert.Equal(float.MinValue, view.FragmentSignalMax);
+        }
+
+        [Fact]
+        public void ACrossSpectrumWindowHasNoDecibelButtonAndClosesThePlotsOfAChannel()
+        {
+            ChannelMenu(1, "tsmiCrossSpectrum", 2);
+            ViewForm cross = View("Кросс-спектр");
+            Assert.False(((ToolStripItem)Field(cross, "tsbLog")).Available);
+            cross.CloseView(2);
+            Assert.Null(View("Кросс-спектр"));
+        }
+
+        [Fact]
         public void DelayedScaledCopyIsCoherentWithTheDelaysPhase()
         {
             var settings = new CrossSpectrumViewSettings { periodogramParam = { smoothingWindow = 9 }, displayParam = { displayMode = CrossSpectrumDisplayParam.DisplayMode.Coherency } };
@@ -150,6 +171,56 @@ namespace EvneNo.Tests
             view.Parameters = settings;
             // The phase falls by 2 pi f times the delay: -pi/2 at 0.5 Hz.
             Assert.InRange(Enumerable.Range(1, 60).Average(k => Math.Abs(view[0].m_v[k] + 2 * Math.PI * k * Delay / N)), 0, 0.1);
+        }
+
+        [Fact]
+        public void ACrossSpectrumKeepsItsChannelScaleOnAFragmentAndShowsTheSignificanceInCoherencyOnly()
+        {
+            ChannelMenu(1, "tsmiCrossSpectrum", 2);
+            var view = (CrossSpectrumView)View("Кросс-спектр")[1, 2];
+            float max = view.ChannelMax, min = view.ChannelMin;
+            Call(view, "OnSelection", 100, 128);
+            Assert.Equal(max, view.ChannelMax, 4);
+            Assert.Equal(min, view.ChannelMin, 4);
+
+            var settings = (CrossSpectrumViewSettings)view.Parameters.Clone();
+            settings.periodogramParam.smoothingWindow = 9;
+            settings.showSignificantLevel = true;
+            settings.significantLevel = 0.95;
+            settings.displayParam.displayMode = CrossSpectrumDisplayParam.DisplayMode.Coherency;
+            view.Parameters = settings;
+            var lines = (System.Collections.IList)Field(view, "m_confIntViewList");
+            Assert.Single(lines);
+            ((ToolStripComboBox)Field(View("Кросс-спектр"), "tscbDisplayOption")).SelectedIndex = (int)CrossSpectrumDisplayParam.DisplayMode.Phase;
+            Assert.Empty(lines);
+        }
+
+        [Fact]
+        public void ACoherencyOfARangeShorterThanTwoWelchSegmentsHasNoSignificanceLevel()
+        {
+            ChannelMenu(1, "tsmiCrossSpectrum", 2);
+            var view = (CrossSpectrumView)View("Кросс-спектр")[1, 2];
+            var settings = (CrossSpectrumViewSettings)view.Parameters.Clone();
+            settings.useWelch = true;
+            settings.welchParam.SetFixedFFTSize(64, 32);
+            settings.showSignificantLevel = true;
+            settings.significantLevel = 0.95;
+            settings.displayParam.displayMode = CrossSpectrumDisplayParam.DisplayMode.Coherency;
+            view.Parameters = settings;
+            Assert.Null(Thrown(() => ChannelList.Current.ChangeRange(0, 60)));
+            Assert.All(((OneDBuffer)Field(view, "m_significatLevelView")).m_v, v => Assert.True(float.IsNaN(v)));
+        }
+
+        [Fact]
+        public void ALogFrequencyAxisWithinOneDecadeIsLabelledWithItsMultiples()
+        {
+            var settings = Settings(SpectrumDisplayParam.SpectrumMethod.Amplitude);
+            settings.displayParam.xlog = true;
+            var view = Spectrum(0, settings);
+            // bins 10..30 of 0..128: 0.16 to 0.48 Hz
+            Call(view, "OnSelection", 10, 30);
+            NeatScale scale = view.OXScale;
+            Assert.Equal(new[] { "0.2", "0.3", "0.4" }, scale.labels.Select(x => scale.format(x)));
         }
 
         [Fact]
