@@ -285,29 +285,6 @@ namespace EvneNo.Tests
         }
 
         [Fact]
-        public void AnOscillogramOfSeveralYearsIsLabelledAtTheirFirstDays()
-        {
-            var saved = (MainSettings)MainSettings.Current.Clone();
-            try
-            {
-                MainSettings.Current.ArgumentString = MainSettings.StrSeconds;
-                MainSettings.Current.m_timeDisplayType = MainSettings.TimeDisplayTypes.DateTime;
-                // a sample every 100000 s: 1200 samples span 3.8 years
-                Open("# freq = 0.00001\n# start = 2021-03-10 00:00:00\n", 1200, i => new[] { Math.Sin(i / 5.0) });
-                ChannelMenu(0, "tsmiSource");
-                NeatScale scale = View("осциллограмма")[0].OXScale;
-                Assert.Equal(new[] { 2022, 2023, 2024 }, scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x))
-                    .Where(t => t >= ChannelList.Beginning && t <= ChannelList.End).Select(t => t.Year).Distinct());
-                Assert.All(scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x)), t => Assert.Equal(new DateTime(t.Year, 1, 1), t));
-            }
-            finally
-            {
-                saved.CopyTo(MainSettings.Current);
-                MainSettings.Current.SaveSettings();
-            }
-        }
-
-        [Fact]
         public void TheSettingsDialogChangesWhatOpenViewsShow()
         {
             var saved = (MainSettings)MainSettings.Current.Clone();
@@ -315,10 +292,15 @@ namespace EvneNo.Tests
             {
                 MainSettings.Current.ArgumentString = MainSettings.StrSeconds;
                 MainSettings.Current.m_timeDisplayType = MainSettings.TimeDisplayTypes.DateTime;
-                m_form.OpenDataFile(Record("data.txt"));
+                // a sample every 100000 s: 1200 samples span 3.8 years, labelled at their first days
+                Open("# freq = 0.00001\n# start = 2021-03-10 00:00:00\n", 1200, i => new[] { Math.Sin(i / 5.0) });
                 ChannelMenu(0, "tsmiSource");
                 ViewControl view = View("осциллограмма")[0];
-                Assert.IsType<DateScale>(view.OXScale);
+                NeatScale scale = view.OXScale;
+                Assert.IsType<DateScale>(scale);
+                Assert.Equal(new[] { 2022, 2023, 2024 }, scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x))
+                    .Where(t => t >= ChannelList.Beginning && t <= ChannelList.End).Select(t => t.Year).Distinct());
+                Assert.All(scale.labels.Select(x => ChannelList.Beginning.AddSeconds(x)), t => Assert.Equal(new DateTime(t.Year, 1, 1), t));
 
                 var ok = AnswerOK<MainSettingsForm>(dlg =>
                     Find<ComboBox>(dlg, "cbTimeDisplay").SelectedIndex = (int)MainSettings.TimeDisplayTypes.Seconds);
