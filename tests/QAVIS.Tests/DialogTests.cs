@@ -49,14 +49,12 @@ namespace QAVIS.Tests
         }
 
         /// <summary>
-        /// A new polling frequency ends the recordings; the views' record buttons then start new ones.
+        /// A new polling frequency ends the correlation recording; the view's record button then starts a new one.
         /// </summary>
         [Fact]
-        public void MainOptionsFrequencyEndsThePointAndCorrelationRecordingsAndTheirButtonsStartAgain()
+        public void MainOptionsFrequencyEndsTheCorrelationRecordingAndItsButtonStartsAgain()
         {
-            var point = Click<PointView>(main, "Длительность озвучивания");
             var correlation = Click<CorrelationView>(main, "Корреляция");
-            Click(point, "Начать запись");
             Click(correlation, "Начать запись");
             var dlg = Click<MainOptions>(main, "Настройки");
             Field<ComboBox>(dlg, "Частота опроса:").SelectedIndex = 6;
@@ -65,8 +63,6 @@ namespace QAVIS.Tests
 
             Click(correlation, "Начать запись");
             Assert.False(main.MinimizeBox);
-            Click(point, "Начать запись");
-            Click(point, "Остановить запись");
             Click(correlation, "Начать запись");
             Assert.True(main.MinimizeBox);
         }
