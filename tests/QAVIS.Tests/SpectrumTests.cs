@@ -93,10 +93,8 @@ namespace QAVIS.Tests
             Rectangle moved = new Rectangle(area.X + 100, area.Y, 128, 128);
             Show(moved, (x, y) => Grey(Stripes(127 - x, y)));
             Selector selector = sp.GetSelector();
-            System.Diagnostics.Process.Start("xdotool", string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {1} mouseup 1",
-                selector.Left + 15, selector.Top + 15, selector.Left + 115)).WaitForExit();
-            for (int i = 0; i < 500 && ((RectSelector)selector).SelectedRectangle != moved; i++)
-                Application.DoEvents();
+            Pointer(string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {1} mouseup 1",
+                selector.Left + 15, selector.Top + 15, selector.Left + 115), () => ((RectSelector)selector).SelectedRectangle == moved);
             sp.Calculate();
             Assert.Equal(new Rectangle(0, 0, 128, 60), sp.MaxRectangle);
             Assert.Equal(new[] { 72, 48 }, new[] { sp.XMax, sp.YMax });
