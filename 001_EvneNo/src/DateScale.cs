@@ -9,8 +9,8 @@ namespace EvneNo {
     public class DateScale : NeatScale {
         private double fromday1;
         private DateTime firstDayOfYearFile;
-        private const int day = 0x15180;
-        private const int hour = 0xe10;
+        private const int day = 24 * 3600;
+        private const int hour = 3600;
         private const int minLabelCount = 3;
         private const int maxLabelCount = 8;
         private const int minute = 60;
@@ -30,33 +30,33 @@ namespace EvneNo {
             DateTime beginning = ChannelList.Beginning;
             // This is midnight on 1 January of the file's start year. Day and time labels are
             // computed from it, so they fall on calendar midnights and not on the file start.
-            this.firstDayOfYearFile = beginning.Date.AddDays((double)(-beginning.DayOfYear + 1));
+            this.firstDayOfYearFile = beginning.Date.AddDays(-beginning.DayOfYear + 1);
             // This is the file start expressed as seconds since that 1 January. For example, a
             // start of 2 January 06:00 gives 108000.
             this.fromday1 = (beginning - this.firstDayOfYearFile).TotalSeconds;
-            DateTime time2 = beginning.AddSeconds(min);
-            DateTime time3 = beginning.AddSeconds(max);
-            TimeSpan span = (TimeSpan)(time3 - time2);
-            DateTime firstDayOfYear = time2.Date.AddDays((double)(-time2.DayOfYear + 1));
+            DateTime minTime = beginning.AddSeconds(min);
+            DateTime maxTime = beginning.AddSeconds(max);
+            TimeSpan span = maxTime - minTime;
+            DateTime firstDayOfYear = minTime.Date.AddDays(-minTime.DayOfYear + 1);
             if (span.TotalDays > 1068.0) {
-                int begin = time2.Year;
-                int end = time3.Year;
+                int begin = minTime.Year;
+                int end = maxTime.Year;
                 base.Create(begin, end, neatRange);
                 // The labels are year numbers, counted here from the range's first year.
                 for (int i = 0; i < this.labels.Count; i++) {
-                    DateTime time5 = firstDayOfYear.AddYears((int)this.labels[i] - begin);
-                    this.labels[i] = (time5 - beginning).TotalSeconds;
+                    DateTime yearStart = firstDayOfYear.AddYears((int)this.labels[i] - begin);
+                    this.labels[i] = (yearStart - beginning).TotalSeconds;
                 }
                 this.m_min = min;
                 this.m_max = max;
                 this.m_labelStep *= 30758400.0;
             } else if (span.TotalDays > 90.0) {
-                int begin = time2.Month;
-                int end = time3.Month + ((time3.Year - time2.Year) * 12);
+                int begin = minTime.Month;
+                int end = maxTime.Month + ((maxTime.Year - minTime.Year) * 12);
                 base.Create(begin, end, neatRange);
                 for (int i = 0; i < this.labels.Count; i++) {
-                    DateTime time6 = firstDayOfYear.AddMonths((int)this.labels[i]);
-                    this.labels[i] = (time6 - beginning).TotalSeconds;
+                    DateTime monthStart = firstDayOfYear.AddMonths((int)this.labels[i]);
+                    this.labels[i] = (monthStart - beginning).TotalSeconds;
                 }
                 this.m_min = min;
                 this.m_max = max;
@@ -65,34 +65,34 @@ namespace EvneNo {
                 this.m_labelStep *= 2592000.0;
             } else if (span.TotalDays > 3.0) {
                 // The range is shifted into whole days since 1 January, so neat day values land on
-                // midnights. Line 65 converts them back to seconds from the start.
-                base.Create((min + this.fromday1) / 86400.0, (max + this.fromday1) / 86400.0, neatRange);
+                // midnights. The loop below converts them back to seconds from the start.
+                base.Create((min + this.fromday1) / day, (max + this.fromday1) / day, neatRange);
                 this.m_min = min;
                 this.m_max = max;
                 for (int i = 0; i < this.labels.Count; i++) {
-                    this.labels[i] = (this.labels[i] * 86400.0) - this.fromday1;
+                    this.labels[i] = (this.labels[i] * day) - this.fromday1;
                 }
-                this.m_labelStep *= 86400.0;
+                this.m_labelStep *= day;
             } else if (span.TotalMinutes >= 3.0) {
                 // Candidate steps run from 12 hours down to 1 minute. The last step giving 3 to 8
                 // labels wins. If none has matched when a step first gives more than 8, that step
                 // is used. For a 7200 s span, 1800 gives 4 labels and 900 gives 8, so 900 is
                 // chosen and 600 (12 labels) is skipped.
-                double[] numArray = new double[] { 43200.0, 21600.0, 10800.0, 3600.0, 1800.0, 900.0, 600.0, 300.0, 60.0 };
-                double label = 0.0;
-                for (int i = 0; i < numArray.Length; i++) {
-                    int num4 = (int)(span.TotalSeconds / numArray[i]);
-                    if ((num4 >= 3) && (num4 <= 8)) {
-                        label = numArray[i];
+                double[] steps = new double[] { 43200.0, 21600.0, 10800.0, 3600.0, 1800.0, 900.0, 600.0, 300.0, 60.0 };
+                double step = 0.0;
+                for (int i = 0; i < steps.Length; i++) {
+                    int labelCount = (int)(span.TotalSeconds / steps[i]);
+                    if ((labelCount >= minLabelCount) && (labelCount <= maxLabelCount)) {
+                        step = steps[i];
                     }
-                    if ((label == 0.0) && (num4 > 8)) {
-                        label = numArray[i];
+                    if ((step == 0.0) && (labelCount > maxLabelCount)) {
+                        step = steps[i];
                         break;
                     }
                 }
                 // The shift by fromday1 makes the step boundaries line up with clock time. It is
-                // undone on line 85.
-                this.CreateWithStep(min + this.fromday1, max + this.fromday1, label, neatRange);
+                // undone after the call.
+                this.CreateWithStep(min + this.fromday1, max + this.fromday1, step, neatRange);
                 this.m_min = min;
                 this.m_max = max;
                 for (int i = 0; i < this.labels.Count; i++) {
@@ -117,7 +117,7 @@ namespace EvneNo {
             // 1 January.
             DateTime time = this.firstDayOfYearFile.AddSeconds(x + this.fromday1);
             // Steps of one day or more show only the date. Finer steps show the date and the time.
-            if (this.m_labelStep >= 86400.0) {
+            if (this.m_labelStep >= day) {
                 return time.ToShortDateString();
             }
             return time.ToString();
