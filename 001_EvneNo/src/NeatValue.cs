@@ -13,17 +13,17 @@ namespace EvneNo {
             if (d <= 0)
                 return min;
             double power = Math.Floor(Math.Log10(d));
-            double num4 = Math.Pow(10, power);
-            double num5 = (d / num4) + 0.5;
-            if (num5 > 5.0) {
-                num5 = 10.0;
-            } else if (num5 > 2.0) {
-                num5 = 5.0;
-            } else if (num5 > 1.0) {
-                num5 = 2.0;
+            double magnitude = Math.Pow(10, power);
+            double factor = (d / magnitude) + 0.5;
+            if (factor > 5.0) {
+                factor = 10.0;
+            } else if (factor > 2.0) {
+                factor = 5.0;
+            } else if (factor > 1.0) {
+                factor = 2.0;
             }
-            double num6 = num5 * num4;
-            return (Math.Ceiling((double)(min / num6)) * num6);
+            double step = factor * magnitude;
+            return (Math.Ceiling(min / step) * step);
         }
 
         public static double Round(double d, int digits) {
@@ -38,13 +38,13 @@ namespace EvneNo {
             }
             // Values up to 1 in magnitude keep the given number of significant digits. For
             // 0.012345 with 3 digits this rounds to 4 places, giving 0.0123.
-            double num = Math.Log10(Math.Abs(d)) + 1.0;
-            int num2 = digits - ((int)Math.Floor(num));
+            double intDigits = Math.Log10(Math.Abs(d)) + 1.0;
+            int decimals = digits - ((int)Math.Floor(intDigits));
             // Math.Round accepts at most 15 decimals, so tiny values are returned unrounded.
-            if (num2 > 15) {
+            if (decimals > 15) {
                 return d;
             }
-            return Math.Round(d, num2);
+            return Math.Round(d, decimals);
         }
     }
 }
