@@ -23,17 +23,17 @@ namespace EvneNo {
                 items[i] = items[i].Trim();
             }
             if (items.Length < this.nchan) {
-                string[] strArray2 = new string[this.nchan];
+                string[] padded = new string[this.nchan];
                 for (int i = 0; i < items.Length; i++) {
-                    strArray2[i] = items[i];
+                    padded[i] = items[i];
                 }
-                items = strArray2;
+                items = padded;
             } else if (items.Length > this.nchan) {
-                string[] strArray3 = new string[this.nchan];
+                string[] truncated = new string[this.nchan];
                 for (int i = 0; i < this.nchan; i++) {
-                    strArray3[i] = items[i];
+                    truncated[i] = items[i];
                 }
-                items = strArray3;
+                items = truncated;
             }
             return items;
         }
@@ -59,7 +59,7 @@ namespace EvneNo {
         public DateTime End(string fileName) {
             // The duration is npoints/freq seconds. A freq of zero gives infinity, which makes
             // AddSeconds throw.
-            return this.Beginning(fileName).AddSeconds((double)(((long)this.npoints) / this.freq));
+            return this.Beginning(fileName).AddSeconds(this.npoints / this.freq);
         }
     }
 }
