@@ -122,7 +122,7 @@ namespace EvneNo
       this.panelHist.Name = "panelHist";
       this.panelHist.Size = new System.Drawing.Size(601, 286);
       this.panelHist.TabIndex = 4;
-      this.panelHist.Paint += new System.Windows.Forms.PaintEventHandler(this.panel1_Paint);
+      this.panelHist.Paint += new System.Windows.Forms.PaintEventHandler(this.panelHist_Paint);
       // 
       // ChannelStatisticsForm
       // 

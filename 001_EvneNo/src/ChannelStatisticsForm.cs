@@ -42,7 +42,7 @@ namespace EvneNo
       InitializeComponent();
       // The minimum size keeps the histogram panel large enough for PlotGraph's minimum histogram
       // size, with the rest of the form's chrome added on.
-      int minWidth = Width - panelHist.Width + PlotGraph.MinHistorgamWidth(100);
+      int minWidth = Width - panelHist.Width + PlotGraph.MinHistorgamWidth(Statistics.HistogramLength);
       int minHeight = Height - panelHist.Height + PlotGraph.MinHistorgamHeight();
       MinimumSize = new Size(minWidth, minHeight);
       Text = "Статистики 1-го порядка " + channel.Name;
@@ -61,9 +61,9 @@ namespace EvneNo
     /// </summary>
     private void SetText()
     {
-      // Seven main statistics and six k-statistics are shown. Statistics must hold at least that
-      // many entries.
-      int count = 7;
+      // The StatisticsCount main statistics and KCount k-statistics are shown. Statistics must
+      // hold at least that many entries.
+      int count = Statistics.StatisticsCount;
       string[] lines = new string[count];
       for (int i = 0; i < count; i++)
       {
@@ -71,7 +71,7 @@ namespace EvneNo
       }
       tbStats.Lines = lines;
 
-      count = 6;
+      count = Statistics.KCount;
       lines = new string[count];
       for (int i = 0; i < count; i++)
       {
@@ -124,7 +124,7 @@ namespace EvneNo
         DrawHistogram();
     }
 
-    private void panel1_Paint(object sender, PaintEventArgs e)
+    private void panelHist_Paint(object sender, PaintEventArgs e)
     {
       using (Graphics g = panelHist.CreateGraphics())
       {
