@@ -42,8 +42,8 @@ namespace EvneNo
       InitializeComponent();
       // The minimum size keeps the histogram panel large enough for PlotGraph's minimum histogram
       // size, with the rest of the form's chrome added on.
-      int minWidth = Width - panelHist.Width + PlotGraph.MinHistorgamWidth(Statistics.HistogramLength);
-      int minHeight = Height - panelHist.Height + PlotGraph.MinHistorgamHeight();
+      int minWidth = Width - panelHist.Width + PlotGraph.MinHistogramWidth(Statistics.HistogramLength);
+      int minHeight = Height - panelHist.Height + PlotGraph.MinHistogramHeight();
       MinimumSize = new Size(minWidth, minHeight);
       Text = "Статистики 1-го порядка " + channel.Name;
     }

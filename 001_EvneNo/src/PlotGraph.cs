@@ -20,8 +20,8 @@ namespace EvneNo
         {
             histGraphics.FillRectangle(System.Drawing.Brushes.White, plotRect);
 
-            int budget = histogram.Length;
-            if (budget == 0)
+            int binCount = histogram.Length;
+            if (binCount == 0)
             {
                 return;
             }
@@ -29,7 +29,7 @@ namespace EvneNo
             // Starts at 1, so bins that are all empty keep a finite scale and are drawn as
             // one-pixel bars on a 0..1 axis.
             int maxHeight = 1;
-            for (int i = 0; i < budget; ++i)
+            for (int i = 0; i < binCount; ++i)
             {
                 if (histogram[i] > maxHeight)
                 {
@@ -47,10 +47,10 @@ namespace EvneNo
 
             // The width is rounded to whole pixels, so the bars together can be slightly wider or
             // narrower than rcDraw.
-            int barWidth = Convert.ToInt32((float)rcDraw.Width / (float)budget);
+            int barWidth = Convert.ToInt32((float)rcDraw.Width / (float)binCount);
             float yCoeff = (float)rcDraw.Height / (float)maxHeight;
 
-            for (int i = 0; i < budget; ++i)
+            for (int i = 0; i < binCount; ++i)
             {
                 Rectangle rc = new Rectangle();
                 rc.X = rcDraw.Left + i * barWidth;
@@ -77,12 +77,12 @@ namespace EvneNo
         /// <summary>
         /// Allows 5 px per bin plus room for the axes; 20 bins need 100 + 20 + 40 = 160 px.
         /// </summary>
-        public static int MinHistorgamWidth(int length)
+        public static int MinHistogramWidth(int length)
         {
             return length * 5 + bottomAxis + leftAxis;
         }
 
-        public static int MinHistorgamHeight()
+        public static int MinHistogramHeight()
         {
             return minHistHeight + bottomAxis;
         }

@@ -20,8 +20,8 @@ namespace EvneNo
             // As in ChannelStatisticsForm, the calculator exists before the check box is bound.
             waveStat = new WaveStatistics(channel);
             InitializeComponent();
-            MinimumSize = new Size(Width - panelHist.Width + 2 * PlotGraph.MinHistorgamWidth(WaveStatistics.MaxHistogramLength),
-                Height - panelHist.Height + PlotGraph.MinHistorgamHeight());
+            MinimumSize = new Size(Width - panelHist.Width + 2 * PlotGraph.MinHistogramWidth(WaveStatistics.MaxHistogramLength),
+                Height - panelHist.Height + PlotGraph.MinHistogramHeight());
             Text = "Распределение волн " + channel.Name;
             ActiveControl = cbSelectedInterval;
         }
