@@ -130,22 +130,22 @@ namespace EvneNo
         /// </summary>
         public double SignificantLevel()
         {
-            int numberOfSegments;
+            int degreesOfFreedom;
             if (useWelch)
             {
                 // Unlike ConfIntLowCoeff, this uses NumberOfSegments, not the count after the FFT
                 // size is clamped.
-                numberOfSegments = welchParam.NumberOfSegments * 2;
+                degreesOfFreedom = welchParam.NumberOfSegments * 2;
             }
             else
             {
-                numberOfSegments = periodogramParam.smoothingWindow*2;
+                degreesOfFreedom = periodogramParam.smoothingWindow*2;
             }
             // A fixed Welch segment length on a range shorter than two segments gives n < 2.
-            if (numberOfSegments < 4)
+            if (degreesOfFreedom < 4)
                 return double.NaN;
-            double p = MathNet.Numerics.Distributions.FisherSnedecor.InvCDF(2, numberOfSegments - 2, significantLevel);
-            return p / ((numberOfSegments / 2) - 1 + p);
+            double p = MathNet.Numerics.Distributions.FisherSnedecor.InvCDF(2, degreesOfFreedom - 2, significantLevel);
+            return p / ((degreesOfFreedom / 2) - 1 + p);
         }
     }
 }
