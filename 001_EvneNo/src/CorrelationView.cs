@@ -26,14 +26,14 @@ namespace EvneNo
         /// The id is built from the smaller and larger channel ids, so swapping the two channels
         /// gives the same id; each id must fit in 16 bits.
         /// </summary>
-        int m_correlationIndex; // correlationId = (ch1.id << 16) + ch2.id
+        int m_correlationId; // correlationId = (ch1.id << 16) + ch2.id
 
         double m_bfSlope;
         double m_bfIntercept;
         double m_bfRMS;
         double m_bfRMS1;
 
-        public int CorrChannelId { get { return m_correlationIndex; } }
+        public int CorrChannelId { get { return m_correlationId; } }
 
         public CorrelationView(Channel c1, Channel c2, CorrelationViewSettings viewSettings, int fragLeft = 0, int fragRight = 0)
             : base(c1, c2, viewSettings, ContentType.Correlation)
@@ -44,7 +44,7 @@ namespace EvneNo
             int minId = Math.Min(c1.id, c2.id);
             int maxId = Math.Max(c1.id, c2.id);
 
-            m_correlationIndex = (minId << 16) + maxId;
+            m_correlationId = (minId << 16) + maxId;
             // NaN marks that no peak has been computed yet.
             m_B = float.NaN;
             m_Bw = float.NaN;
@@ -82,9 +82,9 @@ namespace EvneNo
                 // Index center maps to zero lag; for example, with DataLength 2000 and freq 100,
                 // index 1000 is at 0 and index 0 is at -10.
                 int center = m_fragmentLength / 2;
-                double freq = 1.0 / ChannelList.m_header.freq;
+                double period = 1.0 / ChannelList.m_header.freq;
                 NeatScale ns = new NeatScale();
-                ns.Create((FragmentLeft - center) * freq, (FragmentRight - center) * freq, false);
+                ns.Create((FragmentLeft - center) * period, (FragmentRight - center) * period, false);
                 return ns;
             }
         }
@@ -179,9 +179,9 @@ namespace EvneNo
             int length = view.Length;
 
             if (view.m_v != null)
-                DataFile.GetPoints(ChannelList.m_dataFile, m_correlationIndex, true, wavelet, this.FragmentLeft, this.FragmentRight, length, view.m_v, (float[])null, (float[])null, -1);
+                DataFile.GetPoints(ChannelList.m_dataFile, m_correlationId, true, wavelet, this.FragmentLeft, this.FragmentRight, length, view.m_v, null, null, -1);
             else
-                DataFile.GetPoints(ChannelList.m_dataFile, m_correlationIndex, true, wavelet, this.FragmentLeft, this.FragmentRight, length, view.m_vmax, view.m_vmin, (float[])null, -1);
+                DataFile.GetPoints(ChannelList.m_dataFile, m_correlationId, true, wavelet, this.FragmentLeft, this.FragmentRight, length, view.m_vmax, view.m_vmin, null, -1);
 
             // With fragment scaling, the y limits follow the signal inside the visible fragment.
             if (m_scalingType == ScalingTypes.FragmentScale)
@@ -198,11 +198,11 @@ namespace EvneNo
 
             // The native call returns the correlation id, which replaces the one set in the
             // constructor.
-            m_correlationIndex = Correlate(ChannelList.m_dataFile, ChannelID1, ChannelID2, false, this.ChannelLeft, this.ChannelRight);
+            m_correlationId = Correlate(ChannelList.m_dataFile, ChannelID1, ChannelID2, false, this.ChannelLeft, this.ChannelRight);
 
             float min = 0, max = 0;
             DataFile.GetLimits(ChannelList.m_dataFile, 
-                                m_correlationIndex, 
+                                m_correlationId, 
                                 true, 
                                 false, 
                                 ref max, 
@@ -235,7 +235,7 @@ namespace EvneNo
                 Correlate(ChannelList.m_dataFile, ChannelID1, ChannelID2, true, this.ChannelLeft, this.ChannelRight);
 
                 DataFile.GetLimits(ChannelList.m_dataFile,
-                                    m_correlationIndex,
+                                    m_correlationId,
                                     true,
                                     true,
                                     ref max,
@@ -290,13 +290,13 @@ namespace EvneNo
             // For odd lengths the centre rounds up, unlike the floor used in OXScale.
             int center = DataLength % 2 == 0 ? DataLength / 2 : DataLength / 2 + 1;
             
-            double freq = 1.0 / ChannelList.m_header.freq;
-            double m = (m_maxI - center) * freq;
+            double period = 1.0 / ChannelList.m_header.freq;
+            double m = (m_maxI - center) * period;
             s += "M = " + NeatValue.Round(m, 2).ToString(nfi) + " "+MainSettings.Current.ArgumentString;
             if (m_recView != null)
             {
                 s += "\nKw = " + NeatValue.Round(m_Bw, 3).ToString(nfi) + "\n";
-                double mw = (m_maxIRec - center) * freq;
+                double mw = (m_maxIRec - center) * period;
                 s += "Mw = " + NeatValue.Round(mw, 2).ToString(nfi);
             }
 
