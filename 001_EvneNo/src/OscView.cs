@@ -38,7 +38,7 @@ namespace EvneNo
             get
             {
                 NeatScale ns = MainSettings.Current.GetArgumentScale();
-                double freq = (double)ChannelList.m_header.freq;
+                double freq = ChannelList.m_header.freq;
                 // Sample indices are divided by the sampling frequency to give time; for example,
                 // samples 1000 to 3000 at 500 Hz give an axis of 2 to 6.
                 ns.Create(ChannelLeft / freq, ChannelRight / freq, false);
@@ -147,9 +147,9 @@ namespace EvneNo
             // A buffer has either a single value array or a max/min pair per pixel, and the call
             // fills whichever one is allocated.
             if (view.m_v != null)
-                DataFile.GetPoints(ChannelList.m_dataFile, view.m_channel.id, false, wavelet, left, right, length, view.m_v, (float[])null, (float[])null, maskId);
+                DataFile.GetPoints(ChannelList.m_dataFile, view.m_channel.id, false, wavelet, left, right, length, view.m_v, null, null, maskId);
             else
-                DataFile.GetPoints(ChannelList.m_dataFile, view.m_channel.id, false, wavelet, left, right, length, view.m_vmax, view.m_vmin, (float[])null, maskId);
+                DataFile.GetPoints(ChannelList.m_dataFile, view.m_channel.id, false, wavelet, left, right, length, view.m_vmax, view.m_vmin, null, maskId);
 
             // A negative mask id means no mask; otherwise a mask buffer is created on demand
             // before it is filled.
