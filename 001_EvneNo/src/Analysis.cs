@@ -54,7 +54,7 @@ namespace EvneNo
             get { return stats[2]; }
             set { stats[2] = value; }
         }
-        public float Assymentry
+        public float Asymmetry
         {
             get { return stats[3]; }
             set { stats[3] = value; }
@@ -102,7 +102,7 @@ namespace EvneNo
             // One hundredth of the value range, so bucket = (v - Min) / width falls in 0..99 for
             // every value below Max; values equal to Max are sent to bucket 99 by hand. If Max
             // equals Min, width is zero.
-            float width = (S.Max - S.Min) / 100;
+            float width = (S.Max - S.Min) / Statistics.HistogramLength;
             for (int i = 0; i < DataLength; i++)
             {
                 if (m_v[i] == S.Max)
@@ -126,7 +126,7 @@ namespace EvneNo
                 idxAtMin = idxAtMax;
 
             int[] buckets = new int[Statistics.KCount];
-            int[] indices = new int[Statistics.HistogramLength];
+            int[] cumulativeCounts = new int[Statistics.HistogramLength];
             int ki = 0;
             int kSum = 0;
             // Running cumulative count over buckets: buckets[ki] becomes the first bucket whose
@@ -140,13 +140,13 @@ namespace EvneNo
                     buckets[ki++] = bi;
 
                 // Once every quantile has a bucket, later cumulative counts are never read, so
-                // indices stays zero past this point.
+                // cumulativeCounts stays zero past this point.
                 if (ki == Statistics.KCount)
                     break;
 
-                // indices[bi] holds the count of samples in buckets 0..bi, used to turn a global
+                // cumulativeCounts[bi] holds the count of samples in buckets 0..bi, used to turn a global
                 // rank into a rank inside one bucket.
-                indices[bi] = kSum;
+                cumulativeCounts[bi] = kSum;
             }
 
             float[][] kSamples = new float[Statistics.KCount][];
@@ -178,24 +178,24 @@ namespace EvneNo
                 int bi4 = buckets[ki4];
                 // Samples in all buckets before the quantile's bucket; subtracting it from the
                 // global rank gives the rank within kSamples.
-                int boldSum = bi4 == 0 ? 0 : indices[bi4 - 1];
+                int countBefore = bi4 == 0 ? 0 : cumulativeCounts[bi4 - 1];
                 // Global rank of the quantile, truncated: with 10000 points and ks = 0.05, k =
                 // 500; if 480 samples lie in earlier buckets, the 20th smallest (zero-based) in
                 // the bucket is chosen.
                 int k = (int)(DataLength * S.ks[ki4]);
-                S.kstats[ki4] = FindKSmallest(kSamples[ki4], k - boldSum);
+                S.kstats[ki4] = FindKSmallest(kSamples[ki4], k - countBefore);
             }
 
             // Indices were relative to the loaded range; adding A makes them sample numbers from
             // the file start, which freq converts to seconds.
             idxAtMax += A;
             idxAtMin += A;
-            DateTime begin = ChannelList.Beginning.AddSeconds((double)idxAtMax / ChannelList.m_header.freq);
-            DateTime end = ChannelList.Beginning.AddSeconds((double)idxAtMin / ChannelList.m_header.freq);
+            DateTime timeAtMax = ChannelList.Beginning.AddSeconds((double)idxAtMax / ChannelList.m_header.freq);
+            DateTime timeAtMin = ChannelList.Beginning.AddSeconds((double)idxAtMin / ChannelList.m_header.freq);
 
             // The timestamps of the extremes go into the unit slots of Max (5) and Min (6).
-            S.statUnits[5] = " " + begin.ToString();
-            S.statUnits[6] = " " + end.ToString();
+            S.statUnits[5] = " " + timeAtMax.ToString();
+            S.statUnits[6] = " " + timeAtMin.ToString();
 
             return S;
         }

@@ -105,7 +105,7 @@ namespace EvneNo.Tests
             Assert.Equal(49.5f, s.Average);
             Assert.Equal(100 * 101 / 12f, s.Variance, 2);
             Assert.Equal(Math.Sqrt(100 * 101 / 12.0), s.StdDev, 3);
-            Assert.Equal(0f, s.Assymentry, 4);
+            Assert.Equal(0f, s.Asymmetry, 4);
             Assert.Equal(-6 * (1e4 + 1) / (5 * (1e4 - 1)), s.ExcessKurtosis, 4);
             Assert.Equal(new[] { 99f, 0f }, new[] { s.Max, s.Min });
             // The samples of zero-based rank (int)(100 * ks), ks = 0.001, 0.01, 0.05, 0.95, 0.99, 0.999.
