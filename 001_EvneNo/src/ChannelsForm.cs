@@ -56,14 +56,14 @@ namespace EvneNo
       // Sizing uses the header channel count, while the loops below use m_channelList.Count. Added
       // channels do not take part in the initial height.
       int n = ChannelList.m_header.nchan;
-      int ch = CHANNEL_HEIGHT * n;
+      int clientHeight = CHANNEL_HEIGHT * n;
 
-      if (ch > maxHeight)
+      if (clientHeight > maxHeight)
       {
         // When all channels at the default height would not fit, each panel shares the limit
         // evenly. For example, a limit of 500 with 8 channels gives 62 per panel, 496 in total.
         m_chanHeight = maxHeight / n;
-        ch = m_chanHeight * n;
+        clientHeight = m_chanHeight * n;
       }
 
       // Below the minimum height the panels stay at 40 and the client area is capped at maxHeight.
@@ -71,10 +71,10 @@ namespace EvneNo
       if (m_chanHeight < MIN_CHANNEL_HEIGHT)
       {
         m_chanHeight = MIN_CHANNEL_HEIGHT;
-        ch = maxHeight;
+        clientHeight = maxHeight;
       }
 
-      SetClientSizeCore(ClientRectangle.Width, (int)ch);
+      SetClientSizeCore(ClientRectangle.Width, clientHeight);
 
       for (int i = 0; i < m_channelList.Count; i++)
       {
@@ -122,8 +122,7 @@ namespace EvneNo
     {
       ChannelControl c = new ChannelControl(this);
       c.Dock = System.Windows.Forms.DockStyle.Top;
-      int w = ClientRectangle.Width;
-      c.Width = w;
+      c.Width = ClientRectangle.Width;
       c.Height = m_chanHeight;
       panel1.Controls.Add(c);
       // Index 0 with DockStyle.Top puts the newest panel at the bottom of the stack, so the
