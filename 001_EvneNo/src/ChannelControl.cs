@@ -804,9 +804,9 @@ namespace EvneNo
 
         private void tsmiHideRemove_Click(object sender, EventArgs e)
         {
-            int[] It = new int[1];
-            It[0] = m_channel.id;
-            m_parent.HideChannels(It);
+            int[] ids = new int[1];
+            ids[0] = m_channel.id;
+            m_parent.HideChannels(ids);
         }
 
         private void tsmiHideAllButThis_Click(object sender, EventArgs e)
