@@ -22,7 +22,7 @@ namespace EvneNo
         /// This buffer is only drawn while it is in m_confIntViewList, which requires coherency
         /// mode and showSignificantLevel.
         /// </summary>
-        OneDBuffer m_significatLevelView;
+        OneDBuffer m_significanceLevelView;
 
         [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]        
         protected static extern bool GetCrossSpectrumPoints(IntPtr dataFile,
@@ -49,9 +49,9 @@ namespace EvneNo
             m_fragmentLength = DataLength;
             m_leftFreq = viewSettings.lowDisplayedFrequency;
             m_rightFreq = viewSettings.highDisplayedFrequency;
-            m_significatLevelView = new OneDBuffer();
+            m_significanceLevelView = new OneDBuffer();
             if (m_param.showSignificantLevel && m_param.displayParam.displayMode == CrossSpectrumDisplayParam.DisplayMode.Coherency)
-                m_confIntViewList.Add(m_significatLevelView);
+                m_confIntViewList.Add(m_significanceLevelView);
 
             // The flag is set before InitDataBuffers and Recalculate because the overrides may
             // skip work until m_initialized is true.
@@ -70,10 +70,10 @@ namespace EvneNo
                 // showSignificantLevel is off or the mode is another.
                 bool level = value.showSignificantLevel && value.displayParam.displayMode == CrossSpectrumDisplayParam.DisplayMode.Coherency;
                 if (level && m_confIntViewList.Count == 0)
-                    m_confIntViewList.Add(m_significatLevelView);
+                    m_confIntViewList.Add(m_significanceLevelView);
 
                 if (!level && m_confIntViewList.Count > 0)
-                    m_confIntViewList.Remove(m_significatLevelView);
+                    m_confIntViewList.Remove(m_significanceLevelView);
 
                 // Buffers are refilled with the new parameters but not resized. Callers that
                 // change the sizes must call InitDataBuffers themselves.
@@ -129,7 +129,7 @@ namespace EvneNo
             // Bin index = normalised frequency × 2 × DataLength. With 0.25 and 501 bins this gives
             // bin 251. The setter performs the inverse.
             get { return (int)Math.Round(m_leftFreq * DataLength * 2); }
-            set { m_leftFreq = (double)value / (double)DataLength / 2.0; }
+            set { m_leftFreq = (double)value / DataLength / 2.0; }
         }
         public override int FragmentRight
         {
@@ -141,7 +141,7 @@ namespace EvneNo
                 if (fr >= DataLength) fr = DataLength - 1;
                 return fr;
             }
-            set { m_rightFreq = (double)value / (double)DataLength / 2.0; }
+            set { m_rightFreq = (double)value / DataLength / 2.0; }
         }
 
         public override bool NoInterpolation
@@ -168,8 +168,7 @@ namespace EvneNo
                 NeatScale scale;
                 if (m_param.displayParam.xlog)
                 {
-                    NeatLogScale logScale = new NeatLogScale(10);
-                    scale = logScale;
+                    scale = new NeatLogScale(10);
                     scale.Create(XValue(0), XValue(PlotRectangle.Width - 1), false);
                 }
                 else
@@ -221,7 +220,7 @@ namespace EvneNo
             if (m_param.showSignificantLevel)
             {
                 int width = PlotRectangle.Width;
-                m_significatLevelView.Init(width, width);
+                m_significanceLevelView.Init(width, width);
             }
             base.InitDataBuffers();
         }
@@ -310,10 +309,10 @@ namespace EvneNo
                 // The significance level is constant across frequency, so it is drawn as a
                 // horizontal line with one value per point.
                 float level = (float)m_param.SignificantLevel();
-                m_significatLevelView.Init(npoints, npoints);
+                m_significanceLevelView.Init(npoints, npoints);
                 for (int i = 0; i < npoints; i++)
                 {
-                    m_significatLevelView.m_v[i] = level;
+                    m_significanceLevelView.m_v[i] = level;
                 }
             }
         }
@@ -408,7 +407,7 @@ namespace EvneNo
                 // FragmentRight+1. The +1 avoids log(0) at the DC bin.
                 double r = FragmentLeft + 1;
                 double n = (FragmentRight + 1);
-                return (int)(r * Math.Pow(n / r, (double)plotIndex / (double)PlotRectangle.Width));
+                return (int)(r * Math.Pow(n / r, (double)plotIndex / PlotRectangle.Width));
             }
             else
                 return base.XIndex(plotIndex);
@@ -416,10 +415,10 @@ namespace EvneNo
 
         double XValue(int i)
         {
-            // The last bin corresponds to the Nyquist frequency. With 501 bins at 10 Hz, freqRange
+            // The last bin corresponds to the Nyquist frequency. With 501 bins at 10 Hz, binsPerHertz
             // = 100, so bin 500 gives 5 Hz.
-            double freqRange = (DataLength - 1) * 2 / ChannelList.m_header.freq;
-            return XIndex(i) / freqRange;
+            double binsPerHertz = (DataLength - 1) * 2 / ChannelList.m_header.freq;
+            return XIndex(i) / binsPerHertz;
         }
 
         protected override int MinimalSelectableRange

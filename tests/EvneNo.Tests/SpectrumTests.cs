@@ -208,7 +208,7 @@ namespace EvneNo.Tests
             settings.displayParam.displayMode = CrossSpectrumDisplayParam.DisplayMode.Coherency;
             view.Parameters = settings;
             Assert.Null(Thrown(() => ChannelList.Current.ChangeRange(0, 60)));
-            Assert.All(((OneDBuffer)Field(view, "m_significatLevelView")).m_v, v => Assert.True(float.IsNaN(v)));
+            Assert.All(((OneDBuffer)Field(view, "m_significanceLevelView")).m_v, v => Assert.True(float.IsNaN(v)));
         }
 
         [Fact]
