@@ -34,9 +34,9 @@ namespace EvneNo.Filtration {
             for (int i = 0; i < wavelets.Length; i++)
                 cmbWavelets.Items.Add(wavelets[i]);
 
-            // Index 2 needs at least three entries in WaveletFunctions, or this throws. List order
+            // The Morlet index needs at least three entries in WaveletFunctions, or this throws. List order
             // must match WaveletParam.Wavelets because Wavelet casts the index directly.
-            cmbWavelets.SelectedIndex = 2;
+            cmbWavelets.SelectedIndex = (int)WaveletParam.Wavelets.Morlet;
             this.PaddingMethod = DataPaddingMethod.Constant;
         }
 
