@@ -353,9 +353,9 @@ namespace EvneNo
             this.Name = "BaseCPView";
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Вейвлетограмма";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.WaveletView_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.BaseCPView_FormClosing);
             this.Load += new System.EventHandler(this.BaseCPView_Load);
-            this.Resize += new System.EventHandler(this.WaveletView_Resize);
+            this.Resize += new System.EventHandler(this.BaseCPView_Resize);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             this.panelTools.ResumeLayout(false);

@@ -148,7 +148,7 @@ namespace EvneNo
         protected NeatScale m_oxScale;
         #endregion
 
-        protected PopupForm m_ppp;
+        protected PopupForm m_popup;
 
         private int OldPlotWidth;
 
@@ -270,8 +270,8 @@ namespace EvneNo
             // constructor.
             trackBar1.Value = (trackBar1.Maximum - trackBar1.Minimum) / 2;
 
-            m_ppp = new PopupForm();
-            m_ppp.MouseMove += WaveletView_MouseMove;
+            m_popup = new PopupForm();
+            m_popup.MouseMove += WaveletView_MouseMove;
 
             // The form's minimum width is its current width minus the plot width, plus
             // MIN_PLOT_WIDTH. This keeps at least 200 pixels for the plot.
@@ -289,7 +289,7 @@ namespace EvneNo
         {
             // Moving the splitter changes the plot height, so the same resize path reallocates the
             // buffer.
-            WaveletView_Resize(this, new EventArgs());
+            BaseCPView_Resize(this, new EventArgs());
         }
         #endregion
 
@@ -418,9 +418,9 @@ namespace EvneNo
 
                    #region Draw axes and colorbar
                     int left = r.Left;
-                    NeatScale yRatios = OYScale;
+                    NeatScale oyScale = OYScale;
                     Axis.DrawOY(m_memoryGraphics, bmpRect.Top, bmpRect.Bottom,
-                        left, yRatios, STROKE, Font, Color.Black, OYText);
+                        left, oyScale, STROKE, Font, Color.Black, OYText);
                     // The OX label depends on whether the header has a frame rate.
                     Axis.DrawOX(m_oxScale, ChannelList.m_header.framesPerSec == 0 ? "c" : "t",
                         m_memoryGraphics,
@@ -433,7 +433,7 @@ namespace EvneNo
                     if (m_drawGrid)
                     {
                         Axis.DrawGrid(m_memoryGraphics, bmpRect,
-                            m_oxScale, yRatios, s.Aux1, s.Aux2, false);
+                            m_oxScale, oyScale, s.Aux1, s.Aux2, false);
                     }
                     #endregion
 
@@ -572,7 +572,7 @@ namespace EvneNo
         }
 
         public event EventHandler WidthChanged;
-        private void WaveletView_Resize(object sender, EventArgs e)
+        private void BaseCPView_Resize(object sender, EventArgs e)
         {
             // A minimized form leaves the panel no area, and a bitmap cannot have one; the old
             // buffer and sizes are kept until the form is restored.
@@ -735,7 +735,7 @@ namespace EvneNo
             tmp.Dispose();
         }
 
-        private void WaveletView_FormClosing(object sender, FormClosingEventArgs e)
+        private void BaseCPView_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (m_bmp != IntPtr.Zero)
             {
@@ -848,10 +848,10 @@ namespace EvneNo
 
         private void panelPlot_MouseLeave(object sender, EventArgs e)
         {
-            if (!m_ppp.Bounds.Contains(Cursor.Position))
+            if (!m_popup.Bounds.Contains(Cursor.Position))
             {
                 Rectangle r = PlotRectangle;
-                m_ppp.Hide();
+                m_popup.Hide();
                 using (Graphics gr = panelPlot.CreateGraphics())
                 {
                     if (m_controlY > 0)
@@ -874,14 +874,14 @@ namespace EvneNo
         private void panelPlot_MouseMove(object sender, MouseEventArgs e)
         {
             int x = e.X, y = e.Y;
-            if (sender == m_ppp)
+            if (sender == m_popup)
             {
                 // A move reported at the popup's own origin is ignored.
                 if (x == 0 && y == 0)
                     return;
                 // The popup reports coordinates in its own client space. They are mapped through
                 // the screen into this form's coordinates so the hit tests below can use them.
-                Point p = PointToClient(m_ppp.PointToScreen(e.Location));
+                Point p = PointToClient(m_popup.PointToScreen(e.Location));
                 x = p.X; y = p.Y;
             }
             Rectangle r = PlotRectangle;
@@ -904,8 +904,8 @@ namespace EvneNo
                     Math.Abs(p.X - Cursor.Position.X) < 5)
                 {
                     string s = GetToolTipInfo(x - r.Left, y - r.Top);                
-                    m_ppp.DrawText(s);
-                    m_ppp.ShowOnTopWithoutActivation(p);
+                    m_popup.DrawText(s);
+                    m_popup.ShowOnTopWithoutActivation(p);
 
                     Graphics gr = panelPlot.CreateGraphics();
                     gr.SetClip(rr);
@@ -930,9 +930,9 @@ namespace EvneNo
                     m_controlY = y;
                 }
             }
-            else  if (m_ppp.Visible)
+            else  if (m_popup.Visible)
             {
-                m_ppp.Hide();
+                m_popup.Hide();
                 m_controlX = m_controlY = 0;
                 Redraw(false, false);
             }
