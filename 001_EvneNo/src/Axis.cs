@@ -247,7 +247,7 @@ namespace EvneNo
                         y = (int)(y1 + t);
                     }
                     string str = oyScale.format(v);
-                    g.DrawLine(p, oy + stroke > oy ? oy - stroke : oy - stroke, y, oy, y);
+                    g.DrawLine(p, oy - stroke, y, oy, y);
                     SizeF size = g.MeasureString(str, font);
                     float x;
                     if (stroke > 0)
