@@ -177,10 +177,10 @@ EXPORT int32_t LoadFileHeader(const char16_t *fileName, DataFileHeader *header)
   return r;
 }
 
-// fileName1 is the same file's name as narrow (UTF-8) text, read when fileName is empty.
-EXPORT EvneDataFile *OpenDataFile(const char16_t *fileName, const char *fileName1, DataFileHeader *dfh)
+// narrowFileName is the same file's name as narrow (UTF-8) text, read when fileName is empty.
+EXPORT EvneDataFile *OpenDataFile(const char16_t *fileName, const char *narrowFileName, DataFileHeader *dfh)
 {
-  std::string path = fileName && *fileName ? Utf8(fileName) : fileName1 ? fileName1 : "";
+  std::string path = fileName && *fileName ? Utf8(fileName) : narrowFileName ? narrowFileName : "";
   DataFileHeader h;
   std::vector<float> rows;
   if (ReadDataFile(path, h, &rows))

@@ -23,13 +23,13 @@ namespace EvneNo
     /// Открытие файла
     /// </summary>
     /// <param name="fileName"></param>
-    /// <param name="fileName1"></param>
+    /// <param name="narrowFileName"></param>
     /// <param name="dfh"></param>
     /// <returns></returns>
     [DllImport("EvneNoLib.dll", EntryPoint = "OpenDataFile", CallingConvention = CallingConvention.Cdecl)]
     public static extern IntPtr OpenDataFile(
       [MarshalAs(UnmanagedType.LPWStr)]string fileName,
-      [MarshalAs(UnmanagedType.LPStr)]string fileName1,
+      [MarshalAs(UnmanagedType.LPStr)]string narrowFileName,
       ref DataFileHeader dfh);
 
     /// <summary>
