@@ -147,9 +147,9 @@ namespace EvneNo
         {
             get
             {
-                // At most 6 buffers are allowed, and this count includes the reconstruction
+                // At most MaxGraphsPerControl buffers are allowed, and this count includes the reconstruction
                 // buffer.
-                return m_viewList.Count < 6;
+                return m_viewList.Count < MainSettings.MaxGraphsPerControl;
             }
             set
             {
