@@ -446,10 +446,10 @@ namespace EvneNo
                 graticules = new List<double>();
             labels.Clear();
             graticules.Clear();
-            double msec = max - min;
+            double span = max - min;
 
             // Дней
-            if (msec / day >= minLabelCount)
+            if (span / day >= minLabelCount)
             {
                 base.Create(min / day, max / day, neatRange);
                 // Back to seconds, keeping the range base.Create widened to whole labels.
@@ -463,20 +463,20 @@ namespace EvneNo
                 return;
             }
             // Часы
-            if (msec / minute >= minLabelCount)
+            if (span / minute >= minLabelCount)
             {
                 // Steps run from largest to smallest. The last step giving 3 to 8 labels wins. If
                 // a step exceeds 8 labels before any fit, it is taken at once. Example for 2 h: 30
-                // min gives 4 and 15 min gives 8, so the step is 15 min. Because msec is at least
+                // min gives 4 and 15 min gives 8, so the step is 15 min. Because span is at least
                 // 3 minutes here, the one-minute step always yields at least 3 labels.
                 double[] steps = { 12*hour, 6*hour, 3*hour, hour, 30*minute, 15*minute, 10*minute, 5*minute, minute };
                 double step=0;
                 for (int i = 0; i < steps.Length; i++)
                 {
-                    int labelStep = (int)(msec / steps[i]);
-                    if (labelStep >= minLabelCount && labelStep <= maxLabelCount)
+                    int labelCount = (int)(span / steps[i]);
+                    if (labelCount >= minLabelCount && labelCount <= maxLabelCount)
                         step = steps[i];
-                    if (step == 0 && labelStep > maxLabelCount)
+                    if (step == 0 && labelCount > maxLabelCount)
                     {
                         step = steps[i];
                         break;
