@@ -214,7 +214,7 @@ namespace EvneNo
             else if (IsRectSelectorMode)
             {
                 isRectSelected = true;
-                DoSomethingWithRect();
+                DrawRectEdges();
             }
         }
 
@@ -291,7 +291,7 @@ namespace EvneNo
             // is passed as the band half-width around the dragged axis. It must match
             // DrawEllipticSelector, or the regression would use a different region than the one on
             // screen.
-            float a = (float)Math.Sqrt(dx * dx + dy * dy) / 2 * elRadiusRatio;
+            float b = (float)Math.Sqrt(dx * dx + dy * dy) / 2 * elRadiusRatio;
 
             elSlope = 0;
             elIntercept = 0;
@@ -303,7 +303,7 @@ namespace EvneNo
             GetTrailRegression(m_ptr,
                 selectedPoint1.X - plotRect.Left, selectedPoint1.Y - plotRect.Top,
                 selectedPoint2.X - plotRect.Left, selectedPoint2.Y - plotRect.Top,
-                a, ref elSlope, ref elIntercept, ref elCorr);
+                b, ref elSlope, ref elIntercept, ref elCorr);
 
             // NaN slope means the native regression found no line. The distance is then reported
             // as zero and DrawRegressionLine draws nothing.
@@ -387,7 +387,7 @@ namespace EvneNo
         #endregion
 
         #region rect
-        private void DoSomethingWithRect()
+        private void DrawRectEdges()
         {
             Rectangle selRect = SelectedRectangle;
             Rectangle pltRect = PlotRectangle;
@@ -598,7 +598,7 @@ namespace EvneNo
             SpectrogramParam p = this.SpectrogramParam;
 
             //определение размера FFT
-            double bw = ((double)(p.f1 - p.f0)) / (double)ChannelList.NyquistFrequency;
+            double bw = (p.f1 - p.f0) / ChannelList.NyquistFrequency;
 
             int imgWidth = p.ImageWidth;
             // Samples per image column, floored. When there are fewer samples than columns this
@@ -621,8 +621,8 @@ namespace EvneNo
                 int tooMuch = (int)(p.ImageHeight * 2 / bw); //максимальное число отсчетов
                 int tooLittle = Math.Max(step, MainSettings.MinimalFFTLength);
 
-                double sqktp = Math.Sqrt(p.compromizeValue);
-                wp.fftSize = (int)((double)sqktp * tooLittle + (1.0 - sqktp) * tooMuch);
+                double sqrtCompromise = Math.Sqrt(p.compromizeValue);
+                wp.fftSize = (int)(sqrtCompromise * tooLittle + (1.0 - sqrtCompromise) * tooMuch);
             }
             else
             {
@@ -633,7 +633,7 @@ namespace EvneNo
                 m_channel.id, m_channel.Left, m_channel.Right, p.f0, p.f1, p.log, ref wp, p.reverseOYScale);
 
             m_scrollStep = (int)GetSpectrogramBandStep(m_ptr);
-            ChannelList.Current.ScrollStep = Convert.ToInt32(m_scrollStep);
+            ChannelList.Current.ScrollStep = m_scrollStep;
 
             float max = 0;
             float min = 0;
@@ -686,18 +686,18 @@ namespace EvneNo
                 // Amplification changes the fixed colour range by the ratio of the new amp to the
                 // old one. On a log scale the range is stretched around its midpoint. On a linear
                 // scale only the maximum moves, so the minimum stays put.
-                float delta = amp / m_amp;
+                float ratio = amp / m_amp;
                 if (SpectrogramParam.log)
                 {
                     float mid = (colorLegend1.MinValue + colorLegend1.MaxValue) / 2;
-                    float oldSh = colorLegend1.MaxValue - colorLegend1.MinValue;
-                    float max = mid + (oldSh / 2) * delta;
-                    float min = mid - (oldSh / 2) * delta;
+                    float oldSpan = colorLegend1.MaxValue - colorLegend1.MinValue;
+                    float max = mid + (oldSpan / 2) * ratio;
+                    float min = mid - (oldSpan / 2) * ratio;
                     colorLegend1.SetScale(max, min, false);
                 }
                 else
                 {
-                    float max = colorLegend1.MaxValue * delta;
+                    float max = colorLegend1.MaxValue * ratio;
                     colorLegend1.SetScale(max, colorLegend1.MinValue, false);
                 }
             }
@@ -713,10 +713,10 @@ namespace EvneNo
             if (m_selectedY1 != m_selectedY2)
             {
                 // The selection is mapped from the current parameters onto a copy that has the new
-                // plot height. Note the argument order: current params are old, the copy is new.
-                SpectrogramParam oldP = SpectrogramParam.Clone() as SpectrogramParam;
-                oldP.ImageHeight = plotRect.Height;
-                UpdateSelectedY(SpectrogramParam, oldP);
+                // plot height.
+                SpectrogramParam newP = SpectrogramParam.Clone() as SpectrogramParam;
+                newP.ImageHeight = plotRect.Height;
+                UpdateSelectedY(SpectrogramParam, newP);
             }
 
             // Selector points are in screen pixels, so they become stale after a resize and are
