@@ -114,11 +114,11 @@ namespace EvneNo
             // The scale splits evenly into speedBinsCount classes. For example, max 10 and 5
             // classes give the bounds 2, 4, 6 and 8. The last class is open-ended above 8, so the
             // array holds one bound fewer than the number of classes.
-            float round = maxSpeed / speedBinsCount;
+            float binWidth = maxSpeed / speedBinsCount;
             
             speedBins = new float[speedBinsCount - 1];
             for (int i = 0; i < speedBinsCount - 1; i++)
-                speedBins[i] = (i + 1) * round;
+                speedBins[i] = (i + 1) * binWidth;
         }
 
         /// <summary>
