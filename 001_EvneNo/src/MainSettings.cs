@@ -59,12 +59,12 @@ namespace EvneNo
         /// <summary>
         /// Конструктор
         /// </summary>
-        /// <param name="initialize"></param>
-        private MainSettings(bool initialize)
+        /// <param name="skipLoad"></param>
+        private MainSettings(bool skipLoad)
         {
-            // With initialize true, LoadSettings is skipped and m_Graph and m_zonesExtensions stay
+            // With skipLoad true, LoadSettings is skipped and m_Graph and m_zonesExtensions stay
             // null. Clone fills the pens itself, and m_zonesExtensions stays null in the clone.
-            if(!initialize)
+            if(!skipLoad)
                 LoadSettings();
         }
 
@@ -360,8 +360,7 @@ namespace EvneNo
             {
                 // A new array is built on each call. Index 0 must stay StrSeconds, because
                 // LoadSettings and ArgumentString compare against it to detect time.
-                string[] list = new string[] { StrSeconds, "Kyr", "мм", "см", "м" };
-                return list;
+                return new string[] { StrSeconds, "Kyr", "мм", "см", "м" };
             }
         }
 
@@ -449,29 +448,29 @@ namespace EvneNo
 
             // The sign is split off so the day/hour/minute split works on the magnitude and the
             // sign is prefixed at the end. For 0 the sign is 0, which keeps the value 0.
-            double a=Math.Sign(sec);
-            sec *= a;
-            // The decimal holds the fractional seconds kept in "variable" and added back to the
+            double sign=Math.Sign(sec);
+            sec *= sign;
+            // The decimal holds the fractional seconds kept in "fraction" and added back to the
             // whole-second part.
             decimal decSec = (decimal)sec;
-            int basic = (int)decSec;
+            int wholeSeconds = (int)decSec;
 
-            decimal variable = decSec - (decimal)basic;
+            decimal fraction = decSec - wholeSeconds;
             
             // Below a minute, or in Seconds mode, plain seconds are shown, e.g. -12.5 gives "-12.5
             // с".
             if (m_timeDisplayType == TimeDisplayTypes.Seconds || sec < 60)
-                return ((decimal)a * decSec).ToString(m_nfi) + (brief ? "" : " " + StrSeconds);
+                return ((decimal)sign * decSec).ToString(m_nfi) + (brief ? "" : " " + StrSeconds);
 
             // One second is 10,000,000 ticks. Example: 90061.5 gives 1 day, 1 h, 1 min, 1 s,
             // formatted as "1 д 1:1:1.5"; minutes and seconds are not zero-padded.
-            TimeSpan ts = new TimeSpan((long)basic*10000000);
-            string res = ts.Minutes + ":" + ((decimal)ts.Seconds + variable).ToString(m_nfi);
+            TimeSpan ts = new TimeSpan(wholeSeconds * TimeSpan.TicksPerSecond);
+            string res = ts.Minutes + ":" + (ts.Seconds + fraction).ToString(m_nfi);
             if (ts.Hours > 0)
                 res = ts.Hours + ":" + res;
             if (ts.Days > 0)
                 res = ts.Days + " " + StrDays + " " + res;
-            if (a < 0)
+            if (sign < 0)
                 res = "-" + res;  
             return res;
         }
