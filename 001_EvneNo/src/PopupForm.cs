@@ -46,8 +46,8 @@ namespace EvneNo
 			Size s = TextRenderer.MeasureText(text, Font);
 
 			//and some additional padding
-			s.Width = (((int)(s.Width / 10)) + 1) * 10;
-			s.Height = (((int)(s.Height / 10)) + 1) * 10;
+			s.Width = ((s.Width / 10) + 1) * 10;
+			s.Height = ((s.Height / 10) + 1) * 10;
 
 			//check, whether the new size differs from the old size
 			if (s != Size)
@@ -74,14 +74,14 @@ namespace EvneNo
 			{
 				// Rounds up to the next multiple of ten, always adding at least ten pixels: a 37
 				// pixel width becomes 40, and exactly 40 becomes 50.
-				Width = (((int)(s.Width / 10)) + 1) * 10;
+				Width = ((s.Width / 10) + 1) * 10;
 				draw = true;
 			}
 
 			//only resize if additional space is required
 			if (s.Height > m_memoryBitmap.Height)
 			{
-				Height = (((int)(s.Height / 10)) + 1) * 10;
+				Height = ((s.Height / 10) + 1) * 10;
 				draw = true;
 			}
 
@@ -123,8 +123,6 @@ namespace EvneNo
 			m_memoryGraphics.FillRectangle(Brushes.White, 0, 0, m_memoryBitmap.Width, m_memoryBitmap.Height);
 			//draw black border
 			m_memoryGraphics.DrawRectangle(Pens.Black, 0, 0, m_memoryBitmap.Width - 1, m_memoryBitmap.Height - 1);
-
-			SizeF s = m_memoryGraphics.MeasureString(m_text, Font);
 
 			//Draw text
 			PointF location = new PointF(2, 2);
