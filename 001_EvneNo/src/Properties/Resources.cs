@@ -3,7 +3,7 @@ using System.Drawing;
 namespace EvneNo.Properties
 {
     /// <summary>
-    /// The toolbar images. Their art is missing, so each is a blank 16x16 placeholder.
+    /// The toolbar images. Each is a blank 16x16 bitmap.
     /// </summary>
     internal class Resources
     {
