@@ -70,7 +70,7 @@ namespace EvneNo
 		
 		protected bool m_initialized;
 		private ToolTip m_tt;//for temporary erasing
-		private PopupForm m_ppp;//for somehow erasing
+		private PopupForm m_popup;//for somehow erasing
 		private bool m_suspend;
 
 		// selection
@@ -234,15 +234,15 @@ namespace EvneNo
 			m_drawTopOx = false;
 
 			m_tt = new ToolTip();
-			m_ppp = new PopupForm();
-			m_ppp.MouseMove += new MouseEventHandler(m_ppp_MouseMove);
+			m_popup = new PopupForm();
+			m_popup.MouseMove += new MouseEventHandler(m_popup_MouseMove);
 			//set default properties
 			InitializeComponent();
 			this.BackColor = MainSettings.Current.BackColor;
 			// The minimum width keeps at least 200 px of plot beyond the fixed info columns.
-			int minWidht=this.Width- PlotRectangle.Width+200;
+			int minWidth=this.Width- PlotRectangle.Width+200;
 
-			this.MinimumSize = new Size(minWidht, this.MinimumSize.Height);
+			this.MinimumSize = new Size(minWidth, this.MinimumSize.Height);
 
 
 			//double subscribe on scale changing (to perform a redrawing as this class is not modal - multiple views may be created
@@ -436,16 +436,16 @@ namespace EvneNo
 			// scale -1..1, the value 0 maps to 200. Results are clamped to 0..r.Bottom, so values
 			// outside the range stick to the client edge or the plot bottom. scaleMax == scaleMin
 			// gives an infinite factor.
-			float obj = r.Height/(scaleMax - scaleMin);
-			float yy = r.Bottom - (v - scaleMin) * obj;
+			float k = r.Height/(scaleMax - scaleMin);
+			float yy = r.Bottom - (v - scaleMin) * k;
 			if (yy < 0) yy = 0;
 			if (yy > r.Bottom) yy = r.Bottom;
 			return yy;
 		}
 		protected float StoX(int s, Rectangle r)
 		{
-			float obj = (float)r.Width / (float)(FragmentRight - FragmentLeft);
-			return r.Left + s * obj;
+			float k = (float)r.Width / (float)(FragmentRight - FragmentLeft);
+			return r.Left + s * k;
 		}
 		/// <summary>
 		/// xcoordinate to signal index
@@ -454,10 +454,10 @@ namespace EvneNo
 		/// <returns></returns>
 		protected int XtoS(float x, Rectangle r)
 		{
-			float obj = (float)(FragmentRight - FragmentLeft) / (float)r.Width;
+			float k = (float)(FragmentRight - FragmentLeft) / (float)r.Width;
 			// Inverse of StoX for a rectangle. The result is rounded to the nearest sample offset
 			// from FragmentLeft, not an absolute index.
-			return (int)Math.Round((x - r.Left) * obj);
+			return (int)Math.Round((x - r.Left) * k);
 		}
 
 		protected float Value(int i, OneDBuffer view)
@@ -720,14 +720,14 @@ namespace EvneNo
 		{
 			Rectangle plotRect = PlotRectangle;
 
-			float ym, yM;
+			float lastMaxY, lastMinY;
 			int i;
 			float ym2, yM2;
 			int x3;
 			if (v.m_maskView == null)
 			{
-				ym = VtoY(v.m_vmax[0], plotRect, scaleMax, scaleMin);
-				yM = VtoY(v.m_vmin[0], plotRect, scaleMax, scaleMin);
+				lastMaxY = VtoY(v.m_vmax[0], plotRect, scaleMax, scaleMin);
+				lastMinY = VtoY(v.m_vmin[0], plotRect, scaleMax, scaleMin);
 
 				for (i = 0; i < v.m_vmax.Length; i++)
 				{
@@ -737,10 +737,10 @@ namespace EvneNo
 
 					// Joins this column to the previous one from whichever extreme the previous
 					// column was exceeded, so stepped spans appear connected.
-					if (ym2 > ym)
-						m_memoryGraphics.DrawLine(p, x3 - 1, ym, x3, ym2);
-					else if (yM2 < yM)
-						m_memoryGraphics.DrawLine(p, x3 - 1, yM, x3, yM2);
+					if (ym2 > lastMaxY)
+						m_memoryGraphics.DrawLine(p, x3 - 1, lastMaxY, x3, ym2);
+					else if (yM2 < lastMinY)
+						m_memoryGraphics.DrawLine(p, x3 - 1, lastMinY, x3, yM2);
 
 
 					// A span shorter than one pixel is drawn as a single pixel because a
@@ -748,16 +748,13 @@ namespace EvneNo
 					if (Math.Abs(yM2 - ym2) < 1)
 						m_memoryBitmap.SetPixel(x3, (int)yM2, p.Color);
 					else m_memoryGraphics.DrawLine(p, i + plotRect.Left, yM2, i + plotRect.Left, ym2);
-					// The names are swapped on purpose: ym carries the previous y of the max value
-					// and yM carries the previous y of the min value, matching their use on the
-					// next column.
-					ym = yM2;
-					yM = ym2;
+					lastMaxY = yM2;
+					lastMinY = ym2;
 				}
 				return;
 			}
 			
-			float medy = 0, medx = 0;
+			float prevMaxY = 0, prevMinY = 0;
 			bool masked = true;
 
 			for (i = 0; i < v.m_vmax.Length; i++)
@@ -775,22 +772,22 @@ namespace EvneNo
 
 				if (masked)
 				{
-					medx = ym2;
-					medy = yM2;
+					prevMinY = ym2;
+					prevMaxY = yM2;
 					masked = false;
 				}
 
-				if (ym2 > medy)
-					m_memoryGraphics.DrawLine(p, x3 - 1, medy, x3, ym2);
-				else if (yM2 < medx)
-					m_memoryGraphics.DrawLine(p, x3 - 1, medx, x3, yM2);
+				if (ym2 > prevMaxY)
+					m_memoryGraphics.DrawLine(p, x3 - 1, prevMaxY, x3, ym2);
+				else if (yM2 < prevMinY)
+					m_memoryGraphics.DrawLine(p, x3 - 1, prevMinY, x3, yM2);
 
 
 				if (Math.Abs(yM2 - ym2) < 1)
 					m_memoryBitmap.SetPixel(x3, (int)yM2, p.Color);
 				else m_memoryGraphics.DrawLine(p, i + plotRect.Left, yM2, i + plotRect.Left, ym2);
-				medy = yM2;
-				medx = ym2;
+				prevMaxY = yM2;
+				prevMinY = ym2;
 			}
 		}
 
@@ -824,21 +821,21 @@ namespace EvneNo
 
 			m_memoryGraphics.FillRectangle(ds.Back, this.ClientRectangle);
 			NeatScale xScale = OXScale;
-			NeatScale lneScale = OYScale;
+			NeatScale yScale = OYScale;
 			
 			if (m_drawGrid)
-				Axis.DrawGrid(m_memoryGraphics, plotRect, xScale, lneScale, ds.Aux1, ds.Aux2, false);
+				Axis.DrawGrid(m_memoryGraphics, plotRect, xScale, yScale, ds.Aux1, ds.Aux2, false);
 			
 
 			//draw all channel views
 
-			int indx = 0;
+			int penIndex = 0;
 			bool drawRight = false;//to avoid unnecessary drawning of scales on right OxY
 			Color rightColor = ds.AxisColor;
 			List<OneDBuffer> list = new List<OneDBuffer>();
 			foreach (ChannelBuffer chOneD in m_viewList)
 			{
-				list.Add((OneDBuffer)chOneD);
+				list.Add(chOneD);
 			}
 			//for displaying top and bottom channels
 			Rectangle indexRect = PlotRectangleEx;
@@ -853,17 +850,17 @@ namespace EvneNo
 				if (view.m_type == OneDBuffer.Types.WaveletReconstruction)
 					p = ds.GetGraph(1);
 				else if (view.m_type == OneDBuffer.Types.Main)
-					p = ds.GetGraph(indx++);
+					p = ds.GetGraph(penIndex++);
 				else p = view.pen;
 				// GetGraph(1) is reserved for the reconstruction, so regular channels skip from
 				// pen 0 straight to pen 2.
-				if (indx == 1)//1 is top and bottom channel color
-					indx += 1;
+				if (penIndex == 1)//1 is top and bottom channel color
+					penIndex += 1;
 				float curY, curYMin;
 				if (view.m_axisGroup == OneDBuffer.AxisGroup.Left)
 				{
-					curYMin = (float)lneScale.Min;
-					curY = (float)lneScale.Max;
+					curYMin = (float)yScale.Min;
+					curY = (float)yScale.Max;
 				}
 				else
 				{
@@ -907,8 +904,8 @@ namespace EvneNo
 				{
 					// Extra curves use a range that covers both the current scale and the outer
 					// scale labels, so they can sit on a different span than the channels.
-					curYMin = (float)Math.Min(m_min, lneScale.labels[0]);
-					curY = (float)Math.Max(m_max, lneScale.labels[lneScale.labels.Count-1]);
+					curYMin = (float)Math.Min(m_min, yScale.labels[0]);
+					curY = (float)Math.Max(m_max, yScale.labels[yScale.labels.Count-1]);
 				}
 				else
 				{
@@ -947,22 +944,22 @@ namespace EvneNo
 			//draw axises
 
 			
-			Axis.DrawOY(m_memoryGraphics, plotRect.Top, plotRect.Bottom, plotRect.Left, lneScale, 3, this.Font, ds.AxisColor, OYText);
+			Axis.DrawOY(m_memoryGraphics, plotRect.Top, plotRect.Bottom, plotRect.Left, yScale, STROKE, this.Font, ds.AxisColor, OYText);
 
 			//draw right oy if it is neccessary
 			if (drawRight)
-				Axis.DrawOY(m_memoryGraphics, plotRect.Top, plotRect.Bottom, plotRect.Right, RightOYScale, -3, this.Font, rightColor, RightOYText);
+				Axis.DrawOY(m_memoryGraphics, plotRect.Top, plotRect.Bottom, plotRect.Right, RightOYScale, -STROKE, this.Font, rightColor, RightOYText);
 
 
 
 
 			
 			if (m_drawBottomOx)
-				Axis.DrawOX(xScale, OXText, m_memoryGraphics, plotRect.Left, plotRect.Right, plotRect.Bottom, indexRect.Bottom, 3, this.Font, ds.AxisColor);
+				Axis.DrawOX(xScale, OXText, m_memoryGraphics, plotRect.Left, plotRect.Right, plotRect.Bottom, indexRect.Bottom, STROKE, this.Font, ds.AxisColor);
 
 
 			if (m_drawTopOx)
-				Axis.DrawOX(xScale, OXText, m_memoryGraphics, plotRect.Left, plotRect.Right, indexRect.Top, plotRect.Top, -3, this.Font, ds.AxisColor);
+				Axis.DrawOX(xScale, OXText, m_memoryGraphics, plotRect.Left, plotRect.Right, indexRect.Top, plotRect.Top, -STROKE, this.Font, ds.AxisColor);
 
 
 			#region powerfull draw-some another things command
@@ -1380,11 +1377,11 @@ namespace EvneNo
 		{
 			// Moving onto the readout popup also raises MouseLeave, so the overlay is kept while
 			// the cursor is over the popup.
-			if (!m_ppp.Bounds.Contains(Cursor.Position))
+			if (!m_popup.Bounds.Contains(Cursor.Position))
 			{
 				RemoveControlGraphics();
 				DisposeControlGraphics();
-				m_ppp.Visible = false;
+				m_popup.Visible = false;
 			}
 		}
 
@@ -1403,9 +1400,9 @@ namespace EvneNo
 				{
 					string tip = GetToolTipInfo(x);
 
-					m_ppp.DrawText(tip);
+					m_popup.DrawText(tip);
 					Point p = this.PointToScreen(new Point(x, y));
-					m_ppp.ShowOnTopWithoutActivation(p);
+					m_popup.ShowOnTopWithoutActivation(p);
 
 
 					// The overlay bitmap is created only when first needed, and it is released
@@ -1436,7 +1433,7 @@ namespace EvneNo
 				}
 				else
 				{
-					m_ppp.Hide();
+					m_popup.Hide();
 
 					if (!m_inSelection && m_controlGraphics != null)
 					{
@@ -1448,7 +1445,7 @@ namespace EvneNo
 			}
 			else
 			{
-				m_ppp.Hide();
+				m_popup.Hide();
 
 				if (!m_inSelection && m_controlGraphics != null)
 				{
@@ -1500,8 +1497,6 @@ namespace EvneNo
 			Rectangle plotRect = PlotRectangle;
 			m_inSelection = false;
 
-			int vl = this.DataLength - 1;
-
 			int v1 = Math.Min(m_s1, m_s2) - plotRect.Left;
 			int v2 = Math.Max(m_s1, m_s2) - plotRect.Left;
 			// A release on the right border would be column Width, one past the last column, so it
@@ -1528,13 +1523,13 @@ namespace EvneNo
 		#endregion
 
 
-		private void m_ppp_MouseMove(object sender, MouseEventArgs e)
+		private void m_popup_MouseMove(object sender, MouseEventArgs e)
 		{
-			if (sender != m_ppp) return;
+			if (sender != m_popup) return;
 			// Moves reported at the popup origin are ignored. Other popup moves are converted to
 			// this control's coordinates and handled as local moves.
 			if (e.Location.X == 0 && e.Location.Y == 0) return;
-			Point p = this.PointToClient(m_ppp.PointToScreen(e.Location));
+			Point p = this.PointToClient(m_popup.PointToScreen(e.Location));
 			OnMouseMove(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
 		}
 
