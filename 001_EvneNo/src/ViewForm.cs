@@ -643,7 +643,7 @@ namespace EvneNo
 					// and 300 out of 400 and a target of 600, the heights become 150 and 450.
 					for (int i = 0; i < m_views.Count; ++i)
 					{
-						var ratio = (float)((float)m_views[i].Height / (float)delta);
+						var ratio = (float)m_views[i].Height / delta;
 						m_views[i].Height = (int)(targetHeight * ratio);
 					}
 				}
@@ -723,9 +723,9 @@ namespace EvneNo
 			tsmiMissingDataMasks.DropDownItems.Clear();
 			tsmiMissingDataMasks.DropDown = new ContextMenuStrip();
 			
-			ToolStripMenuItem unusedMenuItem;
-			unusedMenuItem = new ToolStripMenuItem("");
-			tsmiMissingDataMasks.DropDownItems.Add(unusedMenuItem);
+			ToolStripMenuItem placeholderItem;
+			placeholderItem = new ToolStripMenuItem("");
+			tsmiMissingDataMasks.DropDownItems.Add(placeholderItem);
 
 			tsmiChannelScale.Checked = (v.ScalingType == ScalingTypes.ChannelScale);
 			tsmiCustomScale.Checked = (v.ScalingType == ScalingTypes.CustomScale);
@@ -897,7 +897,7 @@ namespace EvneNo
 			m_memoryGraphics.DrawLine(Pens.Black, 0, panelLegend.ClientRectangle.Bottom - 1, panelLegend.ClientSize.Width, panelLegend.ClientRectangle.Bottom - 1);
 			// This is milliseconds per sample. For example, 1000 Hz gives 1 ms, so sample 5000
 			// lands 5 s after the start.
-			double sampleLength = 1000.0 / (double)m_dfh.freq;
+			double sampleLength = 1000.0 / m_dfh.freq;
 			if (ContentTypeClassification.IsTimeSelecting(m_type))
 			{
 				string leftText = "";
@@ -915,7 +915,7 @@ namespace EvneNo
 					var tz = m_gs.GetShowTimeZone(ChannelList.m_fileName);
 					// A zone label is added only when the displayed zone is not the local one.
 					// Only whole hours of the base offset are shown.
-					if ((object)tz != (object)TimeZoneInfo.Local)
+					if (tz != TimeZoneInfo.Local)
 					{
 						int hours = tz.BaseUtcOffset.Hours;
 						if (hours == 0)
@@ -966,17 +966,17 @@ namespace EvneNo
 			}
 			else if (m_type == ContentType.Correlation)
 			{
-				int résultDataLength = m_views[0].DataLength;
+				int dataLength = m_views[0].DataLength;
 				int leftPt = m_views[0].FragmentLeft;
 				int rightPt = m_views[0].FragmentRight;
 				// The middle sample is taken as zero lag. For example, DataLength 2001 gives
 				// middle 1001, so fragment 0..2000 shows lags of -1001 and +999 samples, converted
 				// to seconds.
-				int middle = résultDataLength % 2 == 0 ? résultDataLength / 2 : résultDataLength / 2 + 1;
-				var minute = leftPt - middle;
-				var maxute = rightPt - middle;
-				string leftText = m_gs.FormatArgument(minute * sampleLength / 1000.0);
-				string rightText = m_gs.FormatArgument(maxute * sampleLength / 1000.0);
+				int middle = dataLength % 2 == 0 ? dataLength / 2 : dataLength / 2 + 1;
+				var minLag = leftPt - middle;
+				var maxLag = rightPt - middle;
+				string leftText = m_gs.FormatArgument(minLag * sampleLength / 1000.0);
+				string rightText = m_gs.FormatArgument(maxLag * sampleLength / 1000.0);
 				var leftSize = g.MeasureString(leftText, this.Font);
 				int y = panelLegend.ClientSize.Height / 2 - (int)leftSize.Height / 2;
 				m_memoryGraphics.DrawString(leftText, this.Font, Brushes.Black, pr.Left, y);
@@ -1035,7 +1035,7 @@ namespace EvneNo
 			}
 		}
 
-		private void tsbSpectrumParam_Click(object sender, EventArgs e)
+		private void tsbViewOptions_Click(object sender, EventArgs e)
 		{
 			if (m_type == ContentType.Spectrum)
 			{
@@ -1243,9 +1243,9 @@ namespace EvneNo
 				float max = view.FragmentSignalMax;
 				if (globalMax < max)
 					globalMax = max;
-				max = view.FragmentSignalMin;
-				if (globalMin > max)
-					globalMin = max;
+				float min = view.FragmentSignalMin;
+				if (globalMin > min)
+					globalMin = min;
 			}
 			foreach (ViewControl view in m_views)
 			{
@@ -1525,12 +1525,12 @@ namespace EvneNo
 			if (contextMenuStrip1.Tag.GetType().IsSubclassOf(typeof(DoubleChannelView)))
 			{
 				DoubleChannelView view = (DoubleChannelView)contextMenuStrip1.Tag;
-				Channel i = this.m_channelList.GetById(view.ChannelID1);
-				Channel ii = this.m_channelList.GetById(view.ChannelID2);
-				i.rec.ReconstructionEnabled = false;
-				ii.rec.ReconstructionEnabled = false;
-				i.InvokeReconstructionChanged();
-				ii.InvokeReconstructionChanged();
+				Channel channel1 = this.m_channelList.GetById(view.ChannelID1);
+				Channel channel2 = this.m_channelList.GetById(view.ChannelID2);
+				channel1.rec.ReconstructionEnabled = false;
+				channel2.rec.ReconstructionEnabled = false;
+				channel1.InvokeReconstructionChanged();
+				channel2.InvokeReconstructionChanged();
 			}
 			else
 			{
@@ -2108,7 +2108,7 @@ namespace EvneNo
 			this.tsbViewOptions.Size = new System.Drawing.Size(23, 22);
 			this.tsbViewOptions.Text = "Параметры";
 			this.tsbViewOptions.Visible = false;
-			this.tsbViewOptions.Click += new System.EventHandler(this.tsbSpectrumParam_Click);
+			this.tsbViewOptions.Click += new System.EventHandler(this.tsbViewOptions_Click);
 			// 
 			// tssTools
 			// 
