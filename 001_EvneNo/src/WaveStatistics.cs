@@ -82,7 +82,7 @@ namespace EvneNo
             int j = 0; //wave length
             float min = data[i];
             float max = 0;
-            float T = (float)ChannelList.m_header.freq;
+            float freq = (float)ChannelList.m_header.freq;
             // Fraction of the sample step before data[i] where the signal hit zero, by linear
             // interpolation. With data[i-1] = 2 and data[i] = -1 it gives 1/3.
             float completedWaveLength = -data[i] / (data[i - 1] - data[i]);
@@ -101,12 +101,12 @@ namespace EvneNo
                         // Fraction of the step from data[i] to the next zero crossing. With
                         // data[i] = 1 and data[i+1] = -3 it gives 0.25, so 1 - 0.25 = 0.75 carries
                         // into the next wave.
-                        float wle = data[i] / (data[i] - data[i + 1]);
+                        float nextFraction = data[i] / (data[i] - data[i + 1]);
                         // The period in samples is the whole steps plus the interpolated fractions
                         // at both ends; dividing by freq converts it to seconds.
-                        Wave newWave = new Wave() { Height = max - min, Period = (j + completedWaveLength + wle) / T };
+                        Wave newWave = new Wave() { Height = max - min, Period = (j + completedWaveLength + nextFraction) / freq };
                         waves.Add(newWave);
-                        completedWaveLength = 1 - wle;
+                        completedWaveLength = 1 - nextFraction;
                         // That fraction reaches sample i + 1, so the next wave's whole steps count
                         // from there.
                         j = -1;
@@ -150,10 +150,8 @@ namespace EvneNo
             // Weighted mean of the top m/3 waves, with a fractional share of the next wave. For m
             // = 10, third = 3 and m3 = 3.333, so the top three plus one third of waves[6], divided
             // by 3.333. For m = 1 or 2, third = 0 and only waves[m - 1] contributes.
-            double p = (sum + waves[m - third - 1].Height * (m3 - third)) / m3;
-            H1_3 = (float)p;
-            double p2 = (periodSum + waves[m - third - 1].Period * (m3 - third)) / m3;
-            TH1_3 = (float)p2;
+            H1_3 = (float)((sum + waves[m - third - 1].Height * (m3 - third)) / m3);
+            TH1_3 = (float)((periodSum + waves[m - third - 1].Period * (m3 - third)) / m3);
 
             // sum already holds the top third, so adding the rest gives the total over all waves.
             for (int k = 0; k < m - third; k++)
@@ -163,15 +161,15 @@ namespace EvneNo
 
             AverageWaveHeight = (float)(sum / m);
 
-            float range;
+            float histStep;
             int histLength;
             float histMin = waves[0].Height;
-            SturgesHistogram(histMin, MaxWave, m, out range, out histLength);
+            SturgesHistogram(histMin, MaxWave, m, out histStep, out histLength);
             HeightHist = new int[histLength];
             for (int k = 0; k < m; k++)
             {
                 // The bin index is clamped because the maximum value lands exactly at histLength.
-                int l = (int)((waves[k].Height - histMin) / range);
+                int l = (int)((waves[k].Height - histMin) / histStep);
                 l = Math.Min(l, histLength - 1);
                 HeightHist[l]++;
             }
@@ -183,8 +181,7 @@ namespace EvneNo
             {
                 periodSum += waves[k].Period;
             }
-            double p2_ = (periodSum + waves[m - third - 1].Period * (m3 - third)) / m3;
-            T1_3 = (float)p2_;
+            T1_3 = (float)((periodSum + waves[m - third - 1].Period * (m3 - third)) / m3);
 
             for (int k = 0; k < m - third; k++)
             {
@@ -197,11 +194,11 @@ namespace EvneNo
             MinPeriod = waves[0].Period;
 
             float histMin2 = waves[0].Period;
-            SturgesHistogram(histMin2, MaxPeriod, m, out range, out histLength);
+            SturgesHistogram(histMin2, MaxPeriod, m, out histStep, out histLength);
             PeriodHist = new int[histLength];
             for (int k = 0; k < m; k++)
             {
-                int l = (int)((waves[k].Period - histMin2) / range);
+                int l = (int)((waves[k].Period - histMin2) / histStep);
                 l = Math.Min(l, histLength - 1);
                 PeriodHist[l]++;
             }
