@@ -49,7 +49,7 @@ namespace EvneNo
         int argNX, argNY;
         
         // constructor for cross wavelet transform of two channels
-        public WaveletView(IntPtr Scalogram, IntPtr dataFile, Channel c1, Channel c2, int dataLength, WaveletParam p) : base(Scalogram, dataFile, c1, dataLength, p)
+        public WaveletView(IntPtr scalogram, IntPtr dataFile, Channel c1, Channel c2, int dataLength, WaveletParam p) : base(scalogram, dataFile, c1, dataLength, p)
         {
             // The two-channel view always works with the real-part setting, so the modulus toggle
             // is hidden below.
@@ -79,7 +79,7 @@ namespace EvneNo
         }
 
         // constructor for wavelet transform of one channel
-        public WaveletView(IntPtr Scalogram, IntPtr dataFile, Channel c, int dataLength, WaveletParam p) : base(Scalogram, dataFile, c, dataLength, p)
+        public WaveletView(IntPtr scalogram, IntPtr dataFile, Channel c, int dataLength, WaveletParam p) : base(scalogram, dataFile, c, dataLength, p)
         {
             c.ReconstructionChanged += new Channel.ChannelEventHandler(m_channel_ReconstructionChanged);
             c.List.RangeChanged += new ChannelList.RangeChangedEventHandler(List_RangeChanged);
@@ -325,8 +325,8 @@ namespace EvneNo
             get
             {
                 // Period bounds in samples are converted to seconds by the sampling frequency.
-                double a1 = m_param.Period1 / ChannelList.m_header.freq;
-                double b1 = m_param.Period2 / ChannelList.m_header.freq;
+                double period1 = m_param.Period1 / ChannelList.m_header.freq;
+                double period2 = m_param.Period2 / ChannelList.m_header.freq;
 
                 NeatScale oyScale;
 
@@ -350,7 +350,7 @@ namespace EvneNo
                         oyScale = new NeatScale();
                 }
 
-                oyScale.Create(a1, b1, false);
+                oyScale.Create(period1, period2, false);
                 // Reversed so that short periods sit at the top of the image.
                 oyScale.IsReverse = true;
                 return oyScale;
@@ -416,16 +416,16 @@ namespace EvneNo
             float per = m_param.ScaleToPeriod(m_param.YToScale(y)) / freq;
             tip += "P = " + m_mainSettings.FormatArgument(NeatValue.Round(per, 2)) + "\n";
 
-            float wpt = GetScalogramValue(m_ptr, index, y);
+            float value = GetScalogramValue(m_ptr, index, y);
             // The value is scaled by the square root of samples per pixel; 1000 samples over 250
             // pixels multiplies it by 2.
-            double cur_timescale = (m_channel.Right - m_channel.Left + 1.0) / PlotWidth;
-            wpt *= (float)Math.Sqrt(cur_timescale);
+            double samplesPerPixel = (m_channel.Right - m_channel.Left + 1.0) / PlotWidth;
+            value *= (float)Math.Sqrt(samplesPerPixel);
 
             if (m_channel2 == null)
-                tip += "W = " + NeatValue.Round(wpt, 2).ToString(MainSettings.m_nfi);
+                tip += "W = " + NeatValue.Round(value, 2).ToString(MainSettings.m_nfi);
             else
-                tip += "XWT = " + NeatValue.Round(wpt, 2).ToString(MainSettings.m_nfi);
+                tip += "XWT = " + NeatValue.Round(value, 2).ToString(MainSettings.m_nfi);
             return tip;
         }
 
@@ -467,7 +467,7 @@ namespace EvneNo
 
         protected override void ProcessSelection(int y1, int y2)
         {
-            bool doRecontruction = m_channel.rec.ReconstructionEnabled;
+            bool doReconstruction = m_channel.rec.ReconstructionEnabled;
             // The selection can be dragged either way, so the bounds are ordered first.
             int ty1 = Math.Min(y1, y2);
             int ty2 = Math.Max(y1, y2);
@@ -484,7 +484,7 @@ namespace EvneNo
                 m_param.Scale1 = s1;
                 m_param.Scale2 = s2;
 
-                if (doRecontruction && m_channel2 == null)
+                if (doReconstruction && m_channel2 == null)
                 {
                     // The reconstruction band is narrowed to stay inside the new zoomed scale
                     // range.
@@ -623,7 +623,7 @@ namespace EvneNo
         {
             if(m_channel2 != null)
             {
-                WaveletViewOptions wvo = new WaveletViewOptions((XwtParam)((XwtParam)m_param).Clone(), m_channel.rec);
+                WaveletViewOptions wvo = new WaveletViewOptions((XwtParam)m_param.Clone(), m_channel.rec);
                 if (wvo.ShowDialog(this.MdiParent) == DialogResult.Cancel)
                     return;
                 SetWaveletParam(wvo.WaveletParameters, wvo.ReconstructionParameters);
@@ -688,7 +688,7 @@ namespace EvneNo
                 int arrowLength = Math.Min(20, step);
                 double len1 = arrowLength * 0.7;
                 double len2 = arrowLength * 0.5;
-                double pin = Math.PI / 12;
+                double headAngle = Math.PI / 12;
                 for (int y = 0; y < argNY; y++)
                 {
                     int by = step / 2 + y * step;
@@ -705,8 +705,8 @@ namespace EvneNo
                         // degrees to each side of it.
                         Point p2 = new Point(p1.X + (int)(len1 * Math.Cos(val)), p1.Y + (int)(len1 * Math.Sin(val)));
                         m_memoryGraphics.DrawLine(Pens.Black, p1, p2);
-                        Point p3 = new Point(p1.X + (int)(len2 * Math.Cos(val - pin)), p1.Y + (int)(len2 * Math.Sin(val - pin)));
-                        Point p4 = new Point(p1.X + (int)(len2 * Math.Cos(val + pin)), p1.Y + (int)(len2 * Math.Sin(val + pin)));
+                        Point p3 = new Point(p1.X + (int)(len2 * Math.Cos(val - headAngle)), p1.Y + (int)(len2 * Math.Sin(val - headAngle)));
+                        Point p4 = new Point(p1.X + (int)(len2 * Math.Cos(val + headAngle)), p1.Y + (int)(len2 * Math.Sin(val + headAngle)));
                         m_memoryGraphics.DrawLine(Pens.Black, p2, p3);
                         m_memoryGraphics.DrawLine(Pens.Black, p2, p4);
                     }
