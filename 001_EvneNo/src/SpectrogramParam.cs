@@ -38,7 +38,7 @@ namespace EvneNo
         public void Defaults()
         {
             Autoscale = true;
-            Palette = 2;
+            Palette = P_HOT;
             ShowLegend = true;
             log = true;
             reverseOYScale = false;
@@ -56,7 +56,7 @@ namespace EvneNo
             polyfitDegree = settings.SpgPolyfitDegree;
             // A stored palette outside 0..4 falls back to 2, the same as Defaults.
             if (Palette < 0 || Palette > 4)
-                Palette = 2;
+                Palette = P_HOT;
 
             reverseOYScale = settings.SpgReverseOyScale;
             EnableDerivativeView = settings.SpgEnableDerivativeView;

@@ -118,8 +118,8 @@ public class WaveletParam : ColorPlotParam, ICloneable
         {
             // Log mode uses a constant ratio per row, e.g. scales 2 to 200 over 3 rows give a
             // ratio of 10 and row 1 maps to 20; ImageHeight must exceed 1.
-            float step2 = (float)Math.Pow(Scale2 / Scale1, 1d / (ImageHeight - 1));
-            return Scale1 * (float)Math.Pow(step2, y);
+            float ratio = (float)Math.Pow(Scale2 / Scale1, 1d / (ImageHeight - 1));
+            return Scale1 * (float)Math.Pow(ratio, y);
         }
         else
         {
@@ -202,9 +202,8 @@ public class WaveletParam : ColorPlotParam, ICloneable
     {
         get
         {
-            string[] small_array = { "Гаусс", null, "Морле" };
-            small_array[1] = "Сомбреро";
-            return small_array;
+            string[] names = { "Гаусс", "Сомбреро", "Морле" };
+            return names;
         }
     }
 
@@ -219,7 +218,7 @@ public class WaveletParam : ColorPlotParam, ICloneable
     {
         Wavelet = Wavelets.Morlet;
         Modulus = false;
-        Palette = 0;
+        Palette = P_JET;
         LogarithmicScale = true;
         Autoscale = true;
         ExtMethod = ExtentionMethod.Channel;
@@ -234,7 +233,7 @@ public class WaveletParam : ColorPlotParam, ICloneable
         Palette = settings.WvgPalette;
         // A stored palette outside 0..4 falls back to 0; out-of-range enum values fall back to
         // defaults below.
-        if (Palette < 0 || Palette > 4) Palette = 0;
+        if (Palette < 0 || Palette > 4) Palette = P_JET;
         Autoscale = settings.WvgAutoscale;
         ShowLegend = settings.WvgShowLegend;
         LogarithmicScale = settings.WvgLogScale;
