@@ -57,7 +57,7 @@ namespace EvneNo
         /// </summary>
         private Int32 m_order;
 
-        private EvneNo.Filtration.FrequencyFilterTypes m_type;
+        private EvneNo.Filtration.FrequencyFilterTypes m_filterType;
 
         private bool m_bandSelectionMode, m_bandEditMode;
 
@@ -189,7 +189,7 @@ namespace EvneNo
                 else
                 {
                     NeatScale scale = new NeatScale();
-                    scale.Create((double)this.m_min, (double)this.m_max, true);
+                    scale.Create(this.m_min, this.m_max, true);
                     return scale;
                 }
             }
@@ -202,7 +202,7 @@ namespace EvneNo
                 string units = "";
                 
                 if((this.MainViewCount == 1) && (this[0].m_channel.sourceChannel.id < ChannelList.m_header.nchan ))
-                    units = ChannelList.m_header.GetUnits()[(Int32) this[0].m_channel.sourceChannel.id];
+                    units = ChannelList.m_header.GetUnits()[this[0].m_channel.sourceChannel.id];
 
                 return (this.MainViewCount == 1) ? this[0].m_channel.Name.Trim() + (units == "" ? "" : " - " + units)  : units;
             }
@@ -487,11 +487,11 @@ namespace EvneNo
         /// </summary>
         private float Value(int i, ChannelBufferWithAverages view)
         {
-            Rectangle PR = PlotRectangle;
+            Rectangle plotRect = PlotRectangle;
             // Pixels outside the plot have no value.
-            if (i < 0 || i >= PR.Width) return Single.NaN;
+            if (i < 0 || i >= plotRect.Width) return Single.NaN;
             if (view.m_v != null)
-                return (NoInterpolation && view.Length != PR.Width) ? view.m_v[this.XtoS(i + PR.Left, PR)] : view.m_v[i];
+                return (NoInterpolation && view.Length != plotRect.Width) ? view.m_v[this.XtoS(i + plotRect.Left, plotRect)] : view.m_v[i];
             else
                 return view.m_averages[i];
         }
@@ -502,10 +502,10 @@ namespace EvneNo
             Rectangle rect = this.PlotRectangle;
             int i = x - rect.Left;
             double freq = this.XValue(i);
-            string format = "F = " + (NeatValue.Round(freq, 2)).ToString(MainSettings.m_nfi);
-            format += " " + s.FrequencyString + "\n";
+            string tip = "F = " + (NeatValue.Round(freq, 2)).ToString(MainSettings.m_nfi);
+            tip += " " + s.FrequencyString + "\n";
             // The period is 1/freq, so at zero frequency it comes out infinite.
-            format += "P = " + ((s.ArgumentType == MainSettings.ArgumentTypes.StandardTime) ?
+            tip += "P = " + ((s.ArgumentType == MainSettings.ArgumentTypes.StandardTime) ?
                                 s.FormatSeconds(NeatValue.Round(1 / freq, 3), false) + "\n" : (NeatValue.Round(1 / freq, 3) + " " + s.ArgumentString + "\n"));
             int n = this.MainViewCount;
             foreach (ChannelBuffer v in m_viewList)
@@ -517,8 +517,8 @@ namespace EvneNo
                     // dB values are shown in linear units in the tooltip. For example, 20 dB shows
                     // as 100.
                     if (m_settings.displayParam.dB) val = (float)Math.Pow(10, val / 10);
-                    format += (n == 1) ? "S = " : "S(" + v.m_channel.Name + ") = ";
-                    format += NeatValue.Round(val, 3).ToString(MainSettings.m_nfi);
+                    tip += (n == 1) ? "S = " : "S(" + v.m_channel.Name + ") = ";
+                    tip += NeatValue.Round(val, 3).ToString(MainSettings.m_nfi);
                     if (m_settings.showConfidenceInterval)
                     {
                         float lowValue = this.Value(i, m_confIntLow);
@@ -528,15 +528,15 @@ namespace EvneNo
                             lowValue = (float)Math.Pow(10, lowValue / 10);
                             highValue = (float)Math.Pow(10, highValue / 10);
                         }
-                        format += " (" + NeatValue.Round(lowValue, 3).ToString(MainSettings.m_nfi) +
+                        tip += " (" + NeatValue.Round(lowValue, 3).ToString(MainSettings.m_nfi) +
                             ", " + NeatValue.Round(highValue, 3).ToString(MainSettings.m_nfi) + ")";
                     }
                 }
             }
             if (m_recView != null)
-                format += "\nSw = " +
+                tip += "\nSw = " +
                     NeatValue.Round(this.Value(i, m_recView as ChannelBufferWithAverages), 2).ToString(MainSettings.m_nfi);
-            return format;
+            return tip;
         }
 
         override protected ChannelBuffer NewChannelView(Channel c, OneDBuffer.Types type)
@@ -625,7 +625,7 @@ namespace EvneNo
         {
             // df is bins per hertz, since (DataLength - 1) * 2 is the FFT length. For example, 513
             // bins at 1000 Hz gives 1.024, and pixel index 256 reads as 250 Hz.
-            double df = (DataLength - 1) * 2 / (double)ChannelList.m_header.freq;
+            double df = (DataLength - 1) * 2 / ChannelList.m_header.freq;
             return XIndex(i) / df;
         }
 
@@ -635,7 +635,7 @@ namespace EvneNo
             SpectrumDisplayParam dp = m_settings.displayParam;
             this.m_channelMax = Single.MinValue;
             this.m_channelMin = Single.MaxValue;
-            foreach (OneDBuffer view in m_viewList)
+            foreach (ChannelBuffer view in m_viewList)
             {
                 if (view.m_type == OneDBuffer.Types.Main)
                 {
@@ -644,9 +644,9 @@ namespace EvneNo
                     SpectrumDisplayParam tmp = dp;
                     tmp.xlog = false;
                     if (m_settings.useWelch)
-                        GetWelchSpectrumPoints(ChannelList.m_dataFile, ((ChannelBuffer)view).m_channel.id, 0,
+                        GetWelchSpectrumPoints(ChannelList.m_dataFile, view.m_channel.id, 0,
                             DataLength - 1, DataLength, buffer, null, null,ref tmp);
-                    else if (!DataFile.GetSpectrumPoints(((ChannelBuffer)view).m_channel.id, false, 0,
+                    else if (!DataFile.GetSpectrumPoints(view.m_channel.id, false, 0,
                             DataLength - 1, DataLength, buffer, null, null,ref m_settings.periodogramParam,ref tmp))
                         continue;
                     if (m_channelMax < tmp.max) m_channelMax = tmp.max;
@@ -728,9 +728,9 @@ namespace EvneNo
                     int length = this.PlotRectangle.Width;
                     int f1 = 0;
                     // Low-pass always starts at bin 0 and high-pass always ends at the last bin.
-                    if (m_type == Filtration.FrequencyFilterTypes.ffLP) f1 = 0;
+                    if (m_filterType == Filtration.FrequencyFilterTypes.ffLP) f1 = 0;
                     else f1 = (int)(m_cutoff1 / ChannelList.NyquistFrequency * this.DataLength);
-                    int f2 = (m_type == Filtration.FrequencyFilterTypes.ffHP) ? this.DataLength - 1 :
+                    int f2 = (m_filterType == Filtration.FrequencyFilterTypes.ffHP) ? this.DataLength - 1 :
                         (int)(m_cutoff2 / ChannelList.NyquistFrequency * this.DataLength);
 
                     double coef = (double)PlotRectangle.Width / this.FragmentLength;
@@ -775,24 +775,24 @@ namespace EvneNo
             // A band at the left edge of the full spectrum is low-pass, and its end is kept at
             // least 1 so the cutoff is not zero. A band at the right edge up to Nyquist is
             // high-pass.
-            if (begin == 0 && this.FragmentLeft == 0) { m_type = Filtration.FrequencyFilterTypes.ffLP; end = Math.Max(end, 1); }
+            if (begin == 0 && this.FragmentLeft == 0) { m_filterType = Filtration.FrequencyFilterTypes.ffLP; end = Math.Max(end, 1); }
             else if (end == length - 1 && this.FragmentRight == this.DataLength - 1)
             {
-                m_type = Filtration.FrequencyFilterTypes.ffHP;
+                m_filterType = Filtration.FrequencyFilterTypes.ffHP;
             }
             else
             {
                 // Band-reject, once chosen, is kept. Otherwise any interior band is band-pass, at
                 // least one pixel wide.
-                if (m_type != Filtration.FrequencyFilterTypes.ffBR)
-                    m_type = Filtration.FrequencyFilterTypes.ffBP;
+                if (m_filterType != Filtration.FrequencyFilterTypes.ffBR)
+                    m_filterType = Filtration.FrequencyFilterTypes.ffBP;
                 if (begin == end) begin = end - 1;
             }
             // Cutoffs are stored in hertz so they survive resizes and can be sent to the filter
             // form.
             m_cutoff1 = this.XValue(begin);
             m_cutoff2 = this.XValue(end);
-            GetButterworthMask(m_type, m_cutoff1, m_cutoff2, m_order,
+            GetButterworthMask(m_filterType, m_cutoff1, m_cutoff2, m_order,
                 ChannelList.m_header.freq,
                 m_filterMaskView.m_v, 
                 length, this.FragmentLeft, this.FragmentRight, this.DataLength);
@@ -920,7 +920,7 @@ namespace EvneNo
         public void SetFilterParam(double f1, double f2, Int32 order, Filtration.FrequencyFilterTypes type)
         {
             m_order = order;
-            m_type = type;
+            m_filterType = type;
             m_cutoff1 = f1;
             m_cutoff2 = f2;
             int length = this.DataLength;
@@ -1004,10 +1004,10 @@ namespace EvneNo
                 {
                     WelchParam wp = m_settings.welchParam.WelchParam;
                     int length = m_settings.welchParam.FinalRangeLength;
-                    int num = m_settings.welchParam.FinalNumberOfSegments;
+                    int segmentCount = m_settings.welchParam.FinalNumberOfSegments;
 
                     string info = "Метод Уэлча. Длина сегмента = " + wp.fftSize + ". Наложение = " + wp.overlap
-                        + ". Количество сегментов = " + num + ".";
+                        + ". Количество сегментов = " + segmentCount + ".";
                     info += "\nДлина анализируемого фрагмента = " + length + " (" + MainSettings.Current.FormatArgument(length / ChannelList.m_header.freq) + ").";
                     return info;
                 }
