@@ -72,12 +72,12 @@ namespace EvneNo
 
         public override float FragmentSignalMax
         {
-            get { return (float)(m_speedView.Max); }
+            get { return m_speedView.Max; }
         }
 
         public override float FragmentSignalMin
         {
-            get { return -(float)(m_speedView.Max); }
+            get { return -m_speedView.Max; }
         }
 
         public override NeatScale RightOYScale
@@ -187,7 +187,7 @@ namespace EvneNo
 
             Rectangle rect = PlotRectangle;
             double pointSpacing = (double)rect.Width / (double)npoints;
-            int i = (int)Math.Round((double)(x - rect.Left) / pointSpacing);
+            int i = (int)Math.Round((x - rect.Left) / pointSpacing);
             if (i < 0 || i >= npoints)
                 return "";
             double time = XIndex(x - rect.Left) / ChannelList.m_header.freq;
@@ -212,7 +212,7 @@ namespace EvneNo
             double mul = (double)plotRect.Height / (yMax - yMin);
             double y0 = plotRect.Top + mul * -yMin;
 
-            int i = (int)Math.Round((double)(x - plotRect.Left) / pointSpacing);
+            int i = (int)Math.Round((x - plotRect.Left) / pointSpacing);
             if (i < 0 || i >= npoints)
             {
                 g.DrawLine(p, x, plotRect.Top, x, plotRect.Bottom);
