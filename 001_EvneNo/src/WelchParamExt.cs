@@ -139,13 +139,13 @@ namespace EvneNo
         {
             get
             {
-                WelchParam p = new WelchParam(); ;
-                int l = DataLength;
+                WelchParam p = new WelchParam();
+                int length = DataLength;
                 if (useRelativeFFTSize)
                 {
                     // Rounded here but floored in FFTSize, so the two can differ by one. The
                     // result is then raised to the minimal FFT length.
-                    p.fftSize = Convert.ToInt32(l / (numberOfSegments * (1 - dOverlap) + dOverlap));
+                    p.fftSize = Convert.ToInt32(length / (numberOfSegments * (1 - dOverlap) + dOverlap));
                     if (p.fftSize < MainSettings.MinimalFFTLength)
                     {
                         p.fftSize = MainSettings.MinimalFFTLength;
@@ -156,10 +156,10 @@ namespace EvneNo
                 {
                     // A fixed size longer than the data is cut to the data length, with 50%
                     // overlap.
-                    if (fftSize > l)
+                    if (fftSize > length)
                     {
-                        p.fftSize = l;
-                        p.overlap = l / 2;
+                        p.fftSize = length;
+                        p.overlap = length / 2;
                     }
                     else
                     {
