@@ -34,8 +34,7 @@ namespace EvneNo
             // onto channel 2.
             m_channel1.ReconstructionChanged += new Channel.ChannelEventHandler(channel_ReconstructionChanged);
 
-            TwoChannelBuffer mView = new TwoChannelBuffer(c1, c2, OneDBuffer.Types.Main);
-            m_viewList.Add(mView);
+            m_viewList.Add(new TwoChannelBuffer(c1, c2, OneDBuffer.Types.Main));
             if (c1.rec.ReconstructionEnabled || c2.rec.ReconstructionEnabled)
             {
                 // Reconstruction is forced on for both channels when either one has it, so the
