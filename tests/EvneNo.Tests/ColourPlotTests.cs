@@ -31,7 +31,7 @@ namespace EvneNo.Tests
             Open("# freq = 2\n", N, t => new[] {
                 Math.Sin(2 * Math.PI * t / 64), noisy(t), noisy(t - (int)Delay),
                 Math.Sin(2 * Math.PI * t / 16) + Math.Sin(2 * Math.PI * t / 256),
-                Math.Sin(2 * Math.PI * (0.02 * t + 0.15 * t * (double)t / N)),
+                Math.Sin(2 * Math.PI * (0.02 * t + 0.15 * t * t / N)),
                 t < N / 2 ? 0 : 3 * Math.Sin(2 * Math.PI * t / 64) });
         }
 
