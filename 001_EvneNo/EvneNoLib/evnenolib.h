@@ -65,7 +65,7 @@ bool ReadSource(EvneDataFile *df, int chan, bool corr, bool rec, int &left, int 
 bool Samples(EvneDataFile *df, int chan, bool rec, int left, int right, std::vector<double> &x);
 // Fills x[a..b] on the line from x[a-1] to x[b+1] (constant at the ends).
 void Interpolate(float *x, int n, int a, int b);
-// Maps x[0..right-left] (bins or samples left..right) onto n pixels (notes §2.2): n == L copies,
+// Maps x[0..right-left] (bins or samples left..right) onto n pixels: n == L copies,
 // n < L gives max/min (mean with one buffer) per group skipping masked (mask != 0) and NaN values
 // (NaN where none is left), n > L interpolates; xlog spaces the groups geometrically. Any output
 // may be NULL.
