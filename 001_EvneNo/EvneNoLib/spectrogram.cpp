@@ -28,14 +28,14 @@ EXPORT void DeleteSpectrogram(EvneSpectrogram *sp)
 // file), detrended and windowed. Row y is frequency f1 - y (f1 - f0) / (imgHeight - 1) (from f0
 // when reverseOYScale): the PSD interpolated there, or its mean over the row's band when that
 // holds more bins. Cancelled, the spectrogram stays as it was.
-EXPORT void CalculateSpectrogram(EvneSpectrogram *sp, int32_t imgWidth, int32_t imgHeight, int32_t chaId, int32_t left, int32_t right,
+EXPORT void CalculateSpectrogram(EvneSpectrogram *sp, int32_t imgWidth, int32_t imgHeight, int32_t chan, int32_t left, int32_t right,
                                  double f0, double f1, BOOL32 log, WelchParam *wp, BOOL32 reverseOYScale)
 {
   int W = imgWidth, H = imgHeight, N = wp->fftSize, h = N / 2 + 1;
-  double fs = sp->df->header.freq, step = (right - left + 1.0) / W, df = H > 1 ? (f1 - f0) / (H - 1) : 0;
+  double fs = sp->df->header.freq, step = (right - left + 1.0) / W, rowStep = H > 1 ? (f1 - f0) / (H - 1) : 0;
   int a = std::max(left - N, 0), b = std::min(right + N, sp->df->header.npoints - 1);
   std::vector<double> x;
-  if (W < 1 || H < 1 || N < 1 || !Samples(sp->df, chaId, false, a, b, x))
+  if (W < 1 || H < 1 || N < 1 || !Samples(sp->df, chan, false, a, b, x))
     return;
   std::vector<double> w = Window(wp->winParam, N), seg(N), P(h);
   double U = 0;
@@ -56,8 +56,8 @@ EXPORT void CalculateSpectrogram(EvneSpectrogram *sp, int32_t imgWidth, int32_t 
     for (int k = 0; k < h; k++)
       P[k] = (k == 0 || 2 * k == N ? 1 : 2) * std::norm(X[k]) / (fs * U);
     for (int y = 0; y < H; y++) {
-      double f = reverseOYScale ? f0 + y * df : f1 - y * df, k = f * N / fs, v = 0;
-      int k0 = std::max((int)ceil(k - fabs(df) * N / fs / 2), 0), k1 = std::min((int)floor(k + fabs(df) * N / fs / 2), h - 1);
+      double f = reverseOYScale ? f0 + y * rowStep : f1 - y * rowStep, k = f * N / fs, v = 0;
+      int k0 = std::max((int)ceil(k - fabs(rowStep) * N / fs / 2), 0), k1 = std::min((int)floor(k + fabs(rowStep) * N / fs / 2), h - 1);
       if (k1 > k0) {
         for (int i = k0; i <= k1; i++)
           v += P[i] / (k1 - k0 + 1);
@@ -75,7 +75,7 @@ EXPORT void CalculateSpectrogram(EvneSpectrogram *sp, int32_t imgWidth, int32_t 
       least = std::min(least, v);
   for (size_t i = 0; i < psd.size(); i++)
     value[i] = log ? 10 * log10(std::max(psd[i], least)) : psd[i];
-  *sp = {sp->df, W, H, chaId, left, f0, f1, step, log != 0, reverseOYScale != 0, std::move(psd), std::move(value)};
+  *sp = {sp->df, W, H, chan, left, f0, f1, step, log != 0, reverseOYScale != 0, std::move(psd), std::move(value)};
 }
 
 // Samples per column: the scroll step.
@@ -165,11 +165,11 @@ EXPORT void *GetEdges(EvneSpectrogram *sp, int32_t left, int32_t top, int32_t w,
 static std::vector<float> Integrated(EvneSpectrogram *sp, int y1, int y2, int type)
 {
   std::vector<float> q(sp->W);
-  double df = sp->H > 1 ? fabs(sp->f1 - sp->f0) / (sp->H - 1) : 0;
+  double rowStep = sp->H > 1 ? fabs(sp->f1 - sp->f0) / (sp->H - 1) : 0;
   for (int x = 0; x < sp->W; x++) {
     double m0 = 0;
     for (int y = std::max(y1, 0); y <= std::min(y2, sp->H - 1); y++)
-      m0 += sp->psd[(size_t)y * sp->W + x] * df;
+      m0 += sp->psd[(size_t)y * sp->W + x] * rowStep;
     q[x] = type == 1 ? 4 * sqrt(m0) : m0;
   }
   return q;
@@ -187,8 +187,8 @@ EXPORT void SaveIntegratedQuantity(EvneSpectrogram *sp, const char16_t *fileName
 {
   std::vector<float> q = Integrated(sp, y1, y2, type);
   const DataFileHeader &hd = sp->df->header;
-  double df = sp->H > 1 ? (sp->f1 - sp->f0) / (sp->H - 1) : 0;
-  auto f = [&](int y) { return sp->reverse ? sp->f0 + y * df : sp->f1 - y * df; };
+  double rowStep = sp->H > 1 ? (sp->f1 - sp->f0) / (sp->H - 1) : 0;
+  auto f = [&](int y) { return sp->reverse ? sp->f0 + y * rowStep : sp->f1 - y * rowStep; };
   std::ofstream out(Utf8(fileName));
   out.precision(9);
   out << "# " << (type == 1 ? "Hm0" : "m0") << "\n# band = " << std::min(f(y1), f(y2)) << " - " << std::max(f(y1), f(y2))

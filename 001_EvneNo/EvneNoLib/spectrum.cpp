@@ -237,10 +237,10 @@ EXPORT BOOL32 GetCrossSpectrumPoints(EvneDataFile *df, int32_t c1, int32_t c2, B
 
 EXPORT BOOL32 GetWelchCrossSpectrumPoints(EvneDataFile *df, int32_t c1, int32_t c2, int32_t channelLeft, int32_t channelRight,
                                           int32_t spectrumLeft, int32_t spectrumRight, int32_t n, float *buffer1, float *buffer2,
-                                          WelchParam *pp, CrossSpectrumDisplayParam *dp)
+                                          WelchParam *wp, CrossSpectrumDisplayParam *dp)
 {
   return CrossSpectrum(df, c1, c2, false, channelLeft, channelRight, spectrumLeft, spectrumRight, n, buffer1, buffer2,
-                       pp->fftSize, pp->overlap, pp->polyfitDegree, pp->winParam, 1, dp);
+                       wp->fftSize, wp->overlap, wp->polyfitDegree, wp->winParam, 1, dp);
 }
 
 // Stores r(k) = sum x'(t) y'(t+k) / (L sx sy) of the centred ranges at index L + k (k = -L..L-1,

@@ -38,7 +38,7 @@ namespace EvneNo
             int channelLeft, int channelRight,
             int spectrumLeft, int spectrumRight, int n,
             [In, Out] float[] buffer1, [In, Out] float[] buffer2,
-            ref WelchParam pp, ref CrossSpectrumDisplayParam dp);
+            ref WelchParam wp, ref CrossSpectrumDisplayParam dp);
 
         public CrossSpectrumView(Channel c1, Channel c2, CrossSpectrumViewSettings viewSettings)
             : base(c1, c2, viewSettings, ContentType.CrossSpectrum)

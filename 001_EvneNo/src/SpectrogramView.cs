@@ -84,7 +84,7 @@ namespace EvneNo
         }
 
         [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void CalculateSpectrogram(IntPtr ptr, int imgWidth, int imgHeight, int chaId, int left, int right, double f0, double f1, bool log, ref WelchParam wp, bool reverseOYScale);
+        private static extern void CalculateSpectrogram(IntPtr ptr, int imgWidth, int imgHeight, int chan, int left, int right, double f0, double f1, bool log, ref WelchParam wp, bool reverseOYScale);
 
         [DllImport("EvneNoLib.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern IntPtr GetSpectrogramBitmap(IntPtr ptr, int palette, float amp, bool autoscale, ref float max, ref float min);
