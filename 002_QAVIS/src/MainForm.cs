@@ -844,9 +844,6 @@ namespace QAVIS
 			psel.Show();
 			psel.SelectorDrag += new EventHandler(SelectorDragReshape);
 			psel.SelectorReshape += new EventHandler(SelectorDragReshape);
-			// Converting the dialog's parameter view to settings follows this pattern: every
-			// change test reads the old AppSettings value first, and the stores come afterwards.
-			// Swapping the two would make each test compare a value with itself.
 			Spectrum0d s0 = new Spectrum0d(psel);
 			s0.SetUpdateMode(m_onTimer);
 			m_modelList.Add(s0);

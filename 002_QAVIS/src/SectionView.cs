@@ -17,7 +17,7 @@ namespace QAVIS
 		#region Initialization & Destruction
 
 		/// <summary>
-		/// Returns section view model (Section1d)
+		/// Returns section view model (Spectrum1d)
 		/// </summary>
 		/// <returns></returns>
 		public IModel GetModel()
@@ -75,7 +75,7 @@ namespace QAVIS
 
 			SetCaption();
 
-			// Save scaleogram button
+			// Scaleogram button
 			toolStripButton5.Click += new EventHandler(toolStripButton5_Click);
 
 			// Resizes window to fit correlation data

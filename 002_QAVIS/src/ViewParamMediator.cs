@@ -91,13 +91,13 @@ namespace QAVIS
             }
             param.Show();
             param.FormClosed += new FormClosedEventHandler(param_FormClosed);
-            param.ApplyChanges += new EventHandler(ViewParamMediator_Click);
+            param.ApplyChanges += new EventHandler(param_ApplyChanges);
             // The window is registered only after it is shown and its handlers are attached.
             viewParamList.Add(view, param);
             return param;
         }
 
-        void ViewParamMediator_Click(object sender, EventArgs e)
+        void param_ApplyChanges(object sender, EventArgs e)
         {
             // The sender is a control inside the settings window, so its owning form is looked up
             // and compared with the stored windows.
@@ -107,8 +107,6 @@ namespace QAVIS
                 if (a.Value.Equals(f))
                 {
                     ApplyChanges(this, a.Key, a.Value);
-                    // Removing the entry inside the loop is only done right before this break,
-                    // because the dictionary must not change while it is still being enumerated.
                     break;
                 }
             }
