@@ -473,7 +473,7 @@ namespace QAVIS
 			if(!m_onTimer)
 				m_model.Calculate();
 		}
-		private void toolStripButton7_Click(object sender, EventArgs e)
+		private void tsbRecord_Click(object sender, EventArgs e)
 		{
 			if(mf_recording)
 			{
@@ -593,7 +593,7 @@ namespace QAVIS
 			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
-		private void toolStripButton8_Click(object sender, EventArgs e)
+		private void tsbSave_Click(object sender, EventArgs e)
 		{
 			this.m_model.SaveResult();
 		}
@@ -703,7 +703,7 @@ namespace QAVIS
 			this.tsbRecord.Image = Resource1.Image24;
 			resources.ApplyResources(this.tsbRecord, "tsbRecord");
 			this.tsbRecord.Name = "tsbRecord";
-			this.tsbRecord.Click += new EventHandler(this.toolStripButton7_Click);
+			this.tsbRecord.Click += new EventHandler(this.tsbRecord_Click);
 			// 
 			// tsbSave
 			// 
@@ -711,7 +711,7 @@ namespace QAVIS
 			this.tsbSave.Image = Resource1.Image26;
 			resources.ApplyResources(this.tsbSave, "tsbSave");
 			this.tsbSave.Name = "tsbSave";
-			this.tsbSave.Click += new EventHandler(this.toolStripButton8_Click);
+			this.tsbSave.Click += new EventHandler(this.tsbSave_Click);
 			// 
 			// panelInfo
 			// 

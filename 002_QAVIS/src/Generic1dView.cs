@@ -485,7 +485,7 @@ namespace QAVIS
         /// <summary>
         /// на событие Resize - реинициализаци€ буфера отрисовки
         /// </summary>
-        private void SectionView_Resize(object sender, EventArgs e)
+        private void Generic1dView_Resize(object sender, EventArgs e)
         {
             InitBuffer();
             this.UpdateViewCore();
@@ -552,7 +552,7 @@ namespace QAVIS
         /// <summary>
         /// на событие, возникающее при изменении положени€ регул€тора коррекции
         /// </summary>
-        private void trackBar1_Scroll(object sender, EventArgs e)
+        private void trbAmplifier_Scroll(object sender, EventArgs e)
         {
             int max = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
 
@@ -628,7 +628,7 @@ namespace QAVIS
         /// <summary>
         /// —обытие - перемещение курсора
         /// </summary>
-        private void SectionView_MouseMove(object sender, MouseEventArgs e)
+        private void Generic1dView_MouseMove(object sender, MouseEventArgs e)
         {
             Point p = e.Location;
             Rectangle r = DrawingRectangle; 
@@ -669,7 +669,7 @@ namespace QAVIS
         /// <summary>
         /// —обытие - курсор покинул форму
         /// </summary>
-        private void SectionView_MouseLeave(object sender, EventArgs e)
+        private void Generic1dView_MouseLeave(object sender, EventArgs e)
         {
             using (Graphics g = CreateGraphics()) { g.DrawImageUnscaled(m_memoryBitmap, new Point(0, 0)); }
             m_controlLines[0] = m_controlLines[1] = -1;
@@ -858,7 +858,7 @@ namespace QAVIS
             }
         }
 
-        private void toolStripButton8_Click(object sender, EventArgs e)
+        private void tsbSave_Click(object sender, EventArgs e)
         {
             if (m_mode == Mode.Correlation)
             {
@@ -1058,7 +1058,7 @@ namespace QAVIS
             this.tsbSave.Image = global::QAVIS.Resource1.Image26;
             resources.ApplyResources(this.tsbSave, "tsbSave");
             this.tsbSave.Name = "tsbSave";
-            this.tsbSave.Click += new System.EventHandler(this.toolStripButton8_Click);
+            this.tsbSave.Click += new System.EventHandler(this.tsbSave_Click);
             // 
             // toolStripButton9
             // 
@@ -1122,7 +1122,7 @@ namespace QAVIS
             this.CNetHelpProvider.SetShowHelp(this.trbAmplifier, ((bool)(resources.GetObject("trbAmplifier.ShowHelp"))));
             this.trbAmplifier.TickStyle = System.Windows.Forms.TickStyle.None;
             this.trbAmplifier.Value = 1;
-            this.trbAmplifier.Scroll += new System.EventHandler(this.trackBar1_Scroll);
+            this.trbAmplifier.Scroll += new System.EventHandler(this.trbAmplifier_Scroll);
             // 
             // panelInfo
             // 
@@ -1167,10 +1167,10 @@ namespace QAVIS
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.Generic1dView_Paint);
             this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseClick);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseDown);
-            this.MouseLeave += new System.EventHandler(this.SectionView_MouseLeave);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.SectionView_MouseMove);
+            this.MouseLeave += new System.EventHandler(this.Generic1dView_MouseLeave);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseMove);
             this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseUp);
-            this.Resize += new System.EventHandler(this.SectionView_Resize);
+            this.Resize += new System.EventHandler(this.Generic1dView_Resize);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown1)).EndInit();

@@ -549,7 +549,7 @@ namespace QAVIS
 			g.DrawImageUnscaled(m_memoryBitmap,new Point(0,0));
 			g.Dispose();
 		}
-		private void IscFrame_Paint(object sender, PaintEventArgs e)
+		private void IscView_Paint(object sender, PaintEventArgs e)
 		{
 			// In timer mode, repainting is left to the timed updates.
 			if (!m_onTimer)
@@ -585,11 +585,11 @@ namespace QAVIS
 		/// Событие изменения параметров ИПХ.
 		/// </summary>
 		public event EventHandler IscParamChanged;
-		private void toolStripButton1_Click(object sender, EventArgs e)
+		private void tsbSpectrum_Click(object sender, EventArgs e)
 		{
 			m_parent.OpenSpectrum2dView(m_isc.Spectrum2d);
 		}
-		private void toolStripButton2_Click(object sender, EventArgs e)
+		private void tsbIFC_Click(object sender, EventArgs e)
 		{
 			m_parent.OpenIfcView(m_isc.Spectrum2d);
 		}
@@ -659,7 +659,7 @@ namespace QAVIS
 			if ((int)(mouseAngle/step+0.5)!=m_hiSector)
 				UpdateView();
 		}
-		private void toolStripButton3_Click(object sender, EventArgs e)
+		private void tsbOptions_Click(object sender, EventArgs e)
 		{
 			m_parent.m_mediator.Open(this,new object[]{m_isc.ParamX,panelInfo.Visible});
 		}
@@ -675,7 +675,7 @@ namespace QAVIS
 			}
 			return base.ProcessCmdKey(ref msg,keyData);
 		}
-		private void toolStripButton4_Click(object sender, EventArgs e)
+		private void tsbSave_Click(object sender, EventArgs e)
 		{
 			m_isc.SaveResult();
 		}
@@ -742,7 +742,7 @@ namespace QAVIS
 			this.tsbSpectrum.Image=Resource1.Image1;
 			resources.ApplyResources(this.tsbSpectrum,"tsbSpectrum");
 			this.tsbSpectrum.Name="tsbSpectrum";
-			this.tsbSpectrum.Click+=new System.EventHandler(this.toolStripButton1_Click);
+			this.tsbSpectrum.Click+=new System.EventHandler(this.tsbSpectrum_Click);
 			//
 			// tsbIFC
 			//
@@ -750,7 +750,7 @@ namespace QAVIS
 			this.tsbIFC.Image=Resource1.Image2;
 			resources.ApplyResources(this.tsbIFC,"tsbIFC");
 			this.tsbIFC.Name="tsbIFC";
-			this.tsbIFC.Click+=new System.EventHandler(this.toolStripButton2_Click);
+			this.tsbIFC.Click+=new System.EventHandler(this.tsbIFC_Click);
 			//
 			// tsbOptions
 			//
@@ -758,7 +758,7 @@ namespace QAVIS
 			this.tsbOptions.Image=Resource1.Image4;
 			resources.ApplyResources(this.tsbOptions,"tsbOptions");
 			this.tsbOptions.Name="tsbOptions";
-			this.tsbOptions.Click+=new System.EventHandler(this.toolStripButton3_Click);
+			this.tsbOptions.Click+=new System.EventHandler(this.tsbOptions_Click);
 			//
 			// tsbSave
 			//
@@ -766,7 +766,7 @@ namespace QAVIS
 			this.tsbSave.Image=Resource1.Image26;
 			resources.ApplyResources(this.tsbSave,"tsbSave");
 			this.tsbSave.Name="tsbSave";
-			this.tsbSave.Click+=new System.EventHandler(this.toolStripButton4_Click);
+			this.tsbSave.Click+=new System.EventHandler(this.tsbSave_Click);
 			//
 			// tsbRecord
 			//
@@ -812,7 +812,7 @@ namespace QAVIS
 			this.CNetHelpProvider.SetShowHelp(this,(bool)resources.GetObject("$this.ShowHelp"));
 			this.ShowInTaskbar=false;
 			this.TopMost=true;
-			this.Paint+=new System.Windows.Forms.PaintEventHandler(this.IscFrame_Paint);
+			this.Paint+=new System.Windows.Forms.PaintEventHandler(this.IscView_Paint);
 			this.MouseLeave+=new System.EventHandler(this.IscView_MouseLeave);
 			this.MouseMove+=new System.Windows.Forms.MouseEventHandler(this.IscView_MouseMove);
 			this.Resize+=new System.EventHandler(this.IscView_Resize);

@@ -64,7 +64,7 @@ namespace QAVIS
             this.tsbSpectrum.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.tsbSpectrum.Image = global::QAVIS.Resource1.Image1;
             this.tsbSpectrum.Name = "tsbSpectrum";
-            this.tsbSpectrum.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.tsbSpectrum.Click += new System.EventHandler(this.tsbSpectrum_Click);
             // 
             // tsbIfc
             // 
@@ -72,7 +72,7 @@ namespace QAVIS
             this.tsbIfc.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.tsbIfc.Image = global::QAVIS.Resource1.Image2;
             this.tsbIfc.Name = "tsbIfc";
-            this.tsbIfc.Click += new System.EventHandler(this.toolStripButton2_Click);
+            this.tsbIfc.Click += new System.EventHandler(this.tsbIfc_Click);
             // 
             // tsbIsc
             // 
@@ -80,7 +80,7 @@ namespace QAVIS
             this.tsbIsc.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.tsbIsc.Image = global::QAVIS.Resource1.Image3;
             this.tsbIsc.Name = "tsbIsc";
-            this.tsbIsc.Click += new System.EventHandler(this.toolStripButton3_Click);
+            this.tsbIsc.Click += new System.EventHandler(this.tsbIsc_Click);
             // 
             // toolStripButton4
             // 
@@ -104,7 +104,7 @@ namespace QAVIS
             this.tsbTimebase.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.tsbTimebase.Image = global::QAVIS.Resource1.Image13;
             this.tsbTimebase.Name = "tsbTimebase";
-            this.tsbTimebase.Click += new System.EventHandler(this.toolStripButton5_Click);
+            this.tsbTimebase.Click += new System.EventHandler(this.tsbTimebase_Click);
             // 
             // toolStripButton9
             // 
@@ -120,7 +120,7 @@ namespace QAVIS
             this.toolStripButton2.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.toolStripButton2.Image = global::QAVIS.Resource1.Image29;
             this.toolStripButton2.Name = "toolStripButton2";
-            this.toolStripButton2.Click += new System.EventHandler(this.toolStripButton2_Click_1);
+            this.toolStripButton2.Click += new System.EventHandler(this.toolStripButton2_Click);
             // 
             // toolStripButton6
             // 
@@ -128,7 +128,7 @@ namespace QAVIS
             this.toolStripButton6.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.toolStripButton6.Image = global::QAVIS.Resource1.Image4;
             this.toolStripButton6.Name = "toolStripButton6";
-            this.toolStripButton6.Click += new System.EventHandler(this.toolStripButton6_Click_1);
+            this.toolStripButton6.Click += new System.EventHandler(this.toolStripButton6_Click);
             // 
             // toolStripButton8
             // 
@@ -136,7 +136,7 @@ namespace QAVIS
             this.toolStripButton8.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.toolStripButton8.Image = global::QAVIS.Resource1.Image19;
             this.toolStripButton8.Name = "toolStripButton8";
-            this.toolStripButton8.Click += new System.EventHandler(this.toolStripButton6_Click);
+            this.toolStripButton8.Click += new System.EventHandler(this.toolStripButton8_Click);
             // 
             // m_timer
             // 

@@ -665,7 +665,7 @@ namespace QAVIS
 
 		#endregion
 
-		private void toolStripButton1_Click(object sender, EventArgs e)
+		private void tsbSpectrum_Click(object sender, EventArgs e)
 		{
 			Spectrum2d sp = NewSpectrum2dModel();
 			sp.m_plotMode = Spectrum2d.PlotMode.Spectrum;
@@ -684,7 +684,7 @@ namespace QAVIS
 		/// another. Releasing one here leaves the selector owned by the Ifc view alone, so closing
 		/// that view can free the selector.
 		/// </summary>
-		private void toolStripButton2_Click(object sender, EventArgs e)
+		private void tsbIfc_Click(object sender, EventArgs e)
 		{
 			Spectrum2d sp = NewSpectrum2dModel();
 			sp.m_plotMode = Spectrum2d.PlotMode.None;
@@ -698,7 +698,7 @@ namespace QAVIS
 				m_timer.Enabled = true;
 		}
 
-		private void toolStripButton3_Click(object sender, EventArgs e)
+		private void tsbIsc_Click(object sender, EventArgs e)
 		{
 			Spectrum2d sp = NewSpectrum2dModel();
 			sp.m_plotMode = Spectrum2d.PlotMode.None;
@@ -834,7 +834,7 @@ namespace QAVIS
 
         #region Procedures to open views of new models
 
-		private void toolStripButton5_Click(object sender, EventArgs e)
+		private void tsbTimebase_Click(object sender, EventArgs e)
 		{
 			Size monSz = SystemInformation.PrimaryMonitorSize;
 			// The point selector starts at three quarters of the width and one quarter of the
@@ -897,7 +897,7 @@ namespace QAVIS
 		{
 		}
 		
-		private void toolStripButton6_Click(object sender, EventArgs e)
+		private void toolStripButton8_Click(object sender, EventArgs e)
 		{
 			m_onTimer = !m_onTimer;
 			if (m_onTimer)
@@ -926,7 +926,7 @@ namespace QAVIS
 			}
 		}
 		
-		private void toolStripButton6_Click_1(object sender, EventArgs e)
+		private void toolStripButton6_Click(object sender, EventArgs e)
 		{
 			m_mediator.Open(this,	
 			                m_sourceType
@@ -1127,7 +1127,7 @@ namespace QAVIS
 		{
 		}
 		
-		private void toolStripButton2_Click_1(object sender, EventArgs e)
+		private void toolStripButton2_Click(object sender, EventArgs e)
 		{
 			Magnifier model = new Magnifier();
 			MagnifierView v = new MagnifierView(model, this);

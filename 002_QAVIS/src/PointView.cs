@@ -59,7 +59,7 @@ namespace QAVIS
 			m_selector = (PointSelector) sp.GetSelector();
 			m_parent = mf;
 
-			this.FormClosing += new FormClosingEventHandler( SectionView_FormClosing );
+			this.FormClosing += new FormClosingEventHandler( PointView_FormClosing );
 			button1Image = Resource1.Image13;
 			button1Text = Strings.StrCapTimebaseDeflection;
 			SetCaption();
@@ -319,7 +319,7 @@ namespace QAVIS
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		void SectionView_FormClosing( object sender, FormClosingEventArgs e )
+		void PointView_FormClosing( object sender, FormClosingEventArgs e )
 		{
 		}
 		/// <summary>

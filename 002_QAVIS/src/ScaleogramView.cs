@@ -96,7 +96,7 @@ namespace QAVIS
 			m_selector = model.GetSelector();
 			m_model = model;
 			m_parent = parent;
-			model.Calculated += new EventHandler(sp1d_Calculated);
+			model.Calculated += new EventHandler(model_Calculated);
 
 			InitializeComponent();
 
@@ -104,7 +104,7 @@ namespace QAVIS
 		}
 		
 		/*********************** recalculation events handlers ***********************/
-		private void sp1d_Calculated(object sender, System.EventArgs e)
+		private void model_Calculated(object sender, System.EventArgs e)
 		{
 			UpdateView();
 		}
@@ -388,7 +388,7 @@ namespace QAVIS
 		/// <summary>
 		/// Set while the crosshair is drawn, so leaving the image triggers one redraw to erase it.
 		/// </summary>
-		bool mm_flag = false;
+		bool m_crosshairShown = false;
 
 		private void ScaleogramView_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
@@ -396,27 +396,27 @@ namespace QAVIS
 			{
 				SetInfo(e.Location);
 				UpdateView();
-				mm_flag = true;
+				m_crosshairShown = true;
 			}
 			else
 			{
 				info.Clear();
-				if (mm_flag && !m_onTimer)
+				if (m_crosshairShown && !m_onTimer)
 				{
 					UpdateView();
 				}
-				mm_flag = false;
+				m_crosshairShown = false;
 			}
 		}
 
 		private void ScaleogramView_MouseLeave(object sender, System.EventArgs e)
 		{
 			info.Clear();
-			if (mm_flag && !m_onTimer)
+			if (m_crosshairShown && !m_onTimer)
 			{
 				UpdateView();
 			}
-			mm_flag = false;
+			m_crosshairShown = false;
 		}
 
 		private void SetInfo(Point p)

@@ -41,7 +41,7 @@ namespace QAVIS
 
         private void ifc_FormClosed(object sender,FormClosedEventArgs e)
         {
-            tsbIfsMarkers.Enabled = false;
+            tsbIfcMarkers.Enabled = false;
             if (m_markers == Markers.IfcMarkers)
             {
                 m_markers = Markers.None;
@@ -145,7 +145,7 @@ namespace QAVIS
             // spectrum size triggers ResizeView.
             tsbIfc.Text = Strings.StrIfc;
             tsbIsc.Text = Strings.StrIsc;
-            tsbIfsMarkers.Text = Strings.StrIfcMarkers;
+            tsbIfcMarkers.Text = Strings.StrIfcMarkers;
             tsbIscMarkers.Text = Strings.StrIscMarkers;
             tsbLog.Text = Strings.StrLogScale;
             tsbOptions.Text = Strings.StrOptions;
@@ -449,7 +449,7 @@ namespace QAVIS
             // The view is looked up again on every update because the Ifc/Isc views can be opened
             // or closed at any time. This also sets the availability of the marker buttons.
             IfcView m_ifcView=(IfcView)m_parent.FindView(m_spectrum.GetIfc());
-            tsbIfsMarkers.Enabled = m_ifcView!=null;
+            tsbIfcMarkers.Enabled = m_ifcView!=null;
             // The FormClosed handler is attached only when a different view instance appears. This
             // keeps the same view from getting duplicate handlers on every update.
             if (m_ifcView!=null && this.m_ifcView != m_ifcView)
@@ -1138,7 +1138,7 @@ namespace QAVIS
         private TrackBar trackBar1;
         private ToolStripButton tsbAutoscale;
         private ToolStripButton tsbSource;
-        private ToolStripButton tsbIfsMarkers;
+        private ToolStripButton tsbIfcMarkers;
         private ToolStripButton tsbIscMarkers;
         private ToolStripButton tsbOptions;
         private Panel panelInfo;
@@ -1161,7 +1161,7 @@ namespace QAVIS
             this.tsbApodization = new ToolStripButton();
             this.tsbSource = new ToolStripButton();
             this.tsbSave = new ToolStripButton();
-            this.tsbIfsMarkers = new ToolStripButton();
+            this.tsbIfcMarkers = new ToolStripButton();
             this.tsbIscMarkers = new ToolStripButton();
             this.tsbStatistics = new ToolStripButton();
             this.panelTools = new Panel();
@@ -1188,7 +1188,7 @@ namespace QAVIS
             this.tsbApodization,
             this.tsbSource,
             this.tsbSave,
-            this.tsbIfsMarkers,
+            this.tsbIfcMarkers,
             this.tsbIscMarkers,
             this.tsbStatistics});
             this.toolStrip1.Location = new Point(0, 0);
@@ -1276,15 +1276,15 @@ namespace QAVIS
             this.tsbSave.Text = "Сохранить результат Ctrl+S";
             this.tsbSave.Click += new EventHandler(this.toolStripButton10_Click);
             // 
-            // tsbIfsMarkers
+            // tsbIfcMarkers
             // 
-            this.tsbIfsMarkers.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this.tsbIfsMarkers.Enabled = false;
-            this.tsbIfsMarkers.Image = Resource1.Image7;
-            this.tsbIfsMarkers.ImageTransparentColor = Color.Magenta;
-            this.tsbIfsMarkers.Name = "tsbIfsMarkers";
-            this.tsbIfsMarkers.Size = new Size(23, 20);
-            this.tsbIfsMarkers.Click += new EventHandler(this.toolStripButton5_Click);
+            this.tsbIfcMarkers.DisplayStyle = ToolStripItemDisplayStyle.Image;
+            this.tsbIfcMarkers.Enabled = false;
+            this.tsbIfcMarkers.Image = Resource1.Image7;
+            this.tsbIfcMarkers.ImageTransparentColor = Color.Magenta;
+            this.tsbIfcMarkers.Name = "tsbIfcMarkers";
+            this.tsbIfcMarkers.Size = new Size(23, 20);
+            this.tsbIfcMarkers.Click += new EventHandler(this.toolStripButton5_Click);
             // 
             // tsbIscMarkers
             // 
