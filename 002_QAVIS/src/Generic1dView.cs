@@ -871,7 +871,7 @@ namespace QAVIS
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            if (msg.Msg == 0x100 || msg.Msg == 0x104)
+            if (msg.Msg == Win32.WM_KEYDOWN || msg.Msg == Win32.WM_SYSKEYDOWN)
             {
                 if (keyData == (Keys.S | Keys.Control))
                 {

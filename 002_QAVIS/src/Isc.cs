@@ -665,9 +665,7 @@ namespace QAVIS
 		}
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			const int WM_KEYDOWN=0x100;
-			const int WM_SYSKEYDOWN=0x104;
-			if (msg.Msg==WM_KEYDOWN || msg.Msg==WM_SYSKEYDOWN)
+			if (msg.Msg==Win32.WM_KEYDOWN || msg.Msg==Win32.WM_SYSKEYDOWN)
 			{
 				// Ctrl+S saves, and the key is still passed on to the base handler.
 				if (keyData==(Keys.Control|Keys.S))

@@ -178,9 +178,9 @@ namespace QAVIS
 		/// <returns></returns>
 		protected override bool ProcessCmdKey( ref Message msg, Keys keyData )
 		{
-			// 256 and 260 are WM_KEYDOWN and WM_SYSKEYDOWN; without this filter a shortcut could
+			// Only WM_KEYDOWN and WM_SYSKEYDOWN pass; without this filter a shortcut could
 			// fire on other key messages too.
-			if( msg.Msg == 256 || msg.Msg == 260 )
+			if( msg.Msg == Win32.WM_KEYDOWN || msg.Msg == Win32.WM_SYSKEYDOWN )
 			{
 				if( keyData == ( Keys.I | Keys.Control ) )
 					m_model.Increase();

@@ -585,7 +585,7 @@ namespace QAVIS
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
 			// Catch Ctrl+S and save the result
-			if (msg.Msg == 0x0100 || msg.Msg == 0x0104)
+			if (msg.Msg == Win32.WM_KEYDOWN || msg.Msg == Win32.WM_SYSKEYDOWN)
 			{
 				if (keyData == (Keys.Control | Keys.S))
 				{

@@ -1038,7 +1038,7 @@ namespace QAVIS
         {
             // The save shortcut is handled only for key-down messages (WM_KEYDOWN and
             // WM_SYSKEYDOWN), so it fires once per press.
-            if (msg.Msg == 0x0100 || msg.Msg == 0x0104)
+            if (msg.Msg == Win32.WM_KEYDOWN || msg.Msg == Win32.WM_SYSKEYDOWN)
             {
                 if (keyData == (Keys.S | Keys.Control))
                     m_spectrum.SaveResult();
