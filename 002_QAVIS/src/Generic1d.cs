@@ -78,7 +78,7 @@ public class Generic1d
 		set{
 			// Values outside SM_NONE..SM_TRIANGULAR are ignored and leave the current method in
 			// place.
-			if((value < 0)||(value > 2))return;
+			if((value < SM_NONE)||(value > SM_TRIANGULAR))return;
 			m_smoothingMethod = value;
 			SetSSO();
 			SetFSO();
@@ -116,18 +116,18 @@ public class Generic1d
 	{
 		if(m_smoothingWindowF == 1 || m_smoothingMethod == SM_NONE)
 		{
-			CGeneric1dSpectrumSmoothing(m_ptr, 0, 1, null);
+			CGeneric1dSpectrumSmoothing(m_ptr, SM_NONE, 1, null);
 			return;
 		}
 		if(m_smoothingMethod == SM_RECTANGULAR)
 		{
-			CGeneric1dSpectrumSmoothing(m_ptr, 1, m_smoothingWindowF, null);
+			CGeneric1dSpectrumSmoothing(m_ptr, SM_RECTANGULAR, m_smoothingWindowF, null);
 			return;
 		}
 		else
 		{
 			float[] mask = CalculateMask(m_smoothingWindowF);
-			CGeneric1dSpectrumSmoothing(m_ptr, 2, m_smoothingWindowF, mask);
+			CGeneric1dSpectrumSmoothing(m_ptr, SM_TRIANGULAR, m_smoothingWindowF, mask);
 			return;
 		}
 	}
@@ -136,18 +136,18 @@ public class Generic1d
 	{
 		if(m_smoothingWindowS == 1 || m_smoothingMethod == SM_NONE)
 		{
-			CGeneric1dSourceSmoothing(m_ptr, 0, 1, null);
+			CGeneric1dSourceSmoothing(m_ptr, SM_NONE, 1, null);
 			return;
 		}
 		if(m_smoothingMethod == SM_RECTANGULAR)
 		{
-			CGeneric1dSourceSmoothing(m_ptr, 1, m_smoothingWindowS, null);
+			CGeneric1dSourceSmoothing(m_ptr, SM_RECTANGULAR, m_smoothingWindowS, null);
 			return;
 		}
 		else
 		{
 			float[] mask = CalculateMask(m_smoothingWindowS);
-			CGeneric1dSourceSmoothing(m_ptr, 2, m_smoothingWindowS, mask);
+			CGeneric1dSourceSmoothing(m_ptr, SM_TRIANGULAR, m_smoothingWindowS, mask);
 			return;
 		}
 	}

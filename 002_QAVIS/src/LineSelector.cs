@@ -65,8 +65,8 @@ namespace QAVIS
             if (width % 2 != 1)
                 width++;
 
-            if (width < 1)
-                width = 1;
+            if (width < MIN_WIDTH)
+                width = MIN_WIDTH;
 
             if(width>MAX_WIDTH)
                 width = MAX_WIDTH;
@@ -436,14 +436,13 @@ namespace QAVIS
 
             Point t = new Point();
 
-            int l = MIN_LENGTH;
             // The drag circle is set past the opposite side's midpoint by MIN_LENGTH + DIST along
             // the normal.
-            t.X = mid.X - (int)(Math.Cos(AlphaR) * (l + DIST));
-            t.Y = mid.Y + (int)(Math.Sin(AlphaR) * (l + DIST));
+            t.X = mid.X - (int)(Math.Cos(AlphaR) * (MIN_LENGTH + DIST));
+            t.Y = mid.Y + (int)(Math.Sin(AlphaR) * (MIN_LENGTH + DIST));
 
              path = new GraphicsPath();
-            path.AddEllipse(t.X - l, t.Y - l, TRIANGLE_SIDE, TRIANGLE_SIDE);
+            path.AddEllipse(t.X - MIN_LENGTH, t.Y - MIN_LENGTH, TRIANGLE_SIDE, TRIANGLE_SIDE);
             edge.AddPath(path, false);
             m_circle = new Region(path);
             path.Dispose();

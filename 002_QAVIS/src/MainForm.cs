@@ -120,7 +120,7 @@ namespace QAVIS
 			m_filters[3].cutoff2 = 0.5;
 			m_filters[3].name = "HP";
 			
-			m_sourceType = 0; // no selected processing
+			m_sourceType = SourceTypes.Intensity; // no selected processing
 			
             // The time stamps of the most recent timer ticks, used to measure the real update
             // interval.

@@ -10,8 +10,7 @@ namespace QAVIS
 	static class Plotter
 	{
 		/// <summary>
-		/// Vertical padding in pixels; DrawPolyline hardcodes the same 7 rather than reading this
-		/// constant, so changing it alone does not move the curve.
+		/// Vertical padding in pixels that DrawPolyline leaves above and below the curve.
 		/// </summary>
 		public const int margin = 7;
 		/// <summary>
@@ -60,11 +59,11 @@ namespace QAVIS
 		{
 			// The drawable height leaves 7 pixels top and bottom; for rect.Height = 200 the curve
 			// spans 186 pixels.
-			int height = rect.Height - 7 * 2;
+			int height = rect.Height - margin * 2;
 			// If maxValue equals minValue the divisor is zero, and float division gives Infinity
 			// or NaN instead of throwing; that case is caught below.
 			float coeff = height / ( maxValue - minValue );
-			int top = rect.Bottom - 7;
+			int top = rect.Bottom - margin;
 			// One pixel per sample, with the curve centred horizontally; a 100-sample array in a
 			// 300-pixel rect starts at x = 100.
 			int left = ( rect.Width - data.Length ) / 2;

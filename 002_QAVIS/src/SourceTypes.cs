@@ -19,9 +19,9 @@ namespace QAVIS
         {
             switch (i)
             {
-                case 0: return "I";
-                case 1: return "R";
-                case 2: return "G";
+                case Intensity: return "I";
+                case Red: return "R";
+                case Green: return "G";
                 default: return "B";
             }
         }

@@ -634,7 +634,7 @@ namespace QAVIS
 			{
 				// With no plot, the returned bitmap handle is ignored and m_hbmp keeps its
 				// previous value.
-				CSpectrum2dCalculate(m_pSpectrum2d, r.Left, r.Top, m_amplifier, adjust, apfunc, 0, m_logarithmicScale,
+				CSpectrum2dCalculate(m_pSpectrum2d, r.Left, r.Top, m_amplifier, adjust, apfunc, (int)PlotMode.None, m_logarithmicScale,
 					m_settings.Palette, m_stats, m_hist);
 			}
 

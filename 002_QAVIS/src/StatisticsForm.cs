@@ -38,7 +38,7 @@ namespace QAVIS
             {
                 // There are four pixels per bar after a 10 px margin on each side, capped at 256
                 // bars. For example, a width of 252 gives (252-20)/4 = 58 bars.
-                return Math.Min(256, (this.ClientRectangle.Width - 20) / 4);
+                return Math.Min(256, (this.ClientRectangle.Width - 2 * margin) / 4);
             }
         }
 
