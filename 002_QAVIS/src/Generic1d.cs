@@ -80,8 +80,8 @@ public class Generic1d
 			// place.
 			if((value < SM_NONE)||(value > SM_TRIANGULAR))return;
 			m_smoothingMethod = value;
-			SetSSO();
-			SetFSO();
+			SetSourceSmoothing();
+			SetSpectrumSmoothing();
 		}
 	}
 
@@ -94,7 +94,7 @@ public class Generic1d
 			// An even window is raised to the next odd value so the mask has a single centre
 			// element; 4 becomes 5.
 			if(m_smoothingWindowS % 2 != 1)m_smoothingWindowS++;
-			SetSSO();
+			SetSourceSmoothing();
 		}
 	}
 
@@ -105,14 +105,14 @@ public class Generic1d
 			if(value <= 0)return;
 			m_smoothingWindowF = value;
 			if(m_smoothingWindowF % 2 != 1)m_smoothingWindowF++;
-			SetFSO();
+			SetSpectrumSmoothing();
 		}
 	}
 
 	/// <summary>
 	/// Window 1 or SM_NONE selects native mode 0 without a mask.
 	/// </summary>
-	protected void SetFSO()
+	protected void SetSpectrumSmoothing()
 	{
 		if(m_smoothingWindowF == 1 || m_smoothingMethod == SM_NONE)
 		{
@@ -132,7 +132,7 @@ public class Generic1d
 		}
 	}
 
-	protected void SetSSO()
+	protected void SetSourceSmoothing()
 	{
 		if(m_smoothingWindowS == 1 || m_smoothingMethod == SM_NONE)
 		{
@@ -153,8 +153,8 @@ public class Generic1d
 	}
 
 	/// <summary>
-	/// Returns null unless the method is triangular; SetSSO and SetFSO only reach here for window
-	/// above 1 with the triangular method.
+	/// Returns null unless the method is triangular; SetSourceSmoothing and SetSpectrumSmoothing
+	/// only reach here for window above 1 with the triangular method.
 	/// </summary>
 	private float[] CalculateMask(int window)//triangular
 	{            
@@ -222,7 +222,7 @@ public class Generic1d
 		m_interpolate = false;
 	}
 
-	public void SetIntepolationParam(int left, int right, int n)
+	public void SetInterpolationParam(int left, int right, int n)
 	{
 		if(left == right)return;
 		// When no zoom is active, left and right are taken as raw spectrum indices.

@@ -788,11 +788,11 @@ namespace QAVIS
 
                 if (x < m_sltBound)
                 {
-                    m_spectrum.SetIntepolationParam(x, m_sltBound, fft);
+                    m_spectrum.SetInterpolationParam(x, m_sltBound, fft);
                 }
                 else
                 {
-                    m_spectrum.SetIntepolationParam(m_sltBound, x, fft);
+                    m_spectrum.SetInterpolationParam(m_sltBound, x, fft);
                 }
 
                 if (x != m_sltBound)

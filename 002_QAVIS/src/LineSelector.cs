@@ -626,7 +626,7 @@ namespace QAVIS
                     // The move is undone when it would bring the ends closer than MIN_LENGTH, so
                     // the line never shrinks below ten pixels. m_prevCP is not advanced, so the
                     // next step is measured from the same cursor point.
-                    if (Length1 < MIN_LENGTH)
+                    if (CurrentLength < MIN_LENGTH)
                     {
                         m_vertex2.X -= pdx;
                         m_vertex2.Y -= pdy;
@@ -640,7 +640,7 @@ namespace QAVIS
 
                     m_vertex1.X += pdx;
                     m_vertex1.Y += pdy;
-                    if (Length1 < MIN_LENGTH)
+                    if (CurrentLength < MIN_LENGTH)
                     {
                         m_vertex1.X -= pdx;
                         m_vertex1.Y -= pdy;
@@ -752,7 +752,7 @@ namespace QAVIS
             }
         }
 
-        private int Length1
+        private int CurrentLength
         {
             // Same as Length but on the live ends during a reshape; Length reads the saved ends.
             get

@@ -275,7 +275,7 @@ namespace QAVIS
 			sp.m_plotMode = Spectrum2d.PlotMode.Spectrum;
 			SpectrumView v = new SpectrumView(sp, this);
 			AddView(v);
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 		}
 
 		/// <summary>
@@ -405,7 +405,7 @@ namespace QAVIS
 				return;
 			}
 			Scaleogram s = sp.NewScaleogram();
-			s.GetSelector().RecCountInc();
+			s.GetSelector().RefCountInc();
 			// The scaleogram joins the model list. The timer skips it because it has a parent, so
 			// the source spectrum below is calculated instead in manual mode.
 			m_modelList.Add(s);
@@ -438,7 +438,7 @@ namespace QAVIS
 			}
 			// increment selector reference counter to prevent it from closing when
 			// at least one of his descendants is Open
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 			
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
@@ -456,7 +456,7 @@ namespace QAVIS
 					return;
 				}
 			}
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 			
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
@@ -472,7 +472,7 @@ namespace QAVIS
 				((Form)oldV).Activate();
 			    return (IfcView)oldV;
 			}
-			((RectSelector)sp.GetSelector()).RecCountInc();
+			((RectSelector)sp.GetSelector()).RefCountInc();
 			Ifc m = sp.NewIfc();
             NewRecordableModel(m);
 			m_modelList.Add(m);
@@ -527,7 +527,7 @@ namespace QAVIS
 				((Form)oldV).Activate();
 				return (IscView)oldV;
 			}
-			((RectSelector)sp.GetSelector()).RecCountInc();
+			((RectSelector)sp.GetSelector()).RefCountInc();
 			Isc m = sp.NewIsc();
             NewRecordableModel(m);
 			m_modelList.Add(m);
@@ -586,7 +586,7 @@ namespace QAVIS
 				// spectrum can create a new one later.
 				if (model.GetType() == typeof(Scaleogram))
 				{
-					((Scaleogram)model).Spectrum01d.CloseScaleogram();
+					((Scaleogram)model).Source.CloseScaleogram();
 				}
 				model.DisposeModel();
 				return;
@@ -608,7 +608,7 @@ namespace QAVIS
 		private Spectrum2d NewSpectrum2dModel()
 		{
 			RectSelector sel = new RectSelector();
-			sel.RecCountInc();
+			sel.RefCountInc();
 			sel.Show();
 			sel.SelectorDrag += new EventHandler(SelectorDragReshape);
 			sel.SelectorReshape += new EventHandler(SelectorDragReshape);
@@ -739,7 +739,7 @@ namespace QAVIS
 			{
 				sp.Calculate();
 			}
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
 			SectionView v = new SectionView(sp, graph, this);
@@ -840,7 +840,7 @@ namespace QAVIS
 			// The point selector starts at three quarters of the width and one quarter of the
 			// height. On a 1920x1080 screen that is (1440, 270).
 			PointSelector psel = new PointSelector(new Point(monSz.Width / 4 * 3, monSz.Height / 4), 9);
-			psel.RecCountInc();
+			psel.RefCountInc();
 			psel.Show();
 			psel.SelectorDrag += new EventHandler(SelectorDragReshape);
 			psel.SelectorReshape += new EventHandler(SelectorDragReshape);
@@ -1103,7 +1103,7 @@ namespace QAVIS
 		private void toolStripButton9_Click(object sender, EventArgs e)
 		{
 			RectSelector sel = new RectSelector();
-			sel.RecCountInc();
+			sel.RefCountInc();
 			sel.Visible = true;
 			// The correlation model is built around a selector that already holds one reference.
 			// The drag handlers are attached after the view is added.

@@ -69,7 +69,7 @@ namespace QAVIS
 			Scale2 = Math.Max(4, source.Length / 2);
 		}
 
-		public Generic1d Spectrum01d
+		public Generic1d Source
 		{
 			get { return m_source; }
 		}

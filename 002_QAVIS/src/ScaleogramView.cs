@@ -70,7 +70,7 @@ namespace QAVIS
 
 			// A point spectrum gives a time axis, so the source button and the distance tooltip
 			// are relabelled for time.
-			if (m_model.Spectrum01d.GetType() == typeof(Spectrum0d))
+			if (m_model.Source.GetType() == typeof(Spectrum0d))
 			{
 				tsbSource.Image = Resource1.Image13;
 				tsbSource.Text = Strings.StrTimebase;

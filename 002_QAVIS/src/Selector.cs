@@ -124,7 +124,7 @@ namespace QAVIS
         /// drops to zero.
         /// </summary>
         public void
-        RecCountInc()
+        RefCountInc()
         {
             refCount++;
         }

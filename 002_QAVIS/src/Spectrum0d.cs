@@ -104,8 +104,8 @@ namespace QAVIS
 
             m_selector = selector;          // Выбрать текущий селектор
             m_selectedDiameter = selector.SelectedDiameter;
-            SetSSO();
-            SetFSO();
+            SetSourceSmoothing();
+            SetSpectrumSmoothing();
 
             // The recording timer starts at construction and restarts on each ClearBuffer.
             m_systime = Environment.TickCount;
@@ -151,8 +151,8 @@ namespace QAVIS
 
                 // The smoothing and the log-magnitude mode belong to the native object, so they
                 // have to be applied again to each newly created one.
-                SetSSO();
-                SetFSO();
+                SetSourceSmoothing();
+                SetSpectrumSmoothing();
                 if (m_decibels)
                     CGeneric1dFunction(m_ptr, SpectrumMode.LogMagnitude);
             }
@@ -252,8 +252,8 @@ namespace QAVIS
 
                 m_ptr = CreateCSpectrum0d(m_selector.SelectedDiameter / 2, m_length);
 
-                SetSSO();
-                SetFSO();
+                SetSourceSmoothing();
+                SetSpectrumSmoothing();
                 if (m_decibels)
                     CGeneric1dFunction(m_ptr, SpectrumMode.LogMagnitude);
 

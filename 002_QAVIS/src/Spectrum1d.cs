@@ -132,17 +132,17 @@ namespace QAVIS
 			m_ptr = CreateCSpectrum1d(m_length);
             // The new native object starts without smoothing: the settings are pushed to it, and
             // again after a window is capped at half the new length.
-            SetSSO();
-            SetFSO();
+            SetSourceSmoothing();
+            SetSpectrumSmoothing();
             if (m_smoothingWindowS > m_length / 2)
             {
                 m_smoothingWindowS = m_length / 2;
-                SetSSO();
+                SetSourceSmoothing();
             }
             if (m_smoothingWindowF > m_length / 2)
             {
                 m_smoothingWindowF = m_length / 2;
-                SetFSO();
+                SetSpectrumSmoothing();
             }
             // The new native object starts with default settings, so log-magnitude mode must be
             // applied again.

@@ -66,7 +66,7 @@ namespace QAVIS
 		#region Model plugin data
 #endregion
 
-		public static bool _ELLIPSES_ = true;
+		public static bool Ellipses = true;
 
 		[DllImport("QAVISwin32.dll", EntryPoint = "CreateCSpectrum2d")]
 		private static extern System.IntPtr CreateCSpectrum2d(int cx, int cy, int spw, int sph, int mode);

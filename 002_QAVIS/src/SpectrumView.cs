@@ -186,7 +186,7 @@ namespace QAVIS
             info.ToolTips[1] = Strings.StrInfSpectrumDirection;
             info.ToolTips[2] = Strings.StrIntSpectrumPeriod;
 
-            DealWithThoseButtons();
+            UpdateMarkerButtons();
             // ApplyChanges is raised for every receiver, and m_mediator_ApplyChanges filters out
             // calls meant for other views.
             m_parent.m_mediator.ApplyChanges += new ViewParamMediator.ApplyChangesEventHandler(m_mediator_ApplyChanges);
@@ -433,7 +433,7 @@ namespace QAVIS
 			lgr.Dispose();
 			gr.Dispose();
 
-            DealWithThoseButtons();
+            UpdateMarkerButtons();
             if (m_statForm != null)
             {
                 m_statForm.SetStatistics(m_spectrum.Statistics,m_spectrum.Histogram);
@@ -444,7 +444,7 @@ namespace QAVIS
         /// <summary>
         /// Установка флага доступности кнопки перехода к соответствующему виду, установленного флага рисования меток
         /// </summary>
-        private void DealWithThoseButtons()
+        private void UpdateMarkerButtons()
         {
             // The view is looked up again on every update because the Ifc/Isc views can be opened
             // or closed at any time. This also sets the availability of the marker buttons.
@@ -479,7 +479,7 @@ namespace QAVIS
             // In ellipse mode, markers are stretched along the longer side so that they follow the
             // non-square spectrum. For example, a 512x256 spectrum gives ellipseX = 2 and ellipseY
             // = 1.
-            if (Spectrum2d._ELLIPSES_)
+            if (Spectrum2d.Ellipses)
             {
                 if (width < height)
                     ellipseY = (double)height / width;

@@ -133,7 +133,7 @@ namespace QAVIS.Tests
         {
             var view = Click<ScaleogramView>(main, "Сечение со скейлограммой");
             var model = (Scaleogram)view.GetModel();
-            var sp = (Spectrum1d)model.Spectrum01d;
+            var sp = (Spectrum1d)model.Source;
             Click(main, "Пауза");
             Show(Picture((x, y, r) => 128 + (int)(100 * Math.Sin(2 * Math.PI * x / 16))), 0, 0);
             // The view reads a period off the scale by a factor of its wavelet.

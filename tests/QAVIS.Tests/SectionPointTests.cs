@@ -65,7 +65,7 @@ namespace QAVIS.Tests
             sp.Calculate();
             Assert.Equal(10 * Math.Log10(peak), sp.Maximum, 3);
             // A drag over bins 100 (zero frequency) to 120 draws them over 201 points.
-            sp.SetIntepolationParam(100, 120, 201);
+            sp.SetInterpolationParam(100, 120, 201);
             sp.Calculate();
             Assert.Equal(201, sp.Result[0].Length);
             Assert.Equal(100, sp.MaximumIndex);
