@@ -8,21 +8,21 @@ namespace QAVIS
 	/// </summary>
 	class Clocker
 	{
-		StreamWriter str;
+		StreamWriter writer;
 
 		double marker;
 		int count;
 		double average;
 		bool opened;
 		/// <summary>
-		/// If the file cannot be opened the error is swallowed and str stays null; End, Flush and
+		/// If the file cannot be opened the error is swallowed and writer stays null; End, Flush and
 		/// Close then write nothing.
 		/// </summary>
 		public Clocker(string fileName)
 		{
 			try
 			{
-				str = new StreamWriter(fileName);
+				writer = new StreamWriter(fileName);
 				average = 0.0;
 				count = 0;
 				opened = true;
@@ -41,19 +41,19 @@ namespace QAVIS
 			// Incremental mean: after 10, then 20 ms, average is (10*1+20)/2 = 15.
 			average = (average * count + last)/(count+1);
 			count++;
-			if(opened)str.WriteLine(text + " : " + Convert.ToString(last));
+			if(opened)writer.WriteLine(text + " : " + Convert.ToString(last));
 		}
 		public void Flush()
 		{
-			if(opened)str.Flush();
+			if(opened)writer.Flush();
 		}
 		public void Close()
 		{
 			if(!opened)return;
-			str.WriteLine("mean = " + average.ToString());
+			writer.WriteLine("mean = " + average.ToString());
 			try
 			{
-				str.Close();
+				writer.Close();
 			}catch
 			{
 			}
@@ -67,7 +67,7 @@ namespace QAVIS
 		{
 			try
 			{
-				if(opened)str.Close();
+				if(opened)writer.Close();
 			}catch
 			{
 			}

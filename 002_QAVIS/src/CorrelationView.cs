@@ -373,10 +373,10 @@ namespace QAVIS
 			// Screen Y grows downward, so y is negated to make up positive relative to the centre.
 			int y = y0-p.Y;
 			int x = p.X-x0;
-			double fi, r, corr;
+			double fi, r, duration;
 			string unit;
             // Seconds spanned by the samples. Velocities are shift divided by this.
-            corr = AppSettings.CurrentFrequency.actualInterval*(m_model.NumberOfSamples-1)/1000d;
+            duration = AppSettings.CurrentFrequency.actualInterval*(m_model.NumberOfSamples-1)/1000d;
 
 			if(AppSettings.UseCorrelationMarkers)
 			{
@@ -384,8 +384,8 @@ namespace QAVIS
 				// marked on the source image.
 				if(m_model.Mode == Correlation.CALC_MODE.STATIC && max)
 				{
-					int x_shift = (int)(x/corr);
-					int y_shift = (int)(y/corr);
+					int x_shift = (int)(x/duration);
+					int y_shift = (int)(y/duration);
 					Point cm = new Point(x_shift, y_shift);
 					cm.X = x0 + x_shift;
 					cm.Y = y0 - y_shift;
@@ -413,8 +413,8 @@ namespace QAVIS
 			{
 				if(this.miSpeed.Checked && this.toolStripButton4.Checked)
 				{
-					info[1] = "Vx=" + Math.Round(x/corr*pixel_length,2).ToString() + unit+ "/c";
-					info[2] = "Vy=" + Math.Round(y/corr*pixel_length,2).ToString() + unit+ "/c";
+					info[1] = "Vx=" + Math.Round(x/duration*pixel_length,2).ToString() + unit+ "/c";
+					info[2] = "Vy=" + Math.Round(y/duration*pixel_length,2).ToString() + unit+ "/c";
 				}
 				else
 				{
@@ -431,7 +431,7 @@ namespace QAVIS
 				fi = fi+360;
 			info[1] = "Fi=" +System.Convert.ToString((int)fi);
 			if(this.miSpeed.Checked && this.toolStripButton4.Checked)
-				info[2] = "V=" +Math.Round(r/corr*pixel_length,2).ToString() + unit + "/c";
+				info[2] = "V=" +Math.Round(r/duration*pixel_length,2).ToString() + unit + "/c";
 			else
 				info[2] = "R=" + Math.Round(r*pixel_length,2).ToString() + unit;
 

@@ -532,11 +532,11 @@ namespace QAVIS
         /// </summary>
         private void SetTrack()
         {
-            int max = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
+            int mid = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
 
             if (m_mode == Mode.Source)
             {
-                trbAmplifier.Value = max;
+                trbAmplifier.Value = mid;
                 return;
             }
 
@@ -544,9 +544,9 @@ namespace QAVIS
                 m_spectrumPlotter.m_amplifier : m_corrPlotter.m_amplifier;
 
             if (x < 1)
-                trbAmplifier.Value = (int)((x - 1) / (1 - MIN_AMPLIFICATION) * max) + max;
+                trbAmplifier.Value = (int)((x - 1) / (1 - MIN_AMPLIFICATION) * mid) + mid;
             else
-                trbAmplifier.Value = (int)((x - 1) / (MAX_AMPLIFICATION - 1) * max) + max;
+                trbAmplifier.Value = (int)((x - 1) / (MAX_AMPLIFICATION - 1) * mid) + mid;
         }
 
         /// <summary>
@@ -554,14 +554,14 @@ namespace QAVIS
         /// </summary>
         private void trbAmplifier_Scroll(object sender, EventArgs e)
         {
-            int max = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
+            int mid = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
 
             float amp;
 
-            if (trbAmplifier.Value < max)
-                amp = (1.0f - MIN_AMPLIFICATION) / max * (trbAmplifier.Value - max) + 1;
+            if (trbAmplifier.Value < mid)
+                amp = (1.0f - MIN_AMPLIFICATION) / mid * (trbAmplifier.Value - mid) + 1;
             else
-                amp = (MAX_AMPLIFICATION - 1.0f) / max * (trbAmplifier.Value - max) + 1;
+                amp = (MAX_AMPLIFICATION - 1.0f) / mid * (trbAmplifier.Value - mid) + 1;
 
             if(m_mode == Mode.Correlation)
                 m_corrPlotter.m_amplifier = amp;
@@ -617,8 +617,8 @@ namespace QAVIS
                 controlLines.Remove(x2);
             else controlLines.Add(x2);
 
-            foreach (int dashi in controlLines)
-                if(dashi >= 0) xorPlotter.DrawLine(dashi, r.Top + 1, dashi, r.Bottom - 1);
+            foreach (int x in controlLines)
+                if(x >= 0) xorPlotter.DrawLine(x, r.Top + 1, x, r.Bottom - 1);
             
             m_controlLines[0] = x1;
             m_controlLines[1] = x2;
@@ -784,15 +784,15 @@ namespace QAVIS
                 p.X = Math.Max(Math.Min(p.X, shift + len), shift);
                 int x = p.X - shift;
 
-                int fft = DrawingRectangle.Width - 14;
+                int pointCount = DrawingRectangle.Width - 14;
 
                 if (x < m_sltBound)
                 {
-                    m_spectrum.SetInterpolationParam(x, m_sltBound, fft);
+                    m_spectrum.SetInterpolationParam(x, m_sltBound, pointCount);
                 }
                 else
                 {
-                    m_spectrum.SetInterpolationParam(m_sltBound, x, fft);
+                    m_spectrum.SetInterpolationParam(m_sltBound, x, pointCount);
                 }
 
                 if (x != m_sltBound)

@@ -137,10 +137,10 @@ namespace QAVIS
 		private string FileHeader(NumberFormatInfo nfi)
 		{
 			string s="# Интегральная частотная характеристика\n";
-			double kmul=AppSettings.PixelLength;
-			string pixelsuf=AppSettings.PixelUnits;
-			s+="# Размер маркера = "+(m_selector.SelectedRectangle.Width*kmul).ToString(nfi)+pixelsuf+" x "
-				+(m_selector.SelectedRectangle.Height*kmul).ToString(nfi)+pixelsuf+"\n";
+			double pixelLength=AppSettings.PixelLength;
+			string pixelUnits=AppSettings.PixelUnits;
+			s+="# Размер маркера = "+(m_selector.SelectedRectangle.Width*pixelLength).ToString(nfi)+pixelUnits+" x "
+				+(m_selector.SelectedRectangle.Height*pixelLength).ToString(nfi)+pixelUnits+"\n";
 			s+="# Сектор = "+m_param.angle1.ToString(nfi)+" ± "+(m_param.angle2/2).ToString(nfi)+(m_param.Full?" и противоположный\n":"\n");
 			s+="# Количество колец = "+m_param.N.ToString(nfi)+"\n";
 			s+="# Радиус первого кольца = "+m_param.Radius1P.ToString(nfi)+"%\n";

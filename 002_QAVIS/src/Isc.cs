@@ -189,11 +189,11 @@ namespace QAVIS
 		private string FileHeader(NumberFormatInfo nfi)
 		{
 			string s="# Интегральная пространственная характеристика\n";
-			double kmul=AppSettings.PixelLength;
-			string pixelsuf=AppSettings.PixelUnits;
-			double selwidth=m_selector.SelectedRectangle.Width*kmul;
-			double selheight=m_selector.SelectedRectangle.Height*kmul;
-			string sel=selwidth.ToString(nfi)+pixelsuf+" x "+selheight.ToString(nfi)+pixelsuf;
+			double pixelLength=AppSettings.PixelLength;
+			string pixelUnits=AppSettings.PixelUnits;
+			double selwidth=m_selector.SelectedRectangle.Width*pixelLength;
+			double selheight=m_selector.SelectedRectangle.Height*pixelLength;
+			string sel=selwidth.ToString(nfi)+pixelUnits+" x "+selheight.ToString(nfi)+pixelUnits;
 			s+="# Размер маркера = "+sel+"\n";
 			s+="# Количество секторов = "+m_param.N.ToString(nfi)+"\n";
 			s+="# Радиус первого кольца = "+m_param.Radius1P.ToString(nfi)+"%\n";
@@ -216,8 +216,6 @@ namespace QAVIS
 			// A fixed decimal point keeps the files independent of the system locale.
 			nfi.NumberDecimalSeparator=".";
 			wr.WriteLine(FileHeader(nfi));
-			double kmul=AppSettings.PixelLength;
-			string pixelsuf=AppSettings.PixelUnits;
 			wr.WriteLine("# Количество каналов");
 			wr.WriteLine(1);
 			wr.WriteLine("# Количество точек");

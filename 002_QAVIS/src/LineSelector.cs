@@ -170,8 +170,8 @@ namespace QAVIS
             // line; marker ticks are drawn across the line with it.
             double AlphaR = Math.PI/2 - Math.Atan2(b.Y - a.Y, b.X - a.X);
 
-            int l1 = m_width/2;
-            int l2 = Length;
+            int halfWidth = m_width/2;
+            int length = Length;
 
             Pen p = AppSettings.MarkerPen;
 
@@ -179,11 +179,11 @@ namespace QAVIS
             {
                 // Linear interpolation from vertex1 (f2 = 0) to vertex2 (f2 = 1) by the marker
                 // position in pixels along the line.
-                double f2 = ((double)m_spaceMarker) / l2;
-                double f1 = ((double)(l2 - m_spaceMarker)) / l2;
+                double f2 = ((double)m_spaceMarker) / length;
+                double f1 = ((double)(length - m_spaceMarker)) / length;
 
                 Point m = new Point((int)(a.X*f1 + b.X*f2),(int)(a.Y*f1 + b.Y*f2));
-                int h = Math.Max(2, l1);
+                int h = Math.Max(2, halfWidth);
                 int p1x = (int)(m.X - Math.Cos(AlphaR) * h);
                 int p1y = (int)(m.Y + Math.Sin(AlphaR) * h);
                 int p2x = (int)(m.X + Math.Cos(AlphaR) * h);
@@ -214,7 +214,7 @@ namespace QAVIS
                 float my = (float)(a.Y + b.Y) / 2;
 
                 // Enough ticks to span the line: a length of 100 with period 30 gives 4.
-                int n = (int)Math.Ceiling(l2/m_period);
+                int n = (int)Math.Ceiling(length/m_period);
 
                 // Phase in radians becomes an offset along the line; a negative offset is wrapped
                 // into the first period.
@@ -227,11 +227,11 @@ namespace QAVIS
 
                 for (int i = 0; i < n; i++)
                 {
-                    double fOffset = x / l2;
-                    double fOrigin = (l2 - x) / l2;
+                    double fOffset = x / length;
+                    double fOrigin = (length - x) / length;
 
                     Point o = new Point((int)(a.X * fOrigin + b.X * fOffset), (int)(a.Y * fOrigin + b.Y * fOffset));
-                    int h = Math.Max(2, l1);
+                    int h = Math.Max(2, halfWidth);
 
                     int p1x = (int)(o.X - Math.Cos(AlphaR) * h);
                     int p1y = (int)(o.Y + Math.Sin(AlphaR) * h);

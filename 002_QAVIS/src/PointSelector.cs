@@ -34,7 +34,7 @@ namespace QAVIS
 		GraphicsPath edge; //края деталей формы
 
 		public DefaultsChangedEventHandler DiameterChanged;
-		Point prevCursorPoint; //предыдущая позиция курсора для изменения размеров
+		Point startCursorPoint; //предыдущая позиция курсора для изменения размеров
 
 		/// <summary>
 		/// Минимальное смещение от края формы.
@@ -84,10 +84,10 @@ namespace QAVIS
 				radius = savedRadius = value / 2;
 				int size = Width( radius );
 				int xLeft = center.X - size / 2;
-				int yLeft = center.Y - size / 2;
+				int yTop = center.Y - size / 2;
 				// The window is re-centred on the same screen point, so the point stays fixed
 				// while the window grows or shrinks.
-				SetDesktopBounds( xLeft, yLeft, size, size );
+				SetDesktopBounds( xLeft, yTop, size, size );
 				SetRegion();
 				Invalidate();
 				Update();
@@ -111,8 +111,8 @@ namespace QAVIS
 			savedRadius = this.radius = r;
 			int size = Width( radius );
 			int xLeft = center.X - size / 2;
-			int yLeft = center.Y - size / 2;
-			SetDesktopBounds( xLeft, yLeft, size, size );
+			int yTop = center.Y - size / 2;
+			SetDesktopBounds( xLeft, yTop, size, size );
 			SetRegion();
 		}
 		/// <summary>
@@ -171,7 +171,7 @@ namespace QAVIS
 		protected override void OnPaint( PaintEventArgs e )
 		{
 			Graphics g = e.Graphics;
-			Point relativeCursorl = PointToClient( Cursor.Position );
+			Point relativeCursor = PointToClient( Cursor.Position );
 			Point relativePoint = PointToClient( center );
 
 			//Нарисовать круг вокруг центра
@@ -182,13 +182,13 @@ namespace QAVIS
 			g.DrawEllipse( pen, relativePoint.X - x, relativePoint.Y - x, x * 2, x * 2 );
 
 			//Выделенность цветом в зависимости от положения курсора
-			if( circle.IsVisible( relativeCursorl ) )
+			if( circle.IsVisible( relativeCursor ) )
 				g.FillRegion( Brushes.Yellow, circle );
 			else
 				g.FillRegion( brush, circle );
 			// The triangle stays highlighted for the whole resize, even after the cursor leaves
 			// it.
-			if( triangle.IsVisible( relativeCursorl ) || triangleActive )
+			if( triangle.IsVisible( relativeCursor ) || triangleActive )
 				g.FillRegion( Brushes.Yellow, triangle );
 			else
 				g.FillRegion( brush, triangle );
@@ -239,8 +239,8 @@ namespace QAVIS
 		/// </summary>
 		protected override void OnReshape()
 		{
-			int dxInc = Cursor.Position.X - prevCursorPoint.X; //изменение по x
-			int dyInc = Cursor.Position.Y - prevCursorPoint.Y; //изменение по y
+			int dxInc = Cursor.Position.X - startCursorPoint.X; //изменение по x
+			int dyInc = Cursor.Position.Y - startCursorPoint.Y; //изменение по y
 			// Both axes count toward the change, so dragging diagonally down and to the right by
 			// 10 pixels grows the radius by 10.
 			int dRadius = ( dxInc + dyInc ) / 2;
@@ -255,9 +255,9 @@ namespace QAVIS
 
 			int size = Width( radius );
 			int xLeft = center.X - size / 2;
-			int yLeft = center.Y - size / 2;
+			int yTop = center.Y - size / 2;
 
-			SetDesktopBounds( xLeft, yLeft, size, size );
+			SetDesktopBounds( xLeft, yTop, size, size );
 			SetRegion();
 			Invalidate();
 		}
@@ -271,7 +271,7 @@ namespace QAVIS
 		{
 			// Deltas are measured from this fixed point instead of the previous event, so missed
 			// mouse events cause no drift.
-			prevCursorPoint = Cursor.Position;
+			startCursorPoint = Cursor.Position;
 			triangleActive = true;
 			savedRadius = radius;
 		}

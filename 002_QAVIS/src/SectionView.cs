@@ -229,26 +229,26 @@ namespace QAVIS
 			if (!receiver.Equals(this))
 				return;
 
-			SectionViewOptions m = (SectionViewOptions) param;
+			SectionViewOptions options = (SectionViewOptions) param;
 			Spectrum1d sp = m_spectrum as Spectrum1d;
 
 			// Pixel size
-			AppSettings.SetPixelSize(m.PixelLength, m.PixelUnits);
+			AppSettings.SetPixelSize(options.PixelLength, options.PixelUnits);
 
 			// Selector width
-			int i = m.SelectorWidth;
+			int width = options.SelectorWidth;
 			// Forces an odd selector width, presumably so the band is symmetric about the line;
 			// e.g. 4 becomes 3, 5 stays 5, and 0 becomes -1.
-			if (i % 2 == 0) i--;
-			m_selector.SelectedWidth = i;
+			if (width % 2 == 0) width--;
+			m_selector.SelectedWidth = width;
 			
 			// Panels visibility
-			panelInfo.Visible = m.ShowInfo;
-			panelTools.Visible = m.ShowTools;
+			panelInfo.Visible = options.ShowInfo;
+			panelTools.Visible = options.ShowTools;
 			SetCaption();
 			
 			// Sample accumulation
-			m_nSamples = m.CacheSize;
+			m_nSamples = options.CacheSize;
 			if (m_corr != null)
 				m_corr.NumberOfSamples = m_nSamples;
 			// Without timer updates nothing else recalculates, so the new cache size is applied by
@@ -257,8 +257,8 @@ namespace QAVIS
 				sp.Calculate();
 
 			// Special event detection
-			sp.m_sedLeft = m.SedLeftSample;
-			sp.m_sedLength = m.SedLength;
+			sp.m_sedLeft = options.SedLeftSample;
+			sp.m_sedLength = options.SedLength;
 		}
 
 		private void SetCaption()
@@ -296,8 +296,7 @@ namespace QAVIS
 					info[0] = "V=" + NeatValue.Round(data, 2);
 				else
 				{
-					string charGet = SourceTypes.Letter(m_parent.SourceType);
-					info[0] = charGet + "=" + Math.Round(data, 0);
+					info[0] = SourceTypes.Letter(m_parent.SourceType) + "=" + Math.Round(data, 0);
 				}
 				double x = length * index;
 				info[1] = "x=" + Math.Round(x, 2).ToString() + units;

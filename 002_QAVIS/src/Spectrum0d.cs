@@ -746,10 +746,7 @@ namespace QAVIS
 
             fwRes.WriteLine("# Частота дискретизации");
 
-            // Despite its name this is milliseconds per sample.
-            double hz = m_interval;
-
-            fwRes.WriteLine((Math.Round(1000 / hz, 2)).ToString(numberFormat));
+            fwRes.WriteLine((Math.Round(1000 / m_interval, 2)).ToString(numberFormat));
 
             // Start date
 

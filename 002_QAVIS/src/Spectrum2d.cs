@@ -248,12 +248,12 @@ namespace QAVIS
 			m_selectedRectangle = m_selector.SelectedRectangle;
 			m_zoom = 1;
 			m_spectrumSize = new Size(this.SpectrumWidth, this.SpectrumHeight);
-            System.Windows.Forms.Cursor tmp = System.Windows.Forms.Cursor.Current;
+            System.Windows.Forms.Cursor previousCursor = System.Windows.Forms.Cursor.Current;
             System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 			m_pSpectrum2d = CreateCSpectrum2d(
 				slt.SelectedRectangle.Width, slt.SelectedRectangle.Height,
 				SpectrumWidth, SpectrumHeight, (int)Spectrum2d.PlotMode.Source);
-            System.Windows.Forms.Cursor.Current = tmp;
+            System.Windows.Forms.Cursor.Current = previousCursor;
 			NewBenchFile();
 		}
 
@@ -368,12 +368,12 @@ namespace QAVIS
 			// recreated whenever either changes.
 			DisposeCSpectrum2d(m_pSpectrum2d);
 
-            System.Windows.Forms.Cursor tmp = System.Windows.Forms.Cursor.Current;
+            System.Windows.Forms.Cursor previousCursor = System.Windows.Forms.Cursor.Current;
             System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 			m_pSpectrum2d = CreateCSpectrum2d(
 				m_selector.SelectedRectangle.Width, m_selector.SelectedRectangle.Height,
 				SpectrumWidth, SpectrumHeight, (int)PlotMode.Source);
-            System.Windows.Forms.Cursor.Current = tmp;
+            System.Windows.Forms.Cursor.Current = previousCursor;
 			// The search area is stored in spectrum pixels, so it is rescaled from the old
 			// spectrum size to the new one. This must happen before m_spectrumSize is overwritten.
 			if (m_findMax)

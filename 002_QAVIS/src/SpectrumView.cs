@@ -367,7 +367,7 @@ namespace QAVIS
             if ((m_spectrum.FindMax || m_selectedX1 > -1) && !m_showSource)
             {
                 // отметка максимума
-                Pen blp = AppSettings.FramePen;
+                Pen framePen = AppSettings.FramePen;
 
                 //Аллея поиска максимума текущей площади
                 if (m_spectrum.SearchAreaShape == SpectrumSettings.SearchAreaShapes.Rectangle)
@@ -386,7 +386,7 @@ namespace QAVIS
                                                 Math.Min(m_selectedY1, m_selectedY2) + m_sourceRectangle.Top,
                                                 Math.Abs(m_selectedX1 - m_selectedX2), Math.Abs(m_selectedY2 - m_selectedY1));
                     }
-                    lgr.DrawRectangle(blp, region);
+                    lgr.DrawRectangle(framePen, region);
                 }
                 else //Эллипсы
                 {
@@ -397,8 +397,8 @@ namespace QAVIS
                     {
 
                         CenteredRing maxRing = m_spectrum.MaxRing;
-                        lgr.DrawEllipse(blp, maxRing.OuterRectangle(wid, hei));
-                        lgr.DrawEllipse(blp, maxRing.InnerRectangle(wid, hei));
+                        lgr.DrawEllipse(framePen, maxRing.OuterRectangle(wid, hei));
+                        lgr.DrawEllipse(framePen, maxRing.InnerRectangle(wid, hei));
                     } 
                     else //Незакрепленные эллипсы
                     {
@@ -410,9 +410,9 @@ namespace QAVIS
                         r1 = CenteredRing.GetRadius(m_selectedX1,m_selectedY1,wid,hei);
                         if (m_selectedX2>-1) r2 = CenteredRing.GetRadius(m_selectedX2,m_selectedY2,wid,hei);
 
-                        lgr.DrawEllipse(blp, CenteredRing.GetRectangle(wid,hei,r1));
+                        lgr.DrawEllipse(framePen, CenteredRing.GetRectangle(wid,hei,r1));
                         if (r2 > -1 && r2!=r1)
-                            lgr.DrawEllipse(blp, CenteredRing.GetRectangle(wid, hei, r2));
+                            lgr.DrawEllipse(framePen, CenteredRing.GetRectangle(wid, hei, r2));
                     }
                     
 
@@ -424,8 +424,8 @@ namespace QAVIS
                     int ix = m_spectrum.XMax;
                     int iy = m_spectrum.YMax;
                     // This draws a 10-pixel cross centred on the located maximum.
-                    lgr.DrawLine(blp, ix - 5, iy, ix + 5, iy);
-                    lgr.DrawLine(blp, ix, iy - 5, ix, iy + 5);
+                    lgr.DrawLine(framePen, ix - 5, iy, ix + 5, iy);
+                    lgr.DrawLine(framePen, ix, iy - 5, ix, iy + 5);
                 }
             }
 
@@ -448,19 +448,19 @@ namespace QAVIS
         {
             // The view is looked up again on every update because the Ifc/Isc views can be opened
             // or closed at any time. This also sets the availability of the marker buttons.
-            IfcView m_ifcView=(IfcView)m_parent.FindView(m_spectrum.GetIfc());
-            tsbIfcMarkers.Enabled = m_ifcView!=null;
+            IfcView ifcView=(IfcView)m_parent.FindView(m_spectrum.GetIfc());
+            tsbIfcMarkers.Enabled = ifcView!=null;
             // The FormClosed handler is attached only when a different view instance appears. This
             // keeps the same view from getting duplicate handlers on every update.
-            if (m_ifcView!=null && this.m_ifcView != m_ifcView)
-                m_ifcView.FormClosed+=new FormClosedEventHandler(this.ifc_FormClosed);
+            if (ifcView!=null && m_ifcView != ifcView)
+                ifcView.FormClosed+=new FormClosedEventHandler(this.ifc_FormClosed);
 
-            IscView m_iscView= (IscView)m_parent.FindView(m_spectrum.GetIsc());
-            tsbIscMarkers.Enabled = m_iscView!=null;
-            if (m_iscView != null && this.m_iscView != m_iscView)
-                m_iscView.FormClosed += new FormClosedEventHandler(this.isc_FormClosed);
-            this.m_ifcView = m_ifcView;
-            this.m_iscView = m_iscView;
+            IscView iscView= (IscView)m_parent.FindView(m_spectrum.GetIsc());
+            tsbIscMarkers.Enabled = iscView!=null;
+            if (iscView != null && m_iscView != iscView)
+                iscView.FormClosed += new FormClosedEventHandler(this.isc_FormClosed);
+            m_ifcView = ifcView;
+            m_iscView = iscView;
         }
 
 
@@ -707,25 +707,25 @@ namespace QAVIS
             // applies the values.
             if (!receiver.Equals(this)) return;
 
-            SpectrumViewOptions pp = (SpectrumViewOptions)param;
-            AppSettings.SetPixelSize(pp.PixelLength, pp.PixelUnits);
-            m_spectrum.Palette = pp.Palette;
-            m_spectrum.SquareSpectrum = pp.SquareSpectrum;
-            m_spectrum.ZoomFactor = pp.ZoomFactor;
-            m_spectrum.MoveMaxRect = pp.MoveMaxRect;
-            if (m_spectrum.SearchAreaShape != pp.SearchAreaShape)
+            SpectrumViewOptions options = (SpectrumViewOptions)param;
+            AppSettings.SetPixelSize(options.PixelLength, options.PixelUnits);
+            m_spectrum.Palette = options.Palette;
+            m_spectrum.SquareSpectrum = options.SquareSpectrum;
+            m_spectrum.ZoomFactor = options.ZoomFactor;
+            m_spectrum.MoveMaxRect = options.MoveMaxRect;
+            if (m_spectrum.SearchAreaShape != options.SearchAreaShape)
             {
-                m_spectrum.SearchAreaShape = pp.SearchAreaShape;
+                m_spectrum.SearchAreaShape = options.SearchAreaShape;
             }
             SetMinimumSize();
             SetCaption();
             // The drawing area is remembered before the panels are shown or hidden. The view is
             // cleared and redrawn only if that changed the area.
-            Rectangle rrr = DrawingRectangle;
+            Rectangle oldDrawingRect = DrawingRectangle;
 
-            panelInfo.Visible = pp.ShowInfo;
-            panelTools.Visible = pp.ShowTools;
-            if (rrr != DrawingRectangle)
+            panelInfo.Visible = options.ShowInfo;
+            panelTools.Visible = options.ShowTools;
+            if (oldDrawingRect != DrawingRectangle)
             {
                 CreateGraphics().Clear(Color.White);
                 UpdateView();
@@ -827,7 +827,7 @@ namespace QAVIS
                 return;
 
             Rectangle st = m_plotRectangle;
-            Rectangle plotRect = m_sourceRectangle;
+            Rectangle sourceRect = m_sourceRectangle;
             if (m_selectedX1 > -1 && e.Button == MouseButtons.Left)
             {
                 int cx, cy;
@@ -875,8 +875,8 @@ namespace QAVIS
                 {
                     // Plot coordinates are shifted by the crop offset to get spectrum pixel
                     // coordinates.
-                    int column = e.X - st.Left + plotRect.Left;
-                    int line = e.Y - st.Top + plotRect.Top;
+                    int column = e.X - st.Left + sourceRect.Left;
+                    int line = e.Y - st.Top + sourceRect.Top;
                     double data = m_spectrum.GetResult(column, line);
                     SetInfo(column, line, data);
                     if (!m_showSource && AppSettings.UseSpectrumMarkers)
