@@ -117,11 +117,11 @@ namespace QAVIS
 		}
 		public IModel GetModel()
 		{
-			return (IModel) m_model;
+			return m_model;
 		}
 		public Selector GetSelector()
 		{
-			return (Selector) m_selector;
+			return m_selector;
 		}
 		/// <summary>
 		/// Recording is allowed only in timer mode. Any switch of mode stops a running recording in

@@ -161,11 +161,11 @@ public class Generic1d
 		if(m_smoothingMethod != SM_TRIANGULAR)return null;
 		float[] mask = new float[window];
 		int half = (window - 1) / 2;
-		float dT = (float)1 / ((float)half + (float)1);			
+		float dT = 1f / (half + 1f);			
 		mask[half] = 1;
 		for(int i = 1; i <= half; i++)
 		{
-			mask[half - i] = mask[half + i] = (float)1 - i*dT;
+			mask[half - i] = mask[half + i] = 1 - i*dT;
 		}
 		// Dividing every weight by half+1 makes the mask sum to 1, so smoothing keeps the signal
 		// level; window 5 gives 1/9, 2/9, 3/9, 2/9, 1/9.
@@ -239,9 +239,9 @@ public class Generic1d
 			// Otherwise left and right are indices in the current interpolated result and are
 			// mapped back to spectrum indices; a zoom of 0..100 shown in 201 points gives ratio 2,
 			// so 40..80 becomes 20..40.
-			double ratio = (double)(m_intpN - 1)/(double)(m_intpRight - m_intpLeft);
-			int newLeft = (int)Math.Round((double)left/ratio) + m_intpLeft;
-			int newRight = (int)Math.Round((double)right/ratio) + m_intpLeft;
+			double ratio = (double)(m_intpN - 1)/(m_intpRight - m_intpLeft);
+			int newLeft = (int)Math.Round(left/ratio) + m_intpLeft;
+			int newRight = (int)Math.Round(right/ratio) + m_intpLeft;
 			// Ranges that map back to fewer than four spectrum samples are ignored, keeping the
 			// current zoom.
 			if(newRight - newLeft < 3)return;
@@ -264,29 +264,29 @@ public class Generic1d
 			// then is scaled into the interpolated range.
 			if(m_length % 2 == 0)pos = m_length/2;
 			else pos = m_length/2 + 1;
-			double ratio = (double)m_intpN/(double)(m_intpRight - m_intpLeft + 1);
-			return (int)Math.Round((double)(pos - m_intpLeft)*ratio);
+			double ratio = (double)m_intpN/(m_intpRight - m_intpLeft + 1);
+			return (int)Math.Round((pos - m_intpLeft)*ratio);
 		}
 	}
 
 	public double Period(int index)//in interpolated result...
 	{
-		double ratio = (double)(m_intpN - 1)/(double)(m_intpRight - m_intpLeft);
-		double newIndex = (double)index/ratio + (double)m_intpLeft;
+		double ratio = (double)(m_intpN - 1)/(m_intpRight - m_intpLeft);
+		double newIndex = index/ratio + m_intpLeft;
 		double Hz;
 		// Hz is the offset from the zero-frequency index; at that index Hz is 0 and the division
 		// yields infinity.
 		if(m_length % 2 == 0)Hz = newIndex - m_length/2;
 		else Hz = newIndex - (m_length/2 + 1);
-		return (double)m_length/Hz;
+		return m_length/Hz;
 	}
 
 	public virtual double Phase(int index)//will be redefined
 	{
-		double ratio = (double)(m_intpN - 1)/(double)(m_intpRight - m_intpLeft);
+		double ratio = (double)(m_intpN - 1)/(m_intpRight - m_intpLeft);
 		// Truncates rather than rounds, so a point between two spectrum samples reads the phase of
 		// the lower one.
-		int newIndex = (int)((double)index/ratio + m_intpLeft);
+		int newIndex = (int)(index/ratio + m_intpLeft);
 		return CGeneric1dGetPhase(m_ptr, newIndex);
 	}
 

@@ -318,8 +318,8 @@ namespace QAVIS
 			this.maxR=maxR;
 			// A maxR of 0 gives infinite or NaN percentages in double arithmetic, not an
 			// exception.
-			radius1P=(double)param.radius1/(double)maxR*100;
-			radius2P=(double)param.radius2/(double)maxR*100;
+			radius1P=(double)param.radius1/maxR*100;
+			radius2P=(double)param.radius2/maxR*100;
 		}
 		/// <summary>
 		/// Возвращает или задаёт количество секторов.

@@ -179,7 +179,7 @@ namespace QAVIS
 			//Тут warning о конвертировании в double, что он знает, что я сам это знаю, но хочу
 			//отображать периоды с точностью до 2х знаков после запятой
 			Spectrum0d spectrum = (Spectrum0d) m_spectrum;
-			double period = (double) AppSettings.CurrentFrequency.actualInterval;
+			double period = AppSettings.CurrentFrequency.actualInterval;
 			if( m_mode == Mode.Source )
 			{
 				if ( AppSettings.paletteOption != PaletteOptions.NoPalette )
@@ -193,7 +193,7 @@ namespace QAVIS
 				}
 				// Index 0 is the oldest sample, so the time counts back from the newest; with a
 				// buffer of 500, index 499 and a 20 ms interval, t = 0.
-				double period1 = (double) ( spectrum.BufferLength - index - 1) * period / 1000d;
+				double period1 = ( spectrum.BufferLength - index - 1) * period / 1000d;
 				info[1] = "t=" + Math.Round( period1, 2 ).ToString() + "c.";
 			}
 			else if( m_mode == Mode.Spectrum )

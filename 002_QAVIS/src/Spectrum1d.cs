@@ -305,15 +305,15 @@ namespace QAVIS
                 System.IO.Directory.CreateDirectory(path);
             }
             string measurement;
-            if (m_sourceType == (int)SourceTypes.Intensity)
+            if (m_sourceType == SourceTypes.Intensity)
             {
                 measurement = "intensity";
             }
-            else if (m_sourceType == (int)SourceTypes.Red)
+            else if (m_sourceType == SourceTypes.Red)
             {
                 measurement = "red";
             }
-            else if (m_sourceType == (int)SourceTypes.Green)
+            else if (m_sourceType == SourceTypes.Green)
             {
                 measurement = "green";
             }

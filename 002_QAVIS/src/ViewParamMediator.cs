@@ -125,7 +125,7 @@ namespace QAVIS
             }
             foreach (KeyValuePair<Form,ParamForm> a in viewParamList)
             {
-                if (a.Value.Equals((Form)sender))
+                if (a.Value.Equals(sender))
                 {
                     // Changes are applied on close only if the window was accepted with OK.
                     if (((Form)sender).DialogResult == DialogResult.OK)
