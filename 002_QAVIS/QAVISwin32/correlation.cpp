@@ -13,7 +13,7 @@ struct CCorrelation
     int cx, cy, n;
     Dft rows, columns;
     std::deque<std::vector<float>> frames; // values (NaN: none), oldest first
-    std::vector<float> c;                  // the last result, empty before the first
+    std::vector<float> result;             // the last result, empty before the first
 };
 
 // The 2-D DFT of the frame less its mean, through the window; pixels without a value count as 0.
@@ -95,12 +95,12 @@ QAPI void *CCorrelationCalculate(void *ptr, int32_t l, int32_t t, int32_t mode, 
     for (int kx = 0; kx < cx; kx++)
         s.columns.Inverse(&fb[kx], cx);
     // Pixel (cx/2 + sx, cy/2 + sy) holds the shift (sx, sy).
-    s.c.resize(size);
+    s.result.resize(size);
     double norm = size / std::sqrt(sa * sb), largest = 0;
     float best = NAN;
     for (int y = 0; y < cy; y++)
         for (int x = 0; x < cx; x++) {
-            float &v = s.c[size_t(y) * cx + x];
+            float &v = s.result[size_t(y) * cx + x];
             v = fb[size_t((y - cy / 2 + cy) % cy) * cx + (x - cx / 2 + cx) % cx].real() * norm;
             if (std::isnan(best) || v > best) {
                 best = v;
@@ -114,12 +114,12 @@ QAPI void *CCorrelationCalculate(void *ptr, int32_t l, int32_t t, int32_t mode, 
     double m = autoscale && largest > 0 ? largest : 1;
     for (int i = 0; i < size; i++)
         pixels[i] = PaletteColour(1, source ? (s.frames.back()[i] - Low()) / (High() - Low())
-                                            : (128 + 127 * amplifier * s.c[i] / m) / 255);
+                                            : (128 + 127 * amplifier * s.result[i] / m) / 255);
     return MakeBitmap(cx, cy, pixels);
 }
 
 QAPI float CCorrelationGetResult(void *ptr, int32_t x, int32_t y)
 {
     CCorrelation &s = *static_cast<CCorrelation *>(ptr);
-    return !s.c.empty() && x >= 0 && x < s.cx && y >= 0 && y < s.cy ? s.c[size_t(y) * s.cx + x] : NAN;
+    return !s.result.empty() && x >= 0 && x < s.cx && y >= 0 && y < s.cy ? s.result[size_t(y) * s.cx + x] : NAN;
 }

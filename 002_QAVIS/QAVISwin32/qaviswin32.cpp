@@ -12,7 +12,7 @@
 #include <cstring>
 #include <unordered_map>
 
-typedef struct { int32_t left, top, right, bottom; } QRECT;
+typedef struct { int32_t left, top, right, bottom; } RECT;
 
 // Screen source
 
@@ -179,7 +179,7 @@ QAPI BOOL32 SetSourcePalette(const char *fileName, float minValue, float maxValu
 // it is wide, bottom to top when it is tall; its middle line is read. With exact borders the end
 // pixels are exactly minValue and maxValue, otherwise each run of one colour takes the value of
 // its centre.
-QAPI void LoadScreenColorTable(QRECT rect, float minValue, float maxValue, float defaultV, BOOL32 exactBorders)
+QAPI void LoadScreenColorTable(RECT rect, float minValue, float maxValue, float defaultV, BOOL32 exactBorders)
 {
     int w = rect.right - rect.left, h = rect.bottom - rect.top;
     std::vector<uint32_t> screen = Capture(rect.left, rect.top, w, h);

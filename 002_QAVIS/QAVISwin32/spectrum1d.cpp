@@ -15,7 +15,7 @@ public:
     void Spectrum(std::vector<float> s, float *output, float *maxMin, int left, int right, int n,
                   float *phaseOutput = nullptr);
 
-    int length, function = 0; // SpectrumMode: Magnitude, LogMagnitude, SquareMagnitude, Phase
+    int length, mode = 0; // SpectrumMode: Magnitude, LogMagnitude, SquareMagnitude, Phase
     std::vector<float> sourceMask, spectrumMask;
     Dft dft;
     std::vector<double> phase; // of the last spectrum, by output bin
@@ -40,7 +40,7 @@ void CGeneric1d::Smooth(float *x, int n, const std::vector<float> &mask)
 
 // The mean taken out, the DFT of the length; output bin i holds frequency i - z (mod length),
 // z = length/2 (+1 when odd) as Generic1d.ZeroFrequencyIndex. Amplitude |X|/length, smoothed,
-// through the function, then the bins left..right resampled to n points by a natural cubic spline.
+// through the mode, then the bins left..right resampled to n points by a natural cubic spline.
 // maxMin gets the largest and smallest output.
 void CGeneric1d::Spectrum(std::vector<float> s, float *output, float *maxMin, int left, int right, int n,
                           float *phaseOutput)
@@ -61,9 +61,9 @@ void CGeneric1d::Spectrum(std::vector<float> s, float *output, float *maxMin, in
     }
     Smooth(f.data(), length, spectrumMask);
     for (int i = 0; i < length; i++)
-        f[i] = function == 1 ? 10 * std::log10(std::max(f[i], 1e-10f))
-             : function == 2 ? f[i] * f[i]
-             : function == 3 ? phase[i] : f[i];
+        f[i] = mode == 1 ? 10 * std::log10(std::max(f[i], 1e-10f))
+             : mode == 2 ? f[i] * f[i]
+             : mode == 3 ? phase[i] : f[i];
 
     if (left == 0 && right == length - 1 && n == length)
         std::copy(f.begin(), f.end(), output);
@@ -126,7 +126,7 @@ QAPI void CGeneric1dSpectrumSmoothing(void *p, int32_t smF, int32_t wF, float *m
 
 QAPI void CGeneric1dFunction(void *p, int32_t mode)
 {
-    Generic(p)->function = mode;
+    Generic(p)->mode = mode;
 }
 
 // The spectrum of input (of the object's length) as the view shows it, without source smoothing.

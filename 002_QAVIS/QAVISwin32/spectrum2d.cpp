@@ -9,11 +9,11 @@
 struct CSpectrum2d
 {
     CSpectrum2d(int cx, int cy, int w, int h)
-        : cx(cx), cy(cy), w(w), h(h), rows(w), columns(h), f(size_t(w) * h), m(f.size()), d(f.size()), p(f.size()) {}
+        : cx(cx), cy(cy), w(w), h(h), rows(w), columns(h), f(size_t(w) * h), amplitude(f.size()), result(f.size()), phase(f.size()) {}
     int cx, cy, w, h;
     Dft rows, columns;
     std::vector<cplx> f;
-    std::vector<float> m, d, p; // linear amplitude, displayed value, phase
+    std::vector<float> amplitude, result, phase; // linear amplitude, displayed value, phase
     bool calculated = false, scaled = false;
     float scale = 0;
 };
@@ -61,19 +61,19 @@ QAPI void *CSpectrum2dCalculate(void *ptr, int32_t l, int32_t t, float amplifier
             cplx c = s.f[size_t((iy + s.h - s.h / 2) % s.h) * s.w + (ix + s.w - s.w / 2) % s.w];
             size_t i = size_t(iy) * s.w + ix;
             bool dc = ix == s.w / 2 && iy == s.h / 2; // the mean is taken out
-            s.m[i] = dc ? 0 : std::abs(c) / (double(s.cx) * s.cy);
-            s.p[i] = dc ? 0 : std::arg(c);
-            s.d[i] = log ? 10 * std::log10(std::max(s.m[i], 1e-10f)) : s.m[i];
+            s.amplitude[i] = dc ? 0 : std::abs(c) / (double(s.cx) * s.cy);
+            s.phase[i] = dc ? 0 : std::arg(c);
+            s.result[i] = log ? 10 * std::log10(std::max(s.amplitude[i], 1e-10f)) : s.amplitude[i];
         }
     s.calculated = true;
     if (autoAdjust || !s.scaled) {
-        s.scale = *std::max_element(s.d.begin(), s.d.end());
+        s.scale = *std::max_element(s.result.begin(), s.result.end());
         s.scaled = true;
     }
 
     std::vector<uint32_t> pixels;
     if (plot == 1) { // linear: 0..scale, log: the 50 dB below scale
-        for (float x : s.d)
+        for (float x : s.result)
             pixels.push_back(PaletteColour(palette, log ? (x + 10 * std::log10(amplifier) - s.scale + 50) / 50
                                                         : s.scale > 0 ? amplifier * x / s.scale : 0));
         return MakeBitmap(s.w, s.h, pixels);
@@ -89,14 +89,14 @@ QAPI void *CSpectrum2dCalculate(void *ptr, int32_t l, int32_t t, float amplifier
 QAPI float CSpectrum2dGetResult(void *ptr, int32_t ix, int32_t iy)
 {
     CSpectrum2d &s = *static_cast<CSpectrum2d *>(ptr);
-    return s.calculated && ix >= 0 && ix < s.w && iy >= 0 && iy < s.h ? s.d[size_t(iy) * s.w + ix] : NAN;
+    return s.calculated && ix >= 0 && ix < s.w && iy >= 0 && iy < s.h ? s.result[size_t(iy) * s.w + ix] : NAN;
 }
 
 // Phase in radians, the origin at the top left of the rectangle.
 QAPI double CSpectrum2dGetPhase(void *ptr, int32_t ix, int32_t iy)
 {
     CSpectrum2d &s = *static_cast<CSpectrum2d *>(ptr);
-    return ix >= 0 && ix < s.w && iy >= 0 && iy < s.h ? s.p[size_t(iy) * s.w + ix] : 0;
+    return ix >= 0 && ix < s.w && iy >= 0 && iy < s.h ? s.phase[size_t(iy) * s.w + ix] : 0;
 }
 
 // The maximum of the displayed value over the pixels for which inside(ix, iy) holds; NaN and
@@ -106,8 +106,8 @@ template <class Inside> static float Maximum(CSpectrum2d &s, Inside inside, int3
     float best = NAN;
     for (int iy = 0; s.calculated && iy < s.h; iy++)
         for (int ix = 0; ix < s.w; ix++)
-            if (inside(ix, iy) && !(s.d[size_t(iy) * s.w + ix] <= best)) {
-                best = s.d[size_t(iy) * s.w + ix];
+            if (inside(ix, iy) && !(s.result[size_t(iy) * s.w + ix] <= best)) {
+                best = s.result[size_t(iy) * s.w + ix];
                 *xmax = ix;
                 *ymax = iy;
             }
@@ -164,11 +164,11 @@ static void DisposeAreas(void *p)
 static void Sum(void *p, void *spectrum2d, float *output)
 {
     const CAreas &a = *static_cast<CAreas *>(p);
-    const std::vector<float> &m = static_cast<CSpectrum2d *>(spectrum2d)->m;
+    const std::vector<float> &amplitude = static_cast<CSpectrum2d *>(spectrum2d)->amplitude;
     std::fill(output, output + a.n, 0.0f);
     for (size_t i = 0; i < a.area.size(); i++)
         if (a.area[i] >= 0)
-            output[a.area[i]] += m[i];
+            output[a.area[i]] += amplitude[i];
 }
 
 typedef struct { int32_t N, radius1, radius2; } IscParam;
