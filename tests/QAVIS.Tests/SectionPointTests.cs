@@ -216,10 +216,10 @@ namespace QAVIS.Tests
             Pointer(string.Format("mousemove {0} {1} mouseup 1", end.X + 20, end.Y), () => line.Length == 220);
             Cursor.Position = Point.Empty;
             Show(new Rectangle(line.SelectedVertex1.X, line.SelectedVertex1.Y - 10, line.Length + 1, 21), (x, y) => Grey(Columns(x)));
-            Spectrum1d sp1 = (Spectrum1d)section.GetModel();
-            sp1.Calculate();
-            Assert.Equal(220, sp1.Result[0].Length);
-            Assert.Equal(1344 / 9f, sp1.Result[0][10], 3);
+            Spectrum1d sectionModel = (Spectrum1d)section.GetModel();
+            sectionModel.Calculate();
+            Assert.Equal(220, sectionModel.Result[0].Length);
+            Assert.Equal(1344 / 9f, sectionModel.Result[0][10], 3);
 
             PointView view = Click<PointView>(main, "Длительность озвучивания");
             Spectrum0d sp = (Spectrum0d)view.GetModel();

@@ -252,8 +252,8 @@ namespace QAVIS.Tests
         [Fact]
         public void MagnifierShowsThePixelsAroundTheCursorEnlargedAndItsIntensity()
         {
-            MagnifierView view = Click<MagnifierView>(main, "Увеличение");
-            Magnifier model = (Magnifier)view.GetModel();
+            MagnifierView magnifier = Click<MagnifierView>(main, "Увеличение");
+            Magnifier model = (Magnifier)magnifier.GetModel();
             // x + 2y = 23: the last dark pixel before light ones to the right and below.
             Cursor.Position = new Point(area.X + 7, area.Y + 8);
             model.Calculate();
@@ -263,9 +263,9 @@ namespace QAVIS.Tests
                 // Five screen pixels a side, the cursor's from (50, 50).
                 Assert.Equal(new[] { 64, 64, 192, 192, 64 }, new[] { shown.GetPixel(50, 50), shown.GetPixel(54, 54), shown.GetPixel(55, 50), shown.GetPixel(50, 55), shown.GetPixel(49, 49) }.Select(c => (int)c.G));
             }
-            Assert.Contains("I = 64", Shown(view));
+            Assert.Contains("I = 64", Shown(magnifier));
 
-            Click(view, "Увеличить (Ctrl+I)");
+            Click(magnifier, "Увеличить (Ctrl+I)");
             model.Calculate();
             using (Bitmap shown = Image.FromHbitmap(model.Bitmap))
                 Assert.Equal(new[] { 64, 192 }, new[] { shown.GetPixel(55, 50).G, shown.GetPixel(56, 50).G }.Select(g => (int)g));
