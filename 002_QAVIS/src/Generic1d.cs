@@ -78,10 +78,10 @@ public class Generic1d
 		set{
 			// Values outside SM_NONE..SM_TRIANGULAR are ignored and leave the current method in
 			// place.
-			if((value < 0)||(value > 2))return;
+			if((value < SM_NONE)||(value > SM_TRIANGULAR))return;
 			m_smoothingMethod = value;
-			SetSSO();
-			SetFSO();
+			SetSourceSmoothing();
+			SetSpectrumSmoothing();
 		}
 	}
 
@@ -94,7 +94,7 @@ public class Generic1d
 			// An even window is raised to the next odd value so the mask has a single centre
 			// element; 4 becomes 5.
 			if(m_smoothingWindowS % 2 != 1)m_smoothingWindowS++;
-			SetSSO();
+			SetSourceSmoothing();
 		}
 	}
 
@@ -105,67 +105,67 @@ public class Generic1d
 			if(value <= 0)return;
 			m_smoothingWindowF = value;
 			if(m_smoothingWindowF % 2 != 1)m_smoothingWindowF++;
-			SetFSO();
+			SetSpectrumSmoothing();
 		}
 	}
 
 	/// <summary>
 	/// Window 1 or SM_NONE selects native mode 0 without a mask.
 	/// </summary>
-	protected void SetFSO()
+	protected void SetSpectrumSmoothing()
 	{
 		if(m_smoothingWindowF == 1 || m_smoothingMethod == SM_NONE)
 		{
-			CGeneric1dSpectrumSmoothing(m_ptr, 0, 1, null);
+			CGeneric1dSpectrumSmoothing(m_ptr, SM_NONE, 1, null);
 			return;
 		}
 		if(m_smoothingMethod == SM_RECTANGULAR)
 		{
-			CGeneric1dSpectrumSmoothing(m_ptr, 1, m_smoothingWindowF, null);
+			CGeneric1dSpectrumSmoothing(m_ptr, SM_RECTANGULAR, m_smoothingWindowF, null);
 			return;
 		}
 		else
 		{
 			float[] mask = CalculateMask(m_smoothingWindowF);
-			CGeneric1dSpectrumSmoothing(m_ptr, 2, m_smoothingWindowF, mask);
+			CGeneric1dSpectrumSmoothing(m_ptr, SM_TRIANGULAR, m_smoothingWindowF, mask);
 			return;
 		}
 	}
 
-	protected void SetSSO()
+	protected void SetSourceSmoothing()
 	{
 		if(m_smoothingWindowS == 1 || m_smoothingMethod == SM_NONE)
 		{
-			CGeneric1dSourceSmoothing(m_ptr, 0, 1, null);
+			CGeneric1dSourceSmoothing(m_ptr, SM_NONE, 1, null);
 			return;
 		}
 		if(m_smoothingMethod == SM_RECTANGULAR)
 		{
-			CGeneric1dSourceSmoothing(m_ptr, 1, m_smoothingWindowS, null);
+			CGeneric1dSourceSmoothing(m_ptr, SM_RECTANGULAR, m_smoothingWindowS, null);
 			return;
 		}
 		else
 		{
 			float[] mask = CalculateMask(m_smoothingWindowS);
-			CGeneric1dSourceSmoothing(m_ptr, 2, m_smoothingWindowS, mask);
+			CGeneric1dSourceSmoothing(m_ptr, SM_TRIANGULAR, m_smoothingWindowS, mask);
 			return;
 		}
 	}
 
 	/// <summary>
-	/// Returns null unless the method is triangular; SetSSO and SetFSO only reach here for window
-	/// above 1 with the triangular method.
+	/// Returns null unless the method is triangular; SetSourceSmoothing and SetSpectrumSmoothing
+	/// only reach here for window above 1 with the triangular method.
 	/// </summary>
 	private float[] CalculateMask(int window)//triangular
 	{            
 		if(m_smoothingMethod != SM_TRIANGULAR)return null;
 		float[] mask = new float[window];
 		int half = (window - 1) / 2;
-		float dT = (float)1 / ((float)half + (float)1);			
+		float dT = 1f / (half + 1f);			
 		mask[half] = 1;
 		for(int i = 1; i <= half; i++)
 		{
-			mask[half - i] = mask[half + i] = (float)1 - i*dT;
+			mask[half - i] = mask[half + i] = 1 - i*dT;
 		}
 		// Dividing every weight by half+1 makes the mask sum to 1, so smoothing keeps the signal
 		// level; window 5 gives 1/9, 2/9, 3/9, 2/9, 1/9.
@@ -222,7 +222,7 @@ public class Generic1d
 		m_interpolate = false;
 	}
 
-	public void SetIntepolationParam(int left, int right, int n)
+	public void SetInterpolationParam(int left, int right, int n)
 	{
 		if(left == right)return;
 		// When no zoom is active, left and right are taken as raw spectrum indices.
@@ -239,9 +239,9 @@ public class Generic1d
 			// Otherwise left and right are indices in the current interpolated result and are
 			// mapped back to spectrum indices; a zoom of 0..100 shown in 201 points gives ratio 2,
 			// so 40..80 becomes 20..40.
-			double ratio = (double)(m_intpN - 1)/(double)(m_intpRight - m_intpLeft);
-			int newLeft = (int)Math.Round((double)left/ratio) + m_intpLeft;
-			int newRight = (int)Math.Round((double)right/ratio) + m_intpLeft;
+			double ratio = (double)(m_intpN - 1)/(m_intpRight - m_intpLeft);
+			int newLeft = (int)Math.Round(left/ratio) + m_intpLeft;
+			int newRight = (int)Math.Round(right/ratio) + m_intpLeft;
 			// Ranges that map back to fewer than four spectrum samples are ignored, keeping the
 			// current zoom.
 			if(newRight - newLeft < 3)return;
@@ -264,29 +264,29 @@ public class Generic1d
 			// then is scaled into the interpolated range.
 			if(m_length % 2 == 0)pos = m_length/2;
 			else pos = m_length/2 + 1;
-			double ratio = (double)m_intpN/(double)(m_intpRight - m_intpLeft + 1);
-			return (int)Math.Round((double)(pos - m_intpLeft)*ratio);
+			double ratio = (double)m_intpN/(m_intpRight - m_intpLeft + 1);
+			return (int)Math.Round((pos - m_intpLeft)*ratio);
 		}
 	}
 
 	public double Period(int index)//in interpolated result...
 	{
-		double ratio = (double)(m_intpN - 1)/(double)(m_intpRight - m_intpLeft);
-		double newIndex = (double)index/ratio + (double)m_intpLeft;
+		double ratio = (double)(m_intpN - 1)/(m_intpRight - m_intpLeft);
+		double newIndex = index/ratio + m_intpLeft;
 		double Hz;
 		// Hz is the offset from the zero-frequency index; at that index Hz is 0 and the division
 		// yields infinity.
 		if(m_length % 2 == 0)Hz = newIndex - m_length/2;
 		else Hz = newIndex - (m_length/2 + 1);
-		return (double)m_length/Hz;
+		return m_length/Hz;
 	}
 
 	public virtual double Phase(int index)//will be redefined
 	{
-		double ratio = (double)(m_intpN - 1)/(double)(m_intpRight - m_intpLeft);
+		double ratio = (double)(m_intpN - 1)/(m_intpRight - m_intpLeft);
 		// Truncates rather than rounds, so a point between two spectrum samples reads the phase of
 		// the lower one.
-		int newIndex = (int)((double)index/ratio + m_intpLeft);
+		int newIndex = (int)(index/ratio + m_intpLeft);
 		return CGeneric1dGetPhase(m_ptr, newIndex);
 	}
 

@@ -485,7 +485,7 @@ namespace QAVIS
         /// <summary>
         /// на событие Resize - реинициализаци€ буфера отрисовки
         /// </summary>
-        private void SectionView_Resize(object sender, EventArgs e)
+        private void Generic1dView_Resize(object sender, EventArgs e)
         {
             InitBuffer();
             this.UpdateViewCore();
@@ -532,11 +532,11 @@ namespace QAVIS
         /// </summary>
         private void SetTrack()
         {
-            int max = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
+            int mid = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
 
             if (m_mode == Mode.Source)
             {
-                trbAmplifier.Value = max;
+                trbAmplifier.Value = mid;
                 return;
             }
 
@@ -544,24 +544,24 @@ namespace QAVIS
                 m_spectrumPlotter.m_amplifier : m_corrPlotter.m_amplifier;
 
             if (x < 1)
-                trbAmplifier.Value = (int)((x - 1) / (1 - MIN_AMPLIFICATION) * max) + max;
+                trbAmplifier.Value = (int)((x - 1) / (1 - MIN_AMPLIFICATION) * mid) + mid;
             else
-                trbAmplifier.Value = (int)((x - 1) / (MAX_AMPLIFICATION - 1) * max) + max;
+                trbAmplifier.Value = (int)((x - 1) / (MAX_AMPLIFICATION - 1) * mid) + mid;
         }
 
         /// <summary>
         /// на событие, возникающее при изменении положени€ регул€тора коррекции
         /// </summary>
-        private void trackBar1_Scroll(object sender, EventArgs e)
+        private void trbAmplifier_Scroll(object sender, EventArgs e)
         {
-            int max = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
+            int mid = (trbAmplifier.Maximum - trbAmplifier.Minimum) / 2;
 
             float amp;
 
-            if (trbAmplifier.Value < max)
-                amp = (1.0f - MIN_AMPLIFICATION) / max * (trbAmplifier.Value - max) + 1;
+            if (trbAmplifier.Value < mid)
+                amp = (1.0f - MIN_AMPLIFICATION) / mid * (trbAmplifier.Value - mid) + 1;
             else
-                amp = (MAX_AMPLIFICATION - 1.0f) / max * (trbAmplifier.Value - max) + 1;
+                amp = (MAX_AMPLIFICATION - 1.0f) / mid * (trbAmplifier.Value - mid) + 1;
 
             if(m_mode == Mode.Correlation)
                 m_corrPlotter.m_amplifier = amp;
@@ -617,8 +617,8 @@ namespace QAVIS
                 controlLines.Remove(x2);
             else controlLines.Add(x2);
 
-            foreach (int dashi in controlLines)
-                if(dashi >= 0) xorPlotter.DrawLine(dashi, r.Top + 1, dashi, r.Bottom - 1);
+            foreach (int x in controlLines)
+                if(x >= 0) xorPlotter.DrawLine(x, r.Top + 1, x, r.Bottom - 1);
             
             m_controlLines[0] = x1;
             m_controlLines[1] = x2;
@@ -628,7 +628,7 @@ namespace QAVIS
         /// <summary>
         /// —обытие - перемещение курсора
         /// </summary>
-        private void SectionView_MouseMove(object sender, MouseEventArgs e)
+        private void Generic1dView_MouseMove(object sender, MouseEventArgs e)
         {
             Point p = e.Location;
             Rectangle r = DrawingRectangle; 
@@ -669,7 +669,7 @@ namespace QAVIS
         /// <summary>
         /// —обытие - курсор покинул форму
         /// </summary>
-        private void SectionView_MouseLeave(object sender, EventArgs e)
+        private void Generic1dView_MouseLeave(object sender, EventArgs e)
         {
             using (Graphics g = CreateGraphics()) { g.DrawImageUnscaled(m_memoryBitmap, new Point(0, 0)); }
             m_controlLines[0] = m_controlLines[1] = -1;
@@ -784,15 +784,15 @@ namespace QAVIS
                 p.X = Math.Max(Math.Min(p.X, shift + len), shift);
                 int x = p.X - shift;
 
-                int fft = DrawingRectangle.Width - 14;
+                int pointCount = DrawingRectangle.Width - 14;
 
                 if (x < m_sltBound)
                 {
-                    m_spectrum.SetIntepolationParam(x, m_sltBound, fft);
+                    m_spectrum.SetInterpolationParam(x, m_sltBound, pointCount);
                 }
                 else
                 {
-                    m_spectrum.SetIntepolationParam(m_sltBound, x, fft);
+                    m_spectrum.SetInterpolationParam(m_sltBound, x, pointCount);
                 }
 
                 if (x != m_sltBound)
@@ -858,7 +858,7 @@ namespace QAVIS
             }
         }
 
-        private void toolStripButton8_Click(object sender, EventArgs e)
+        private void tsbSave_Click(object sender, EventArgs e)
         {
             if (m_mode == Mode.Correlation)
             {
@@ -871,7 +871,7 @@ namespace QAVIS
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            if (msg.Msg == 0x100 || msg.Msg == 0x104)
+            if (msg.Msg == Win32.WM_KEYDOWN || msg.Msg == Win32.WM_SYSKEYDOWN)
             {
                 if (keyData == (Keys.S | Keys.Control))
                 {
@@ -1058,7 +1058,7 @@ namespace QAVIS
             this.tsbSave.Image = global::QAVIS.Resource1.Image26;
             resources.ApplyResources(this.tsbSave, "tsbSave");
             this.tsbSave.Name = "tsbSave";
-            this.tsbSave.Click += new System.EventHandler(this.toolStripButton8_Click);
+            this.tsbSave.Click += new System.EventHandler(this.tsbSave_Click);
             // 
             // toolStripButton9
             // 
@@ -1122,7 +1122,7 @@ namespace QAVIS
             this.CNetHelpProvider.SetShowHelp(this.trbAmplifier, ((bool)(resources.GetObject("trbAmplifier.ShowHelp"))));
             this.trbAmplifier.TickStyle = System.Windows.Forms.TickStyle.None;
             this.trbAmplifier.Value = 1;
-            this.trbAmplifier.Scroll += new System.EventHandler(this.trackBar1_Scroll);
+            this.trbAmplifier.Scroll += new System.EventHandler(this.trbAmplifier_Scroll);
             // 
             // panelInfo
             // 
@@ -1167,10 +1167,10 @@ namespace QAVIS
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.Generic1dView_Paint);
             this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseClick);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseDown);
-            this.MouseLeave += new System.EventHandler(this.SectionView_MouseLeave);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.SectionView_MouseMove);
+            this.MouseLeave += new System.EventHandler(this.Generic1dView_MouseLeave);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseMove);
             this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Generic1dView_MouseUp);
-            this.Resize += new System.EventHandler(this.SectionView_Resize);
+            this.Resize += new System.EventHandler(this.Generic1dView_Resize);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDown1)).EndInit();

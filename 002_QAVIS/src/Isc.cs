@@ -189,11 +189,11 @@ namespace QAVIS
 		private string FileHeader(NumberFormatInfo nfi)
 		{
 			string s="# Интегральная пространственная характеристика\n";
-			double kmul=AppSettings.PixelLength;
-			string pixelsuf=AppSettings.PixelUnits;
-			double selwidth=m_selector.SelectedRectangle.Width*kmul;
-			double selheight=m_selector.SelectedRectangle.Height*kmul;
-			string sel=selwidth.ToString(nfi)+pixelsuf+" x "+selheight.ToString(nfi)+pixelsuf;
+			double pixelLength=AppSettings.PixelLength;
+			string pixelUnits=AppSettings.PixelUnits;
+			double selwidth=m_selector.SelectedRectangle.Width*pixelLength;
+			double selheight=m_selector.SelectedRectangle.Height*pixelLength;
+			string sel=selwidth.ToString(nfi)+pixelUnits+" x "+selheight.ToString(nfi)+pixelUnits;
 			s+="# Размер маркера = "+sel+"\n";
 			s+="# Количество секторов = "+m_param.N.ToString(nfi)+"\n";
 			s+="# Радиус первого кольца = "+m_param.Radius1P.ToString(nfi)+"%\n";
@@ -216,8 +216,6 @@ namespace QAVIS
 			// A fixed decimal point keeps the files independent of the system locale.
 			nfi.NumberDecimalSeparator=".";
 			wr.WriteLine(FileHeader(nfi));
-			double kmul=AppSettings.PixelLength;
-			string pixelsuf=AppSettings.PixelUnits;
 			wr.WriteLine("# Количество каналов");
 			wr.WriteLine(1);
 			wr.WriteLine("# Количество точек");
@@ -320,8 +318,8 @@ namespace QAVIS
 			this.maxR=maxR;
 			// A maxR of 0 gives infinite or NaN percentages in double arithmetic, not an
 			// exception.
-			radius1P=(double)param.radius1/(double)maxR*100;
-			radius2P=(double)param.radius2/(double)maxR*100;
+			radius1P=(double)param.radius1/maxR*100;
+			radius2P=(double)param.radius2/maxR*100;
 		}
 		/// <summary>
 		/// Возвращает или задаёт количество секторов.
@@ -549,7 +547,7 @@ namespace QAVIS
 			g.DrawImageUnscaled(m_memoryBitmap,new Point(0,0));
 			g.Dispose();
 		}
-		private void IscFrame_Paint(object sender, PaintEventArgs e)
+		private void IscView_Paint(object sender, PaintEventArgs e)
 		{
 			// In timer mode, repainting is left to the timed updates.
 			if (!m_onTimer)
@@ -585,11 +583,11 @@ namespace QAVIS
 		/// Событие изменения параметров ИПХ.
 		/// </summary>
 		public event EventHandler IscParamChanged;
-		private void toolStripButton1_Click(object sender, EventArgs e)
+		private void tsbSpectrum_Click(object sender, EventArgs e)
 		{
 			m_parent.OpenSpectrum2dView(m_isc.Spectrum2d);
 		}
-		private void toolStripButton2_Click(object sender, EventArgs e)
+		private void tsbIFC_Click(object sender, EventArgs e)
 		{
 			m_parent.OpenIfcView(m_isc.Spectrum2d);
 		}
@@ -659,15 +657,13 @@ namespace QAVIS
 			if ((int)(mouseAngle/step+0.5)!=m_hiSector)
 				UpdateView();
 		}
-		private void toolStripButton3_Click(object sender, EventArgs e)
+		private void tsbOptions_Click(object sender, EventArgs e)
 		{
 			m_parent.m_mediator.Open(this,new object[]{m_isc.ParamX,panelInfo.Visible});
 		}
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			const int WM_KEYDOWN=0x100;
-			const int WM_SYSKEYDOWN=0x104;
-			if (msg.Msg==WM_KEYDOWN || msg.Msg==WM_SYSKEYDOWN)
+			if (msg.Msg==Win32.WM_KEYDOWN || msg.Msg==Win32.WM_SYSKEYDOWN)
 			{
 				// Ctrl+S saves, and the key is still passed on to the base handler.
 				if (keyData==(Keys.Control|Keys.S))
@@ -675,7 +671,7 @@ namespace QAVIS
 			}
 			return base.ProcessCmdKey(ref msg,keyData);
 		}
-		private void toolStripButton4_Click(object sender, EventArgs e)
+		private void tsbSave_Click(object sender, EventArgs e)
 		{
 			m_isc.SaveResult();
 		}
@@ -742,7 +738,7 @@ namespace QAVIS
 			this.tsbSpectrum.Image=Resource1.Image1;
 			resources.ApplyResources(this.tsbSpectrum,"tsbSpectrum");
 			this.tsbSpectrum.Name="tsbSpectrum";
-			this.tsbSpectrum.Click+=new System.EventHandler(this.toolStripButton1_Click);
+			this.tsbSpectrum.Click+=new System.EventHandler(this.tsbSpectrum_Click);
 			//
 			// tsbIFC
 			//
@@ -750,7 +746,7 @@ namespace QAVIS
 			this.tsbIFC.Image=Resource1.Image2;
 			resources.ApplyResources(this.tsbIFC,"tsbIFC");
 			this.tsbIFC.Name="tsbIFC";
-			this.tsbIFC.Click+=new System.EventHandler(this.toolStripButton2_Click);
+			this.tsbIFC.Click+=new System.EventHandler(this.tsbIFC_Click);
 			//
 			// tsbOptions
 			//
@@ -758,7 +754,7 @@ namespace QAVIS
 			this.tsbOptions.Image=Resource1.Image4;
 			resources.ApplyResources(this.tsbOptions,"tsbOptions");
 			this.tsbOptions.Name="tsbOptions";
-			this.tsbOptions.Click+=new System.EventHandler(this.toolStripButton3_Click);
+			this.tsbOptions.Click+=new System.EventHandler(this.tsbOptions_Click);
 			//
 			// tsbSave
 			//
@@ -766,7 +762,7 @@ namespace QAVIS
 			this.tsbSave.Image=Resource1.Image26;
 			resources.ApplyResources(this.tsbSave,"tsbSave");
 			this.tsbSave.Name="tsbSave";
-			this.tsbSave.Click+=new System.EventHandler(this.toolStripButton4_Click);
+			this.tsbSave.Click+=new System.EventHandler(this.tsbSave_Click);
 			//
 			// tsbRecord
 			//
@@ -812,7 +808,7 @@ namespace QAVIS
 			this.CNetHelpProvider.SetShowHelp(this,(bool)resources.GetObject("$this.ShowHelp"));
 			this.ShowInTaskbar=false;
 			this.TopMost=true;
-			this.Paint+=new System.Windows.Forms.PaintEventHandler(this.IscFrame_Paint);
+			this.Paint+=new System.Windows.Forms.PaintEventHandler(this.IscView_Paint);
 			this.MouseLeave+=new System.EventHandler(this.IscView_MouseLeave);
 			this.MouseMove+=new System.Windows.Forms.MouseEventHandler(this.IscView_MouseMove);
 			this.Resize+=new System.EventHandler(this.IscView_Resize);

@@ -65,8 +65,8 @@ namespace QAVIS
             if (width % 2 != 1)
                 width++;
 
-            if (width < 1)
-                width = 1;
+            if (width < MIN_WIDTH)
+                width = MIN_WIDTH;
 
             if(width>MAX_WIDTH)
                 width = MAX_WIDTH;
@@ -170,8 +170,8 @@ namespace QAVIS
             // line; marker ticks are drawn across the line with it.
             double AlphaR = Math.PI/2 - Math.Atan2(b.Y - a.Y, b.X - a.X);
 
-            int l1 = m_width/2;
-            int l2 = Length;
+            int halfWidth = m_width/2;
+            int length = Length;
 
             Pen p = AppSettings.MarkerPen;
 
@@ -179,11 +179,11 @@ namespace QAVIS
             {
                 // Linear interpolation from vertex1 (f2 = 0) to vertex2 (f2 = 1) by the marker
                 // position in pixels along the line.
-                double f2 = ((double)m_spaceMarker) / l2;
-                double f1 = ((double)(l2 - m_spaceMarker)) / l2;
+                double f2 = ((double)m_spaceMarker) / length;
+                double f1 = ((double)(length - m_spaceMarker)) / length;
 
                 Point m = new Point((int)(a.X*f1 + b.X*f2),(int)(a.Y*f1 + b.Y*f2));
-                int h = Math.Max(2, l1);
+                int h = Math.Max(2, halfWidth);
                 int p1x = (int)(m.X - Math.Cos(AlphaR) * h);
                 int p1y = (int)(m.Y + Math.Sin(AlphaR) * h);
                 int p2x = (int)(m.X + Math.Cos(AlphaR) * h);
@@ -214,7 +214,7 @@ namespace QAVIS
                 float my = (float)(a.Y + b.Y) / 2;
 
                 // Enough ticks to span the line: a length of 100 with period 30 gives 4.
-                int n = (int)Math.Ceiling(l2/m_period);
+                int n = (int)Math.Ceiling(length/m_period);
 
                 // Phase in radians becomes an offset along the line; a negative offset is wrapped
                 // into the first period.
@@ -227,11 +227,11 @@ namespace QAVIS
 
                 for (int i = 0; i < n; i++)
                 {
-                    double fOffset = x / l2;
-                    double fOrigin = (l2 - x) / l2;
+                    double fOffset = x / length;
+                    double fOrigin = (length - x) / length;
 
                     Point o = new Point((int)(a.X * fOrigin + b.X * fOffset), (int)(a.Y * fOrigin + b.Y * fOffset));
-                    int h = Math.Max(2, l1);
+                    int h = Math.Max(2, halfWidth);
 
                     int p1x = (int)(o.X - Math.Cos(AlphaR) * h);
                     int p1y = (int)(o.Y + Math.Sin(AlphaR) * h);
@@ -436,14 +436,13 @@ namespace QAVIS
 
             Point t = new Point();
 
-            int l = MIN_LENGTH;
             // The drag circle is set past the opposite side's midpoint by MIN_LENGTH + DIST along
             // the normal.
-            t.X = mid.X - (int)(Math.Cos(AlphaR) * (l + DIST));
-            t.Y = mid.Y + (int)(Math.Sin(AlphaR) * (l + DIST));
+            t.X = mid.X - (int)(Math.Cos(AlphaR) * (MIN_LENGTH + DIST));
+            t.Y = mid.Y + (int)(Math.Sin(AlphaR) * (MIN_LENGTH + DIST));
 
              path = new GraphicsPath();
-            path.AddEllipse(t.X - l, t.Y - l, TRIANGLE_SIDE, TRIANGLE_SIDE);
+            path.AddEllipse(t.X - MIN_LENGTH, t.Y - MIN_LENGTH, TRIANGLE_SIDE, TRIANGLE_SIDE);
             edge.AddPath(path, false);
             m_circle = new Region(path);
             path.Dispose();
@@ -627,7 +626,7 @@ namespace QAVIS
                     // The move is undone when it would bring the ends closer than MIN_LENGTH, so
                     // the line never shrinks below ten pixels. m_prevCP is not advanced, so the
                     // next step is measured from the same cursor point.
-                    if (Length1 < MIN_LENGTH)
+                    if (CurrentLength < MIN_LENGTH)
                     {
                         m_vertex2.X -= pdx;
                         m_vertex2.Y -= pdy;
@@ -641,7 +640,7 @@ namespace QAVIS
 
                     m_vertex1.X += pdx;
                     m_vertex1.Y += pdy;
-                    if (Length1 < MIN_LENGTH)
+                    if (CurrentLength < MIN_LENGTH)
                     {
                         m_vertex1.X -= pdx;
                         m_vertex1.Y -= pdy;
@@ -753,7 +752,7 @@ namespace QAVIS
             }
         }
 
-        private int Length1
+        private int CurrentLength
         {
             // Same as Length but on the live ends during a reshape; Length reads the saved ends.
             get

@@ -120,7 +120,7 @@ namespace QAVIS
 			m_filters[3].cutoff2 = 0.5;
 			m_filters[3].name = "HP";
 			
-			m_sourceType = 0; // no selected processing
+			m_sourceType = SourceTypes.Intensity; // no selected processing
 			
             // The time stamps of the most recent timer ticks, used to measure the real update
             // interval.
@@ -275,7 +275,7 @@ namespace QAVIS
 			sp.m_plotMode = Spectrum2d.PlotMode.Spectrum;
 			SpectrumView v = new SpectrumView(sp, this);
 			AddView(v);
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 		}
 
 		/// <summary>
@@ -405,7 +405,7 @@ namespace QAVIS
 				return;
 			}
 			Scaleogram s = sp.NewScaleogram();
-			s.GetSelector().RecCountInc();
+			s.GetSelector().RefCountInc();
 			// The scaleogram joins the model list. The timer skips it because it has a parent, so
 			// the source spectrum below is calculated instead in manual mode.
 			m_modelList.Add(s);
@@ -438,7 +438,7 @@ namespace QAVIS
 			}
 			// increment selector reference counter to prevent it from closing when
 			// at least one of his descendants is Open
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 			
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
@@ -456,7 +456,7 @@ namespace QAVIS
 					return;
 				}
 			}
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 			
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
@@ -472,7 +472,7 @@ namespace QAVIS
 				((Form)oldV).Activate();
 			    return (IfcView)oldV;
 			}
-			((RectSelector)sp.GetSelector()).RecCountInc();
+			((RectSelector)sp.GetSelector()).RefCountInc();
 			Ifc m = sp.NewIfc();
             NewRecordableModel(m);
 			m_modelList.Add(m);
@@ -527,7 +527,7 @@ namespace QAVIS
 				((Form)oldV).Activate();
 				return (IscView)oldV;
 			}
-			((RectSelector)sp.GetSelector()).RecCountInc();
+			((RectSelector)sp.GetSelector()).RefCountInc();
 			Isc m = sp.NewIsc();
             NewRecordableModel(m);
 			m_modelList.Add(m);
@@ -586,7 +586,7 @@ namespace QAVIS
 				// spectrum can create a new one later.
 				if (model.GetType() == typeof(Scaleogram))
 				{
-					((Scaleogram)model).Spectrum01d.CloseScaleogram();
+					((Scaleogram)model).Source.CloseScaleogram();
 				}
 				model.DisposeModel();
 				return;
@@ -608,7 +608,7 @@ namespace QAVIS
 		private Spectrum2d NewSpectrum2dModel()
 		{
 			RectSelector sel = new RectSelector();
-			sel.RecCountInc();
+			sel.RefCountInc();
 			sel.Show();
 			sel.SelectorDrag += new EventHandler(SelectorDragReshape);
 			sel.SelectorReshape += new EventHandler(SelectorDragReshape);
@@ -665,7 +665,7 @@ namespace QAVIS
 
 		#endregion
 
-		private void toolStripButton1_Click(object sender, EventArgs e)
+		private void tsbSpectrum_Click(object sender, EventArgs e)
 		{
 			Spectrum2d sp = NewSpectrum2dModel();
 			sp.m_plotMode = Spectrum2d.PlotMode.Spectrum;
@@ -684,7 +684,7 @@ namespace QAVIS
 		/// another. Releasing one here leaves the selector owned by the Ifc view alone, so closing
 		/// that view can free the selector.
 		/// </summary>
-		private void toolStripButton2_Click(object sender, EventArgs e)
+		private void tsbIfc_Click(object sender, EventArgs e)
 		{
 			Spectrum2d sp = NewSpectrum2dModel();
 			sp.m_plotMode = Spectrum2d.PlotMode.None;
@@ -698,7 +698,7 @@ namespace QAVIS
 				m_timer.Enabled = true;
 		}
 
-		private void toolStripButton3_Click(object sender, EventArgs e)
+		private void tsbIsc_Click(object sender, EventArgs e)
 		{
 			Spectrum2d sp = NewSpectrum2dModel();
 			sp.m_plotMode = Spectrum2d.PlotMode.None;
@@ -739,7 +739,7 @@ namespace QAVIS
 			{
 				sp.Calculate();
 			}
-			sp.GetSelector().RecCountInc();
+			sp.GetSelector().RefCountInc();
 			SourcePlotter graph = new SourcePlotter(m_defGraphMin, m_defGraphMax);
 			graph.MinMaxChanged += new DefaultsChangedEventHandler(DefaultParamChanged);
 			SectionView v = new SectionView(sp, graph, this);
@@ -834,19 +834,16 @@ namespace QAVIS
 
         #region Procedures to open views of new models
 
-		private void toolStripButton5_Click(object sender, EventArgs e)
+		private void tsbTimebase_Click(object sender, EventArgs e)
 		{
 			Size monSz = SystemInformation.PrimaryMonitorSize;
 			// The point selector starts at three quarters of the width and one quarter of the
 			// height. On a 1920x1080 screen that is (1440, 270).
 			PointSelector psel = new PointSelector(new Point(monSz.Width / 4 * 3, monSz.Height / 4), 9);
-			psel.RecCountInc();
+			psel.RefCountInc();
 			psel.Show();
 			psel.SelectorDrag += new EventHandler(SelectorDragReshape);
 			psel.SelectorReshape += new EventHandler(SelectorDragReshape);
-			// Converting the dialog's parameter view to settings follows this pattern: every
-			// change test reads the old AppSettings value first, and the stores come afterwards.
-			// Swapping the two would make each test compare a value with itself.
 			Spectrum0d s0 = new Spectrum0d(psel);
 			s0.SetUpdateMode(m_onTimer);
 			m_modelList.Add(s0);
@@ -900,7 +897,7 @@ namespace QAVIS
 		{
 		}
 		
-		private void toolStripButton6_Click(object sender, EventArgs e)
+		private void toolStripButton8_Click(object sender, EventArgs e)
 		{
 			m_onTimer = !m_onTimer;
 			if (m_onTimer)
@@ -929,7 +926,7 @@ namespace QAVIS
 			}
 		}
 		
-		private void toolStripButton6_Click_1(object sender, EventArgs e)
+		private void toolStripButton6_Click(object sender, EventArgs e)
 		{
 			m_mediator.Open(this,	
 			                m_sourceType
@@ -1106,7 +1103,7 @@ namespace QAVIS
 		private void toolStripButton9_Click(object sender, EventArgs e)
 		{
 			RectSelector sel = new RectSelector();
-			sel.RecCountInc();
+			sel.RefCountInc();
 			sel.Visible = true;
 			// The correlation model is built around a selector that already holds one reference.
 			// The drag handlers are attached after the view is added.
@@ -1130,7 +1127,7 @@ namespace QAVIS
 		{
 		}
 		
-		private void toolStripButton2_Click_1(object sender, EventArgs e)
+		private void toolStripButton2_Click(object sender, EventArgs e)
 		{
 			Magnifier model = new Magnifier();
 			MagnifierView v = new MagnifierView(model, this);

@@ -38,7 +38,7 @@ namespace QAVIS
             {
                 // There are four pixels per bar after a 10 px margin on each side, capped at 256
                 // bars. For example, a width of 252 gives (252-20)/4 = 58 bars.
-                return Math.Min(256, (this.ClientRectangle.Width - 20) / 4);
+                return Math.Min(256, (this.ClientRectangle.Width - 2 * margin) / 4);
             }
         }
 
@@ -429,7 +429,7 @@ namespace QAVIS
             // toolStripButton1
             // 
             this.toolStripButton1.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton1.Image = ((System.Drawing.Image)(Resource1.Image27));
+            this.toolStripButton1.Image = Resource1.Image27;
             this.toolStripButton1.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.toolStripButton1.Name = "toolStripButton1";
             this.toolStripButton1.Size = new System.Drawing.Size(23, 22);
