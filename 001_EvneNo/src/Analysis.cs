@@ -144,8 +144,8 @@ namespace EvneNo
                 if (ki == Statistics.KCount)
                     break;
 
-                // cumulativeCounts[bi] holds the count of samples in buckets 0..bi, used to turn a global
-                // rank into a rank inside one bucket.
+                // cumulativeCounts[bi] holds the count of samples in buckets 0..bi, used to turn a
+                // global rank into a rank inside one bucket.
                 cumulativeCounts[bi] = kSum;
             }
 

@@ -147,8 +147,8 @@ namespace EvneNo
         {
             get
             {
-                // At most MaxGraphsPerControl buffers are allowed, and this count includes the reconstruction
-                // buffer.
+                // At most MaxGraphsPerControl buffers are allowed, and this count includes the
+                // reconstruction buffer.
                 return m_viewList.Count < MainSettings.MaxGraphsPerControl;
             }
             set

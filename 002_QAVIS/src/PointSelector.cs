@@ -34,7 +34,7 @@ namespace QAVIS
 		GraphicsPath edge; //края деталей формы
 
 		public DefaultsChangedEventHandler DiameterChanged;
-		Point startCursorPoint; //предыдущая позиция курсора для изменения размеров
+		Point prevCursorPoint; //предыдущая позиция курсора для изменения размеров
 
 		/// <summary>
 		/// Минимальное смещение от края формы.
@@ -239,8 +239,8 @@ namespace QAVIS
 		/// </summary>
 		protected override void OnReshape()
 		{
-			int dxInc = Cursor.Position.X - startCursorPoint.X; //изменение по x
-			int dyInc = Cursor.Position.Y - startCursorPoint.Y; //изменение по y
+			int dxInc = Cursor.Position.X - prevCursorPoint.X; //изменение по x
+			int dyInc = Cursor.Position.Y - prevCursorPoint.Y; //изменение по y
 			// Both axes count toward the change, so dragging diagonally down and to the right by
 			// 10 pixels grows the radius by 10.
 			int dRadius = ( dxInc + dyInc ) / 2;
@@ -271,7 +271,7 @@ namespace QAVIS
 		{
 			// Deltas are measured from this fixed point instead of the previous event, so missed
 			// mouse events cause no drift.
-			startCursorPoint = Cursor.Position;
+			prevCursorPoint = Cursor.Position;
 			triangleActive = true;
 			savedRadius = radius;
 		}

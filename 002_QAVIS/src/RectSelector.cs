@@ -19,7 +19,7 @@ namespace QAVIS
 		GraphicsPath edge; //края деталей формы
 		Rectangle m_rect; //текущая область в координатах экрана
 		Rectangle m_savedRect; //зафиксированная область
-		Point startCursorPoint;
+		Point prevCursorPoint;
 		enum MarkerTypes { None, Frequency, Correlation };
 		MarkerTypes m_markerType;
 		PointF m_freq;
@@ -196,7 +196,7 @@ namespace QAVIS
 
 		protected override void ReshapeBegin()
 		{
-			startCursorPoint = Cursor.Position;
+			prevCursorPoint = Cursor.Position;
 		}
 
 		/// <summary>
@@ -205,8 +205,8 @@ namespace QAVIS
 		protected override void OnReshape()
 		{
 			Size monSz = SystemInformation.PrimaryMonitorSize;
-			m_rect.Width = Math.Min( monSz.Width, Math.Max( MIN_SIDE, m_savedRect.Width + Cursor.Position.X - startCursorPoint.X ) );
-			m_rect.Height = Math.Min( monSz.Height, Math.Max( MIN_SIDE, m_savedRect.Height + Cursor.Position.Y - startCursorPoint.Y ) );
+			m_rect.Width = Math.Min( monSz.Width, Math.Max( MIN_SIDE, m_savedRect.Width + Cursor.Position.X - prevCursorPoint.X ) );
+			m_rect.Height = Math.Min( monSz.Height, Math.Max( MIN_SIDE, m_savedRect.Height + Cursor.Position.Y - prevCursorPoint.Y ) );
 			Place();
 		}
 

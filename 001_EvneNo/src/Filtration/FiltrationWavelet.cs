@@ -34,8 +34,8 @@ namespace EvneNo.Filtration {
             for (int i = 0; i < wavelets.Length; i++)
                 cmbWavelets.Items.Add(wavelets[i]);
 
-            // The Morlet index needs at least three entries in WaveletFunctions, or this throws. List order
-            // must match WaveletParam.Wavelets because Wavelet casts the index directly.
+            // The Morlet index needs at least three entries in WaveletFunctions, or this throws. List
+            // order must match WaveletParam.Wavelets because Wavelet casts the index directly.
             cmbWavelets.SelectedIndex = (int)WaveletParam.Wavelets.Morlet;
             this.PaddingMethod = DataPaddingMethod.Constant;
         }
