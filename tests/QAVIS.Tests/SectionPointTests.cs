@@ -191,9 +191,14 @@ namespace QAVIS.Tests
             sp.Calculate();
             Assert.Equal(average.Take(194), sp.Result[0].Take(194));
             Assert.Equal(128 + Math.Round(60 * Math.Sin(2 * Math.PI * 100 / 13)) - 20 * 9 / 253.0, sp.Result[0][194], 3);
+            // Shown, the spectrum is calculated again, with the picture that calculation painted
+            // (n = 101) in place of the newest sample: its peak is that series' amplitude at period
+            // 13.
+            float[] series = average.Take(194).Concat(new[] { (float)(128 + Math.Round(60 * Math.Sin(2 * Math.PI * 101 / 13)) - 20 * 9 / 253.0) }).ToArray();
+            double re = series.Select((v, k) => v * Math.Cos(2 * Math.PI * k / 13)).Sum(), im = series.Select((v, k) => v * Math.Sin(2 * Math.PI * k / 13)).Sum();
             Click(view, "Спектр");
             Assert.Equal(13, Math.Abs(sp.Period(sp.MaximumIndex)), 6);
-            Assert.Equal(30, sp.Maximum, 0);
+            Assert.Equal(Math.Sqrt(re * re + im * im) / 195, sp.Maximum, 3);
         }
 
         /// <summary>
@@ -263,12 +268,24 @@ namespace QAVIS.Tests
         }
 
         /// <summary>
-        /// Lets MainForm's timer calculate count more times.
+        /// Lets MainForm's timer calculate count more times and stops it there, as one DoEvents can
+        /// run several ticks; the next Tick starts it again.
         /// </summary>
-        static void Tick(ref int n, int count)
+        void Tick(ref int n, int count)
         {
+            System.Windows.Forms.Timer timer = (System.Windows.Forms.Timer)typeof(MainForm)
+                .GetField("m_timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(main);
+            int ticks = count;
+            EventHandler stop = (s, e) =>
+            {
+                if (--ticks == 0)
+                    timer.Stop();
+            };
+            timer.Tick += stop;
+            timer.Start();
             for (int end = n + count; n < end; Thread.Sleep(1))
                 Application.DoEvents();
+            timer.Tick -= stop;
         }
     }
 }
