@@ -40,7 +40,7 @@ void CGeneric1d::Smooth(float *x, int n, const std::vector<float> &mask)
 
 // The mean taken out, the DFT of the length; output bin i holds frequency i - z (mod length),
 // z = length/2 (+1 when odd) as Generic1d.ZeroFrequencyIndex. Amplitude |X|/length, smoothed,
-// through the mode, then the bins left..right resampled to n points by a natural cubic spline.
+// mapped by the mode, then the bins left..right resampled to n points by a natural cubic spline.
 // maxMin gets the largest and smallest output.
 void CGeneric1d::Spectrum(std::vector<float> s, float *output, float *maxMin, int left, int right, int n,
                           float *phaseOutput)
